@@ -54,6 +54,7 @@ namespace ShapeDetection
 
             // Try to mirror profile over Y-axis
             detectedProfileData.MirrorProfileAcrossAxisY();
+            detectedProfileData.SetStartPointToBottomLeftmost();
             // The mirror changes detectedProfileData in place, so the caller's point lists may be
             // changed even when nothing is found.
             return TryDetectShapeWithRotations(detectedProfileData, innerVoidsChamfers);

@@ -22,15 +22,15 @@ namespace ShapeDetection.Calculators
             ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius1Idx1, shapeData.Radius1Idx2, out double radius1);
             ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius2Idx1, shapeData.Radius2Idx2, out double radius2);
 
-            // Reads Radius2 and Width from profileData before they are assigned below, so it uses
-            // values already stored there.
+            // Reads Radius2 from profileData before it is assigned below, so it uses the value
+            // already stored there.
+            profileData.Width = width;
             if (!CalculateFlangeThickness(shapeData, profileData, out double flangeThickness))
             {
                 return false;
             }
 
             profileData.Height = height;
-            profileData.Width = width;
             profileData.WebThickness = webThickness;
             profileData.FlangeThickness = flangeThickness;
             profileData.Radius1 = radius1;

@@ -42,10 +42,10 @@ namespace ShapeDetection.Calculators
             if (ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.FlangeThickness1Idx1, shapeData.FlangeThickness1Idx2, out flangeThickness)
                 && ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.WebThicknessIdx1, shapeData.WebThicknessIdx2, out webThickness))
             {
-                // These use Radius2 and Radius1 as already stored on profileData, not the radii
-                // just measured.
+                // These use Radius2 as already stored on profileData, not the radius just
+                // measured.
                 flangeThickness += profileData.Radius2;
-                webThickness += profileData.Radius1;
+                webThickness += profileData.Radius2;
                 return true;
             }
             else

@@ -91,8 +91,9 @@ namespace ShapeDetection.Data
 
         /// <summary>
         /// Only points with no chamfer can become the start. A point replaces the current candidate
-        /// when it is not more than the tolerance to the right of it and not more than the
-        /// tolerance above it. Among points that tie within the tolerance, the later index wins.
+        /// when it is more than the tolerance below it, or not more than the tolerance above it
+        /// and not more than the tolerance to the right of it (lowest, then leftmost). Among
+        /// points that tie within the tolerance, the later index wins.
         /// Point 0 provides the starting comparison values even when it is chamfered.
         /// </summary>
         private int GetMinPointIdx()
@@ -109,7 +110,7 @@ namespace ShapeDetection.Data
             {
                 if (Math.Abs(Chamfers[i]) < ShapeDetectionTools.Tolerance)
                 {
-                    if (PolygonPoints[i].X - minPoint_X <= ShapeDetectionTools.Tolerance && PolygonPoints[i].Y - minPoint_Y <= ShapeDetectionTools.Tolerance)
+                    if (PolygonPoints[i].Y - minPoint_Y < -ShapeDetectionTools.Tolerance || PolygonPoints[i].X - minPoint_X <= ShapeDetectionTools.Tolerance && PolygonPoints[i].Y - minPoint_Y <= ShapeDetectionTools.Tolerance)
                     {
                         minPoint_X = PolygonPoints[i].X;
                         minPoint_Y = PolygonPoints[i].Y;

@@ -66,7 +66,10 @@ namespace ShapeDetection.ShapeRules
                 FlangeThickness1Idx2 = 2,
 
                 FlangeThickness2Idx1 = 4,
-                FlangeThickness2Idx2 = 5
+                FlangeThickness2Idx2 = 5,
+
+                WebThicknessIdx1 = 4,
+                WebThicknessIdx2 = 5
             };
 
             return profileShape;
@@ -183,6 +186,9 @@ namespace ShapeDetection.ShapeRules
                 FlangeThickness2Idx1 = 8,
                 FlangeThickness2Idx2 = 9,
 
+                WebThicknessIdx1 = 8,
+                WebThicknessIdx2 = 9,
+
                 Radius2Idx1 = 3,
                 Radius2Idx2 = 4
             };
@@ -196,8 +202,6 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeL4()
         {
-            // The measuring indexes here differ from the pattern of the other variants. Check them
-            // against the eight-point outline before relying on them.
             var profileShape = new ProfileShapeData
             {
                 ProfileShape = ProfileShape.L4,
@@ -225,22 +229,22 @@ namespace ShapeDetection.ShapeRules
                 SameYindexes = new List<List<int>>(),
 
                 HeightIdx1 = 0,
-                HeightIdx2 = 9,
+                HeightIdx2 = 7,
 
                 WidthIdx1 = 0,
-                WidthIdx2 = 19,
+                WidthIdx2 = 1,
 
-                WebThicknessIdx1 = 4,
-                WebThicknessIdx2 = 15,
+                WebThicknessIdx1 = 6,
+                WebThicknessIdx2 = 7,
 
-                FlangeThickness1Idx1 = 0,
-                FlangeThickness1Idx2 = 1,
+                FlangeThickness1Idx1 = 1,
+                FlangeThickness1Idx2 = 2,
 
-                FlangeThickness2Idx1 = 8,
-                FlangeThickness2Idx2 = 9,
+                FlangeThickness2Idx1 = 6,
+                FlangeThickness2Idx2 = 7,
 
-                Radius1Idx1 = 2,
-                Radius1Idx2 = 3
+                Radius1Idx1 = 3,
+                Radius1Idx2 = 4
             };
 
             return profileShape;

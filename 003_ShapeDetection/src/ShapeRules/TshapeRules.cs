@@ -64,7 +64,9 @@ namespace ShapeDetection.ShapeRules
                 WebThicknessIdx1 = 5,
                 WebThicknessIdx2 = 6,
                 FlangeThickness1Idx1 = 0,
-                FlangeThickness1Idx2 = 1
+                FlangeThickness1Idx2 = 1,
+                Radius1Idx1 = 2,
+                Radius1Idx2 = 3
             };
             return tShapeRules;
         }

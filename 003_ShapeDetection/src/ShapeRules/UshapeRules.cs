@@ -113,14 +113,16 @@ namespace ShapeDetection.ShapeRules
                     new DirectionVectorData( 0, new Vector(0, -1, 0))
                 },
 
-                SameXindexes = new List<List<int>>() { new List<int>() { 2, 11 }, new List<int>() { 4, 19 } },
-                SameYindexes = new List<List<int>>() {  },
+                SameXindexes = new List<List<int>>() {  },
+                SameYindexes = new List<List<int>>() { new List<int>() { 2, 11 }, new List<int>() { 4, 9 } },
 
                 HeightIdx1 = 0,
                 HeightIdx2 = 1,
 
                 WidthIdx1 = 0,
                 WidthIdx2 = 11,
+
+                WebThicknessIdx1 = 6,
 
                 FlangeThickness1Idx1 = 2,
                 FlangeThickness1Idx2 = 3,
@@ -177,6 +179,8 @@ namespace ShapeDetection.ShapeRules
                 WidthIdx1 = 0,
                 WidthIdx2 = 1,
 
+                WebThicknessIdx1 = 7,
+
                 FlangeThickness1Idx1 = 1,
                 FlangeThickness1Idx2 = 2,
 
@@ -228,10 +232,10 @@ namespace ShapeDetection.ShapeRules
                     new DirectionVectorData(0, new Vector(0, -1, 0))
                 },
 
-                SameXindexes = new List<List<int>>() {  new List<int>() { 2, 15 }, new List<int>() { 4, 13 } ,
+                SameXindexes = new List<List<int>>() { },
+                SameYindexes = new List<List<int>>() {  new List<int>() { 2, 15 }, new List<int>() { 4, 13 } ,
                                                         new List<int>() { 6, 11 }
                 },
-                SameYindexes = new List<List<int>>() { },
 
                 HeightIdx1 = 0,
                 HeightIdx2 = 1,
