@@ -460,9 +460,9 @@ namespace IFCObjectsReader
             if (string.IsNullOrEmpty(material) && teklaTemaProperySetValues != null)
             {
                 teklaTemaProperySetValues.TryGetValue("Material", out IfcObjectPropertySetValue propertySetValue);
-                if (propertySetValue != null && !string.IsNullOrEmpty(propertySetValue.ToString()))
+                if (propertySetValue != null && !string.IsNullOrEmpty(propertySetValue.StringValue))
                 {
-                    material = propertySetValue.ToString();
+                    material = propertySetValue.StringValue;
                 }
             }
             if (!materials.Contains(material) && !string.IsNullOrEmpty(material))

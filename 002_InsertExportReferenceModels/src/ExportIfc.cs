@@ -39,7 +39,7 @@ namespace InsertExportReferenceModels
 			component.SetAttribute(Attributes.PourObjects.ToString(), (int)PourObjects.No);
 			component.SetAttribute(Attributes.SectionedSpine.ToString(), (int)SectionedSpine.No);
 
-			var tempFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+			var tempFolder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			var tempFile = string.Empty;
 			// A bare name is looked up beside this assembly as
 			// "<name>.IFCExportPlugin.MainDialog.xml".
@@ -135,7 +135,10 @@ namespace InsertExportReferenceModels
         public enum Attributes {Format = 0, ExportType = 1, BaseQuantities = 2, GridExport = 3, Assemblies = 4, Bolts = 5, ReinforcingBars = 6, PourObjects = 7, 
 			Welds = 8, LayersNameAsPart = 9, SurfaceTreatments = 10, ExcludeSnglPrtAsmb = 11, LocsFromOrganizer = 12,
 			PLprofileToPlate = 13, SectionedSpine = 14, ViewColors = 15, PSetContent = 16, AdditionalPSets = 17, BasePointName = 18,
-            LocationBy = 19}
+            LocationBy = 19, SolidModelRep = 20, UseExtendedClass = 21, KeepStrFrameAndMembers = 22, CurveSet2D = 23,
+            ConvertColorsTo8Bit = 24, ConvertColorsTo8Bit1 = 25, IncludeLinesInAssembly = 26, ExportPours = 27, ExportSolids = 28,
+            ObjectGeometryBySolids = 29, ExportPhases = 30, SewingTolerance = 31, ExportDeformedReinforcingBars = 32,
+            AutoCADPlant3D = 33, SelectImportDestination = 34}
 
 		
 		/// <summary>

@@ -218,16 +218,16 @@ namespace InsertExportReferenceModels
                     tools.UnselectObjects();
                 }
 
-                // "." + modelFormat uses the enum name, so the IFC file is "1.ifc" and is renamed
-                // to "<name>.ifc".
-                if (modelFormat == ModelFormat.ifc && exportAll && File.Exists(outputFileIfcExport + "." + modelFormat))
+                // extension is the one the IFC export wrote, so "1.ifc" (or "1.ifcXML", "1.ifcZIP")
+                // is renamed to "<name>.ifc" (or .ifcXML, .ifcZIP).
+                if (modelFormat == ModelFormat.ifc && exportAll && File.Exists(outputFileIfcExport + extension))
                 {
                     // File.Copy does not overwrite; the target is in the new working subfolder,
                     // and dictionary keys are unique.
-                    File.Copy(outputFileIfcExport + "." + modelFormat, outputFile + "." + modelFormat);
+                    File.Copy(outputFileIfcExport + extension, outputFile + extension);
                     try
                     {
-                        File.Delete(outputFileIfcExport + "." + modelFormat);
+                        File.Delete(outputFileIfcExport + extension);
                     }
                     catch (Exception) { }
                     if (File.Exists(outputFileIfcExport + ".log"))

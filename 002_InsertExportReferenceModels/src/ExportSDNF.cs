@@ -35,9 +35,9 @@ namespace InsertExportReferenceModels
                 return null;
             }
             List<string> exportErrorList = new List<string>();
-            // Files are written under a fixed C:\Tekla root in a folder named with a full Guid,
-            // then moved into the target folder.
-            string modelPath = "C:\\Tekla\\" + Guid.NewGuid().ToString();
+            // Files are written under a Tekla folder at the root of the current drive, in a folder
+            // named with a full Guid, then moved into the target folder.
+            string modelPath = "\\Tekla\\" + Guid.NewGuid().ToString();
             try
             {
                 Directory.CreateDirectory(modelPath);

@@ -239,8 +239,8 @@ namespace InsertExportReferenceModels
 			{
 				xVecX = -1.0;
 			}
-			// Angles outside -360..270 fall through every branch and keep the default direction
-			// (1, 0).
+			// Angles below -360 or from 360 up fall through every branch and keep the default
+			// direction (1, 0).
 			if(r > 180 && r < 270)
 			{
 				xVecX = -1.0;
@@ -249,6 +249,10 @@ namespace InsertExportReferenceModels
 			{
 				xVecX = 0.0;
 				xVecY = -1.0;
+			}else if(r > 270 && r < 360)
+			{
+				xVecX = 1.0;
+				xVecY = Math.Tan(rad);
 			}
 			
 			var vec = new Vector(xVecX, xVecY, 0);

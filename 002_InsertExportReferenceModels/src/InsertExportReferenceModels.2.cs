@@ -51,7 +51,7 @@ namespace InsertExportReferenceModels
                 string convertedUnits = "0";
                 if (imp)
                 {
-                    UnitConverterLocal uc = new UnitConverterLocal(true);
+                    ConversionTool.UnitConverter uc = new ConversionTool.UnitConverter(true);
                     uc.TryConvertFromMmToCurrentUnits(oX, out convertedUnits);
                 }
                 else
@@ -69,7 +69,7 @@ namespace InsertExportReferenceModels
                 string convertedUnits = "0";
                 if (imp)
                 {
-                    UnitConverterLocal uc = new UnitConverterLocal(true);
+                    ConversionTool.UnitConverter uc = new ConversionTool.UnitConverter(true);
                     uc.TryConvertFromMmToCurrentUnits(oY, out convertedUnits);
                 }
                 else
@@ -87,7 +87,7 @@ namespace InsertExportReferenceModels
                 string convertedUnits = "0";
                 if (imp)
                 {
-                    UnitConverterLocal uc = new UnitConverterLocal(true);
+                    ConversionTool.UnitConverter uc = new ConversionTool.UnitConverter(true);
                     uc.TryConvertFromMmToCurrentUnits(oZ, out convertedUnits);
                 }
                 else
@@ -124,7 +124,7 @@ namespace InsertExportReferenceModels
             {
                 if (imp)
                 {
-                    UnitConverterLocal uc = new UnitConverterLocal(true);
+                    ConversionTool.UnitConverter uc = new ConversionTool.UnitConverter(true);
                     uc.TryConvertFromCurrentUnitsToMm(oXtb, out localX);
                     uc.TryConvertFromCurrentUnitsToMm(oYtb, out localY);
                     uc.TryConvertFromCurrentUnitsToMm(oZtb, out localZ);
@@ -386,9 +386,8 @@ namespace InsertExportReferenceModels
         bool CopyLogIfExists(string fileName, string thefolder, string destFolder, out string logFile)
         {
 
-            // The log path is always returned, even when the file does not exist. HandleLog then
-            // hands a non-existent path to FindErrors, which fails to open it and so reports
-            // errors.
+            // The log path is returned only when the file exists, so a missing log is not taken
+            // for one with errors.
             logFile = thefolder + @"\" + fileName + ".log";
             if (File.Exists(logFile))
             {
@@ -402,6 +401,10 @@ namespace InsertExportReferenceModels
                 {
                     return false;
                 }
+            }
+            else
+            {
+                logFile = string.Empty;
             }
             return true;
         }
@@ -529,7 +532,7 @@ namespace InsertExportReferenceModels
             {
                 return false;
             }
-            return false;
+            return true;
         }
         /// <summary>
         /// This loads the table from the file when it exists, replacing the freshly built one.

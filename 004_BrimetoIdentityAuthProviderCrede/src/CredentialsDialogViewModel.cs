@@ -46,10 +46,12 @@ namespace Brimeto.Identity.AuthProvider.CredentialsDialog
             set;
         }
 
+        private string message;
+
         public string Message
         {
-            get;
-            set;
+            get { return message; }
+            set { SetValue(ref message, value, "Message"); }
         }
 
         public bool CloseDialogOnLinkClick

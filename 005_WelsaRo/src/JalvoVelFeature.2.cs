@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using Fusion;
-using Fusion.App;
+using static Fusion.App;
 using IfcModelCollaboration;
 using WelsaRo.Models;
 using WelsaRo.UI;

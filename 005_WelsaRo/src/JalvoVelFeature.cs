@@ -2,7 +2,7 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using Fusion;
-using Fusion.App;
+using static Fusion.App;
 
 namespace WelsaRo
 {

@@ -6,6 +6,7 @@ using System.Windows.Input;
 using Fusion;
 using Tekla.Structures.Catalogs;
 using JalvoVel.Desktop.Core;
+using JalvoVel.Desktop.Core.Interfaces;
 using JalvoVel.Desktop.Core.Explorer;
 using JalvoVel.Desktop.Features.ToDo;
 using WelsaRo.Properties;

@@ -11,6 +11,9 @@ namespace IFCObjectsReader.Data
             Middle,
             Left,
             Right,
+            Top,
+            Topmost,
+            Bottom,
         }
 
         public enum RotationEnum
@@ -26,6 +29,10 @@ namespace IFCObjectsReader.Data
             Middle,
             Front,
             Behind,
+            // The slab rule names the same sides Infront/Behind in one setter and Above/Below in the other.
+            Infront = Front,
+            Above = Front,
+            Below = Behind,
         }
 
         public double PlaneOffset { get; set; }

@@ -63,9 +63,9 @@ namespace IFCObjectsReader.Geometry
 
             var profileOrientation = objectGeometryData.DetectedProfileGeometry != null &&
                                      objectGeometryData.DetectedProfileGeometry.Orientation ==
-                                     OrientationEnum.ProfileIsVertical
-                ? OrientationEnum.ProfileIsVertical
-                : OrientationEnum.ProfileIsHorizontal;
+                                     OrientationEnum.Vertical
+                ? OrientationEnum.Vertical
+                : OrientationEnum.Horizontal;
 
             if (!MoveHandlePoints(extrusionVector, objectGeometryData.YDirTS, profileOrientation))
             {
@@ -117,7 +117,7 @@ namespace IFCObjectsReader.Geometry
 
             // For a vertical profile, the axis that points up is X, so the test for Y becomes a
             // test that Y is about 90 degrees off vertical.
-            if (profileOrientation == OrientationEnum.ProfileIsVertical) angleY = Math.Abs(angleY - Math.PI / 2);
+            if (profileOrientation == OrientationEnum.Vertical) angleY = Math.Abs(angleY - Math.PI / 2);
             // Folds both angles into the range 0 to π/2, so reversed directions give the same
             // result.
             if (angleExtrusion > Math.PI / 2) angleExtrusion = Math.Abs(angleExtrusion - Math.PI);
@@ -165,7 +165,7 @@ namespace IFCObjectsReader.Geometry
             // A vertical profile has its depth along local X, so the shift uses dimensionX instead
             // of dimensionY.
             if (objectGeometryData.DetectedProfileGeometry != null &&
-                objectGeometryData.DetectedProfileGeometry.Orientation == OrientationEnum.ProfileIsVertical)
+                objectGeometryData.DetectedProfileGeometry.Orientation == OrientationEnum.Vertical)
             {
                 // vertical geometry shifting
                 if (objectGeometryData.XDirTS.Z >= 0)

@@ -1,7 +1,6 @@
 namespace IFCObjectsReader.Geometry
 {
     using IFCObjectsReader.Data;
-    using IFCObjectsReader.Properties;
     using IFCObjectsReader.Tools;
     using ShapeDetection.Data;
     using System;
@@ -382,7 +381,7 @@ namespace IFCObjectsReader.Geometry
 
             // Outlines are always left counter-clockwise, so downstream shape detection sees one
             // winding.
-            if (PolygonProfileTools.GetProfileDirection(polygonPoints, chamfers) == DirectionEnum.Clockwise)
+            if (PolygonProfileTools.GetProfileDirection(polygonPoints, chamfers) == PolygonProfileTools.PolygonPointsDirection.Clockwise)
             {
                 PolygonProfileTools.ChangeDirection(ref polygonPoints, ref chamfers);
             }
@@ -417,7 +416,7 @@ namespace IFCObjectsReader.Geometry
                 // panel rule, using the stored X dimension.
                 if (objectGeometryData.ObjectType == "wall" || objectGeometryData.ObjectType == "panel")
                 {
-                    pointCalculator.CalculateParametricPanelStartAndEndPoint(objectGeometryData.XDimension, ref startPoint, ref endPoint);
+                    pointCalculator.CalculateParametricPanelStartAndEndPoint(xdim, ref startPoint, ref endPoint);
                 }
             }
 
@@ -490,44 +489,44 @@ namespace IFCObjectsReader.Geometry
             // GetPosition treats the part as unrecognised.
             switch (detectedProfileData.ProfileShape)
             {
-                case ProfileShape.Beam:
-                case ProfileShape.BeamHammerHead:
-                case ProfileShape.BeamWithWeb:
-                case ProfileShape.BeamWithFillets:
-                case ProfileShape.BeamWithHaunch:
-                case ProfileShape.BeamWithFlangeFillets:
-                case ProfileShape.BeamWithWebAndFlangeFillets:
-                case ProfileShape.BeamWithHaunches:
+                case ProfileShape.I1:
+                case ProfileShape.I2:
+                case ProfileShape.I3:
+                case ProfileShape.I4:
+                case ProfileShape.I5:
+                case ProfileShape.I6:
+                case ProfileShape.I7:
+                case ProfileShape.I8:
                     {
                         objectGeometryData.DetectedProfileEntityType = IfcObject.EntityTypeEnum.IfcIShapeProfileDef;
                         objectGeometryData.DetectedProfileGeometry = detectedProfileData;
                         break;
                     }
 
-                case ProfileShape.LShapedProfile:
-                case ProfileShape.LShapedProfileWithFillet:
-                case ProfileShape.LShapedProfileWithInnerFillet:
-                case ProfileShape.LShapedProfileWithEdgeRadius:
+                case ProfileShape.L1:
+                case ProfileShape.L2:
+                case ProfileShape.L4:
+                case ProfileShape.L3:
                     {
                         objectGeometryData.DetectedProfileEntityType = IfcObject.EntityTypeEnum.IfcLShapeProfileDef;
                         objectGeometryData.DetectedProfileGeometry = detectedProfileData;
                         break;
                     }
 
-                case ProfileShape.UShape:
-                case ProfileShape.UShapeHammerHead:
-                case ProfileShape.UShapeWithFillets:
-                case ProfileShape.UShapeInnerFillets:
-                case ProfileShape.CShapedProfile:
-                case ProfileShape.CShapedProfileWithInnerFillets:
+                case ProfileShape.U1:
+                case ProfileShape.U2:
+                case ProfileShape.U3:
+                case ProfileShape.U4:
+                case ProfileShape.U5:
+                case ProfileShape.U6:
                     {
                         objectGeometryData.DetectedProfileEntityType = IfcObject.EntityTypeEnum.IfcUShapeProfileDef;
                         objectGeometryData.DetectedProfileGeometry = detectedProfileData;
                         break;
                     }
 
-                case ProfileShape.TShapedProfile:
-                case ProfileShape.TShapedProfileWithFillet:
+                case ProfileShape.T2:
+                case ProfileShape.T1:
                     {
                         objectGeometryData.DetectedProfileEntityType = IfcObject.EntityTypeEnum.IfcTShapeProfileDef;
                         objectGeometryData.DetectedProfileGeometry = detectedProfileData;
@@ -541,8 +540,8 @@ namespace IFCObjectsReader.Geometry
                         break;
                     }
 
-                case ProfileShape.RectangleWithEdgeRadius:
-                case ProfileShape.RectangularPipeProfile:
+                case ProfileShape.RectangleHollow1:
+                case ProfileShape.RectangleHollow2:
                     {
                         objectGeometryData.DetectedProfileEntityType = IfcObject.EntityTypeEnum.IfcRectangleHollowProfileDef;
                         objectGeometryData.DetectedProfileGeometry = detectedProfileData;
@@ -556,7 +555,7 @@ namespace IFCObjectsReader.Geometry
                         break;
                     }
 
-                case ProfileShape.CircularPipeProfile:
+                case ProfileShape.CircleHollow:
                     {
                         objectGeometryData.DetectedProfileEntityType = IfcObject.EntityTypeEnum.IfcCircleHollowProfileDef;
                         objectGeometryData.DetectedProfileGeometry = detectedProfileData;

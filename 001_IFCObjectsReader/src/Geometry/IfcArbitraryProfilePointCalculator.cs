@@ -253,10 +253,25 @@ namespace IFCObjectsReader.Geometry
             Point endPointFromCenter = new Point(Math.Cos(totalEndAngle) * circleRadius, Math.Sin(totalEndAngle) * circleRadius, 0);
 
             // Add the center point to get closer to an absolute point
-            location.Coordinates[0] = new IfcLengthMeasure(location.Coordinates[0].value + endPointFromCenter.X);
-            location.Coordinates[1] = new IfcLengthMeasure(location.Coordinates[1].value + endPointFromCenter.Y);
+            return new CalculatedCartesianPoint(location.Coordinates[0].value + endPointFromCenter.X,
+                location.Coordinates[1].value + endPointFromCenter.Y);
+        }
 
-            return location;
+        /// <summary>
+        /// An arc end point worked out here, so the circle's own center in the file stays as it is.
+        /// </summary>
+        private class CalculatedCartesianPoint : IIfcCartesianPoint
+        {
+            public CalculatedCartesianPoint(double x, double y)
+            {
+                Coordinates = new List<IfcLengthMeasure> { new IfcLengthMeasure(x), new IfcLengthMeasure(y) };
+            }
+
+            public List<IfcLengthMeasure> Coordinates { get; }
+
+            public EntityId id => null;
+
+            public IfcEntityType ifcType => IfcEntityType.IfcCartesianPoint;
         }
 
         private void CalculatePolygonPoints(ref List<Point> polygonPoints, ref List<double> chamfers, ref List<Point> circleEndPoints, IIfcCurve curve, double lengthFactor, IfcSIUnitName angleUnit)

@@ -762,7 +762,7 @@ namespace IFCObjectsReader.Geometry
             {
                 if(objectType != "wall" && objectType != "panel")
                 {
-                    objectGeometryData.TopFlangeHandlePoint = HandlePointSetter.TrySetHandlePointsToTopFlange(objectGeometryData, HandlePointSetter.ProfileType.ParametricProfile);
+                    objectGeometryData.TopFlangeHandlePoint = HandlePointSetter.TrySetHandlePointsToTopFlange(objectGeometryData, HandlePointSetter.ProfileType.ParametricProfile, objectGeometryData.XDimension, objectGeometryData.YDimension);
                 }
             }            
         }

@@ -22,7 +22,7 @@ namespace IFCObjectsReader.Tools
             //Take all points with same location with no additional chamfer
             for (int i = 0; i < polygonPoints.Count; i++)
             {
-                if (chamfers[i] < Tools.TOLERANCE)
+                if (Math.Abs(chamfers[i]) < Tools.TOLERANCE)
                 {
                     sameLocationPoints.Add(polygonPoints[i]);
                 }

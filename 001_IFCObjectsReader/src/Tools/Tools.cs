@@ -211,7 +211,7 @@ namespace IFCObjectsReader.Tools
             // Rounds to 8 decimals and uses the invariant culture, so the text always has a '.'
             // decimal separator and can be parsed back by ConvertStringToDouble.
             value = Math.Round(value, 8);
-            return Convert.ToString(value, CultureInfo.InvariantCulture);
+            return System.Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace IFCObjectsReader.Tools
         {
             try
             {
-                value = Convert.ToDouble(stringValue, CultureInfo.InvariantCulture);
+                value = System.Convert.ToDouble(stringValue, CultureInfo.InvariantCulture);
             }
             catch
             {

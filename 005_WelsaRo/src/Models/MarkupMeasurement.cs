@@ -3,6 +3,7 @@ using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
 using Tekla.Structures.ModelInternal;
 using JalvoVel.Data.Models;
+using Color = Tekla.Structures.Model.UI.Color;
 
 namespace WelsaRo.Models
 {

@@ -9,6 +9,7 @@ namespace WelsaRo.Services
     using Tekla.Structures.Geometry3d;
     using Tekla.Structures.Model;
     using WelsaRo.Interfaces;
+    using BasePoint = Tekla.Structures.Model.BasePoint;
 
     /// <summary>
     /// Sets up IFC export settings and exports the model into a temporary folder for sharing.
@@ -229,7 +230,7 @@ namespace WelsaRo.Services
             }
 
             errorList = this.insertExportReferenceModels.Export(
-                                                                  ExportModels.ModelFormat.IFC,
+                                                                  ExportModels.ModelFormat.ifc,
                                                                   tobezipped,
                                                                   exportVersionData.Content,
                                                                   scenario,
@@ -239,7 +240,7 @@ namespace WelsaRo.Services
                                                                   exportVersionData.Filter,
                                                                   ref guid,
                                                                   false,
-                                                                  ref exportedName,
+                                                                  out exportedName,
                                                                   ref Name
                                                                   );
 

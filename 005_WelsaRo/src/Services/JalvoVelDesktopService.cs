@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using WelsaRo.Extensions;
 using WelsaRo.Interfaces;
 using WelsaRo.Models;
 

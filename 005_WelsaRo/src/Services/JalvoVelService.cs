@@ -22,6 +22,7 @@ using PersonUser = JalvoVel.Client.Models.PersonUser;
 using WelsaRo.Interfaces;
 using WelsaRo.Models;
 using Exception = System.Exception;
+using Vector3 = WelsaRo.Models.Vector3;
 
 namespace WelsaRo.Services
 {

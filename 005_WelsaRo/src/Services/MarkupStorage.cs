@@ -7,6 +7,7 @@ using Tekla.Structures.Geometry3d;
 using Plane = Tekla.Structures.Geometry3d.Plane;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Vector = System.Windows.Vector;
+using Vector3 = JalvoVel.Data.Models.Vector3;
 
 namespace WelsaRo.Services
 {

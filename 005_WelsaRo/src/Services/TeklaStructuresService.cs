@@ -18,6 +18,7 @@ using WelsaRo.Models;
 using WelsaRo.Utils;
 using BasePoint = WelsaRo.Interfaces.BasePoint;
 using ClipPlane = Tekla.Structures.Model.UI.ClipPlane;
+using Operation = Tekla.Structures.Model.Operations.Operation;
 using Point = Tekla.Structures.Geometry3d.Point;
 using View = Tekla.Structures.Model.UI.View;
 

@@ -10,7 +10,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
-using WelsaRo.Framework;
 using WelsaRo.Interfaces;
 using WelsaRo.Models;
 using WelsaRo.Services;

@@ -1,0 +1,8 @@
+using WelsaRo.Interfaces;
+
+namespace WelsaRo.Properties
+{
+    internal sealed partial class Settings : ISettings
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace WelsaRo.Interfaces
+{
+    public enum MarkupTypes
+    {
+        Cloud,
+        Line,
+        Measure,
+        Pencil,
+        Text
+    }
+}

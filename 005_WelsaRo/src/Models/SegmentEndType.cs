@@ -1,0 +1,8 @@
+namespace WelsaRo.Models
+{
+    public enum SegmentEndType
+    {
+        None,
+        Arrow
+    }
+}

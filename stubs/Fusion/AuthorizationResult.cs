@@ -1,0 +1,9 @@
+// Stand-in for the Fusion framework's AuthorizationResult.
+namespace Fusion
+{
+    public enum AuthorizationResult
+    {
+        Success,
+        Denied
+    }
+}

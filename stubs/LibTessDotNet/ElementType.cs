@@ -1,0 +1,8 @@
+// Stand-in for LibTessDotNet's ElementType: the form of the tessellation output.
+namespace LibTessDotNet
+{
+    public enum ElementType
+    {
+        Polygons
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for LibTessDotNet's WindingRule: which regions count as inside.
+namespace LibTessDotNet
+{
+    public enum WindingRule
+    {
+        EvenOdd
+    }
+}
