@@ -69,6 +69,7 @@ namespace WelsaRo
                     // Any failure during login or project initialisation logs the session out
                     // again, so a half-initialised login is never kept; the original error is kept
                     // as the inner exception.
+                    Data.UserLoggedIn = false;
                     await JalvoVelService.Logout();
                     throw new Exception("Login failed", ex);
                 }

@@ -120,7 +120,17 @@ namespace Fusion
             {
                 foreach (MethodInfo method in part.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    PublishedViewAttribute view = method.GetCustomAttributes(typeof(PublishedViewAttribute), true).Cast<PublishedViewAttribute>().FirstOrDefault();
+                    PublishedViewAttribute view;
+                    try
+                    {
+                        view = method.GetCustomAttributes(typeof(PublishedViewAttribute), true).Cast<PublishedViewAttribute>().FirstOrDefault();
+                    }
+                    catch (System.IO.FileNotFoundException)
+                    {
+                        // A method over types of an assembly that is not here (WPF where WPF does not run) publishes no view.
+                        continue;
+                    }
+
                     if (view != null && view.Name == viewName)
                     {
                         ViewModel viewModel = (ViewModel)Call(method, part, parameter);

@@ -23,8 +23,8 @@ namespace WelsaRo.Models
         private void Initialize(Point measureStart, Point measureEnd, Color markupColor, bool isImperial, BasePoint basePoint)
         {
             var line = new LineSegment(measureStart, measureEnd);
-            // Drawn line is in base-point coordinates, while distance and label below use the raw
-            // input points.
+            // Drawn line and label are in base-point coordinates; the distance uses the raw input
+            // points.
             var measureLine = new GraphicLine(TransformLineSegmentByBasePoint(line, basePoint), markupColor, GraphicObjectContainer.LineWidth.LineWidth1);
             measureLine.Width = DefaultLineWidth;
 
@@ -34,10 +34,10 @@ namespace WelsaRo.Models
             GlobalFaces.AddRange(arrowHeadUtility.GenerateArrowHeads(measureLine, markupColor, true, true));
 
             var distance = Distance.PointToPoint(measureStart, measureEnd);
-            // Label sits at the midpoint of the untransformed points.
-            var measureLabelPoint = new Point((measureStart.X + measureEnd.X) / 2,
+            // Label sits at the transformed midpoint of the points.
+            var measureLabelPoint = TransformPointByBasePoint(new Point((measureStart.X + measureEnd.X) / 2,
                 (measureStart.Y + measureEnd.Y) / 2,
-                (measureStart.Z + measureEnd.Z) / 2);
+                (measureStart.Z + measureEnd.Z) / 2), basePoint);
             // Metric text truncates toward zero: 1234.9 mm shows as 1234.
             var measureText = string.Format("{0}", (int)distance);
             if (isImperial)

@@ -134,6 +134,7 @@ namespace WelsaRo.Models
             switch (pick.Type)
             {
                 case MeasurementPickType.Point:
+                case MeasurementPickType.ArbitraryEdge:
                     return new Point(pick.Point.X, pick.Point.Y, pick.Point.Z);
                 case MeasurementPickType.Plane:
                     return new Point(pick.Plane.Point.X, pick.Plane.Point.Y, pick.Plane.Point.Z);

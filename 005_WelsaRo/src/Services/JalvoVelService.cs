@@ -134,7 +134,9 @@ namespace WelsaRo.Services
 
         internal static IEnumerable<string> GetBrimetoIdentityCookies()
         {
-            var result = Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.Cookies))
+            // GetFolderPath gives "" where the system has no cookie folder; then there is no cookie to delete.
+            var cookiesFolder = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
+            var result = (cookiesFolder.Length == 0 ? new string[0] : Directory.GetFiles(cookiesFolder))
                 .Where(IsBrimetoIdentityCookie);
 
             return result;

@@ -409,7 +409,7 @@ namespace WelsaRo.Services
         {
             Image? image = TakeSnapShot(text);
             var imageConverter = new ImageConverter();
-            return (byte[])imageConverter.ConvertTo(image!, typeof(byte[]));
+            return image is null ? null! : (byte[])imageConverter.ConvertTo(image, typeof(byte[]));
         }
 
         /// <summary>
@@ -1219,7 +1219,7 @@ namespace WelsaRo.Services
                 Image? im = null;
 
                 // The snapshot macro puts the image on the clipboard, and it is read from there.
-                // Any failure yields null, which the screenshot caller passes to the converter.
+                // Any failure yields null, which the screenshot caller returns as no image.
                 TeklaStructuresMacros.RunMacro(TeklaStructuresMacros.Macro.TakeSnapshot);
 
                 im = System.Windows.Forms.Clipboard.GetImage();

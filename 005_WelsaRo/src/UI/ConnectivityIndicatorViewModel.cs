@@ -250,6 +250,8 @@ namespace WelsaRo.UI
 
                 this.UnAuthenticate();
 
+                await this.FeatureLogic.Logout();
+
                 this.Online = false;
                 this.DisplayName = null;
                 this.Connecting = false;

@@ -515,7 +515,7 @@ namespace WelsaRo.UI
                 var remoteFolder = folderViewModel.Folder;
                 var exportDialogParameters = new ExportSettingsDialogParameters()
                 {
-                    ExistingFilesNames = this.CurrentFolder.ReferenceModels.Select(r => Path.GetFileNameWithoutExtension(r.Name)),
+                    ExistingFilesNames = folderViewModel.ReferenceModels.Select(r => Path.GetFileNameWithoutExtension(r.Name)),
                 };
 
                 // Show export settings dialog

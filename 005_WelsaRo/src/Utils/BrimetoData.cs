@@ -149,12 +149,11 @@ namespace WelsaRo.Utils
                 return line;
             }
 
-            // Direction goes through the full point conversion, so it is shifted by the base point
-            // offset as well as rotated, unlike the plane normal in TransformPlaneToBasePoint.
+            // Direction is only rotated, like the plane normal in TransformPlaneToBasePoint.
             return new JalvoVel.Data.Models.Line3()
             {
                 Origin = TransformVectorToBasePoint(line.Origin, basePoint),
-                Direction = TransformVectorToBasePoint(line.Direction, basePoint),
+                Direction = TsPointToTcVector3(MatrixFactory.Rotate(basePoint.AngleToNorth, new Vector(0, 0, 1)).Transform(TcVector3ToTsPoint(line.Direction))),
             };
         }
 
@@ -314,7 +313,7 @@ namespace WelsaRo.Utils
                         // needs the normal to orient its width and height.
                         if (tcMarkup.Plane?.Normal != null)
                         {
-                            var cloudMarkup = new MarkupCloud(tcMarkup.Position, tcMarkup.Plane.Normal, tcMarkup.Width, tcMarkup.Height, color, basePoint);
+                            var cloudMarkup = new MarkupCloud(tcMarkup.Position, tcMarkup.Plane.Normal, tcMarkup.Height, tcMarkup.Width, color, basePoint);
                             markups.Add(cloudMarkup);
                         }
                     }
@@ -324,10 +323,9 @@ namespace WelsaRo.Utils
                     var tcMarkup = markup as JalvoVel.Data.Models.Measurement;
                     var start = tcMarkup.Start;
                     var end = tcMarkup.End;
-                    // A measurement is kept when either end is present, so MarkupMeasurement may
-                    // receive a null start or a null end. Every other markup type needs all of its
-                    // positions.
-                    if (start != null || end != null)
+                    // A measurement is kept only when both ends are present, like every other
+                    // markup type needs all of its positions.
+                    if (start != null && end != null)
                     {
                         var measurementMarkup = new MarkupMeasurement(start, end, color, isImperial, basePoint);
                         markups.Add(measurementMarkup);
@@ -430,10 +428,7 @@ namespace WelsaRo.Utils
                 if (segmentsMarkup != null)
                 {
                     var newSegmentsMarkup = ConvertSegmentsMarkupToBp(segmentsMarkup, bp);
-                    // This assignment goes to the stored source markup, not to newSegmentsMarkup.
-                    // The exported copy keeps the camera it copied from the source during the
-                    // conversion.
-                    segmentsMarkup.Camera = cam;
+                    newSegmentsMarkup.Camera = cam;
                     markups.Add(newSegmentsMarkup);
                 }
                 else if (segmentMarkup != null)

@@ -46,7 +46,9 @@ namespace Tekla.Structures.Model
         /// <summary>The model folder, then the project, firm and system folders, as the host searches them.</summary>
         internal IEnumerable<string> SearchFolders()
         {
-            yield return Path.Combine(ModelPath, "attributes");
+            // The model's attributes folder, whatever the case of its name: callers write both "attributes" and "Attributes".
+            var attributes = Directory.Exists(ModelPath) ? Directory.GetDirectories(ModelPath).Where(d => Path.GetFileName(d).Equals("attributes", StringComparison.OrdinalIgnoreCase)).ToList() : new List<string>();
+            foreach (var folder in attributes.DefaultIfEmpty(Path.Combine(ModelPath, "attributes"))) yield return folder;
             foreach (var option in new[] { "XS_PROJECT", "XS_FIRM", "XS_SYSTEM" })
             {
                 var value = string.Empty;

@@ -1,0 +1,58 @@
+using Xunit;
+
+namespace Tests.WelsaRo
+{
+    [Collection("CAD model")]
+    public class SignInTests
+    {
+        private delegate void WelsaRoAppConnectivity_LogOut();
+
+        /// <summary>Sign in, the refused licence, then the sign-out that closing the window sends (WelsaRoApp.Stopping).</summary>
+        [Fact]
+        public void SignInIsRefusedTheLicenceAndSignOutLogsTheFeatureOut()
+        {
+            using (var cloud = new CloudFixture())
+            {
+                cloud.SignIn();
+
+                Assert.Equal(new object[] { true, CloudFixture.UserName, true }, new object[] { cloud.Connectivity.Online, cloud.Connectivity.DisplayName, cloud.Feature.Data.UserLoggedIn });
+                Assert.Equal(new[] { cloud.Text("JalvoVel.ErrorAuthorizationFailedNoLicense") }, cloud.Messages);
+                Assert.Equal(1, cloud.AppShutdowns);
+                Assert.Null(cloud.Connectivity.AuthorizationToken);
+
+                cloud.Host.Invoke((WelsaRoAppConnectivity_LogOut m) => m());
+
+                Assert.Equal(new object[] { false, null, null, false }, new object[] { cloud.Connectivity.Online, cloud.Connectivity.DisplayName, cloud.Connectivity.AuthenticationToken, cloud.Feature.Data.UserLoggedIn });
+                Assert.Single(cloud.Messages);
+            }
+        }
+
+        /// <summary>A cloud that refuses the user (unknown id token, or no licence for the service), or a bound project
+        /// that cannot be opened (its region is gone), fails the sign-in with the generic message; the feature is left
+        /// logged out and the licence is not asked.</summary>
+        [Theory]
+        [InlineData("id.someone-else", false, null)]
+        [InlineData("id.ann", true, null)]
+        [InlineData("id.ann", false, "asia")]
+        public void CloudRefusalFailsTheSignIn(string idToken, bool unlicensed, string boundRegion)
+        {
+            using (var cloud = new CloudFixture())
+            {
+                if (boundRegion != null)
+                {
+                    new Tekla.Structures.Model.Model().GetProjectInfo().SetUserProperty("__BRIMETOHUBID", cloud.ProjectId + ";" + boundRegion);
+                }
+
+                CloudFixture.WriteJson(System.IO.Path.Combine(CloudFixture.CloudFolder, "users.json"), new[]
+                {
+                    new { Id = CloudFixture.UserId, IdToken = idToken, FirstName = "Ann", LastName = "Lee", Unlicensed = unlicensed }
+                });
+
+                cloud.SignIn();
+
+                Assert.Equal(new[] { cloud.Text("JalvoVel.GenericErrorMessage") }, cloud.Messages);
+                Assert.Equal(new object[] { false, 0 }, new object[] { cloud.Feature.Data.UserLoggedIn, cloud.AppShutdowns });
+            }
+        }
+    }
+}
