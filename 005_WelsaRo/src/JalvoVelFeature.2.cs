@@ -214,7 +214,7 @@ namespace WelsaRo
             }
             finally // Cleanup the output path
             {
-                if (outputFile != null)
+                if (!string.IsNullOrEmpty(outputFile))
                 {
                     // Runs on every path, including the early returns, so the temporary IFC file
                     // is never left on disk.
@@ -428,13 +428,13 @@ namespace WelsaRo
                 }
                 var alignment = this.TeklaStructuresService.GetReferenceModelAlignment(referenceModelInstance, folder.Name);
                 // The alignment is taken from the instance as now placed and stored against the
-                // file version, so a later download can place it the same way.
-                JalvoVelService.SetAlignment(Data.Project, file.Id, file.Version, alignment);
+                // uploaded version, so a later download of it can place it the same way.
+                JalvoVelService.SetAlignment(Data.Project, remoteFile.Id, remoteFile.Version, alignment);
 
                 // Store referenceModelPath
                 var accessPath = this.LocalFilesService.StoreContentPath(contentPath, referenceModelInstance.Path);
 
-                localVersion = new LocalFileVersion(file)
+                localVersion = new LocalFileVersion(remoteFile)
                 {
                     MetadataPath =  accessPath,
                     ContentPath =  referenceModelInstance.Path,

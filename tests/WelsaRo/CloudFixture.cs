@@ -50,6 +50,10 @@ namespace Tests.WelsaRo
             config.AppSettings.Settings.Add("AuthUri", "https://identity.example/");
             config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection("appSettings");
+            // Mono's RefreshSection does nothing: drop the configuration it has read already (the trace reads it at
+            // its first use), so that the saved file is read again.
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+            system?.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
         }
 
         /// <param name="openModel">False: the CAD program has no model open (MODEL_FOLDER names a missing folder).</param>

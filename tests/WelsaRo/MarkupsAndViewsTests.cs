@@ -449,6 +449,7 @@ namespace Tests.WelsaRo
         public void OptionsListCatalogUdasAndReportFieldsWithTheStoredOnesChecked()
         {
             File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("MODEL_FOLDER"), "userproperties.txt"), "PLATE_W;Plate width;TYPE_DOUBLE;LENGTH;PART,ASSEMBLY\n");
+            Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("XS_DIR"), "nt\\TplEd\\settings"));
             File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("XS_DIR"), "nt\\TplEd\\settings\\contentattributes_global.lst"),
                 "PART;WEIGHT;double;kg\nPART;DR_NAME;string\nASSEMBLY;ASSEMBLY.MARK;string\nASSEMBLY;MARK;string\n");
             var markups = Markups("Part;Plate width;PLATE_W;Double;mm;True");

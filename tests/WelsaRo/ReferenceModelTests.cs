@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Tekla.Structures.Model.Operations;
@@ -46,13 +47,15 @@ namespace Tests.WelsaRo
             return cloud.Feature.JalvoVelService.Upload(LocalFile(cloud, "up-" + name, content), cloud.Feature.Data.Project, folder, name).Result;
         }
 
-        /// <summary>Attaches the folder and refreshes the panel, which lists it.</summary>
+        /// <summary>Attaches the folder and refreshes the panel, which lists it anew.</summary>
         private static FolderViewModel Attached(CloudFixture cloud, WelsaRoViewModel panel, IRemoteFolder folder)
         {
+            var before = panel.Folders.ToList();
             cloud.Feature.AttachFolder(folder).Wait();
             panel.Refresh(null).Wait();
-            CloudFixture.Until(() => panel.Folders.Any(f => f.Folder.Id == folder.Id));
-            return panel.Folders.Single(f => f.Folder.Id == folder.Id);
+            FolderViewModel shown = null;
+            Eventually(() => (shown = panel.Folders.FirstOrDefault(f => f.Folder.Id == folder.Id && !before.Contains(f))) != null);
+            return shown;
         }
 
         /// <summary>Attached, then selected: its models and versions are listed with their status.</summary>
@@ -60,21 +63,34 @@ namespace Tests.WelsaRo
         {
             var shown = Attached(cloud, panel, folder);
             CloudFixture.Execute(panel, "SelectFolder", shown);
-            CloudFixture.Until(() => Settled(shown, models));
+            Eventually(() => Settled(shown, models));
             return shown;
+        }
+
+        /// <summary>Until the condition holds (at most 20 s); the lists it reads may be changing on another thread meanwhile.</summary>
+        private static void Eventually(Func<bool> condition)
+        {
+            for (int i = 0; i < 2000; i++)
+            {
+                try
+                {
+                    if (condition())
+                    {
+                        return;
+                    }
+                }
+                catch (InvalidOperationException)
+                {
+                }
+
+                Thread.Sleep(10);
+            }
         }
 
         private static bool Settled(FolderViewModel folder, int models)
         {
-            try
-            {
-                var shown = folder.ReferenceModels.ToList();
-                return shown.Count == models && shown.All(m => m.Versions.Count > 0 && m.Versions.All(v => v.Status != ReferenceModelVersionStatus.Unknown));
-            }
-            catch (InvalidOperationException)
-            {
-                return false;
-            }
+            var shown = folder.ReferenceModels.ToList();
+            return shown.Count == models && shown.All(m => m.Versions.Count > 0 && m.Versions.All(v => v.Status != ReferenceModelVersionStatus.Unknown));
         }
 
         private static ReferenceModel[] ReferenceModels()
@@ -82,8 +98,8 @@ namespace Tests.WelsaRo
             return new Model().GetModelObjectSelector().GetAllObjectsWithType(ModelObject.ModelObjectEnum.REFERENCE_MODEL).OfType<ReferenceModel>().ToArray();
         }
 
-        /// <summary>In the attach dialog: the project's root, open it, create two folders, delete one, back to the
-        /// parent, choose the other; the panel attaches it, then detaches it.</summary>
+        /// <summary>In the attach dialog: the project's root, open it, create two folders, delete one, refresh (a
+        /// folder made elsewhere shows), back to the parent, choose a folder; the panel attaches it, then detaches it.</summary>
         [Fact]
         public void FoldersAreCreatedDeletedAttachedAndDetached()
         {
@@ -92,41 +108,44 @@ namespace Tests.WelsaRo
                 cloud.Dialog = viewModel =>
                 {
                     var dialog = (AttachFoldersViewModel)viewModel;
-                    CloudFixture.Until(() => dialog.Folders.Count() == 1);
+                    Eventually(() => dialog.Folders.Count() == 1);
                     var root = dialog.Folders.Single();
                     Assert.Equal(new object[] { "Bridge", true }, new object[] { root.Name, root.RootFolder });
 
                     CloudFixture.Execute(dialog, "OpenFolder", root);
+                    Eventually(() => !dialog.Folders.Any());
                     CloudFixture.Execute(dialog, "CreateFolder", "Steel");
                     CloudFixture.Execute(dialog, "CreateFolder", "Old");
-                    CloudFixture.Until(() => dialog.Folders.Count() == 2);
+                    Eventually(() => dialog.Folders.Count() == 2);
                     CloudFixture.Execute(dialog, "RemoveFolder", dialog.Folders.Single(f => f.Name == "Old"));
-                    CloudFixture.Until(() => dialog.Folders.Count() == 1);
-                    Assert.Equal("Bridge", dialog.CurrentFolderName);
-
+                    Eventually(() => dialog.Folders.Count() == 1);
+                    cloud.Feature.CreateFolder(root, "Concrete").Wait();
                     CloudFixture.Execute(dialog, "Refresh");
+                    Eventually(() => dialog.Folders.Count() == 2);
+                    Assert.Equal(new[] { "Bridge", "Concrete", "Steel" }, new[] { dialog.CurrentFolderName }.Concat(dialog.Folders.Select(f => f.Name)).ToArray());
+
                     CloudFixture.Execute(dialog, "GoToParentFolder");
-                    CloudFixture.Until(() => dialog.Folders.Single().RootFolder);
+                    Eventually(() => dialog.Folders.Count() == 1 && dialog.Folders.First().RootFolder);
                     Assert.Equal(string.Empty, dialog.CurrentFolderName);
 
                     CloudFixture.Execute(dialog, "OpenFolder", root);
-                    CloudFixture.Until(() => dialog.Folders.Any(f => f.Name == "Steel"));
-                    CloudFixture.Execute(dialog, "DoneSelectingFolders", new Collection<object> { dialog.Folders.Single() });
+                    Eventually(() => dialog.Folders.Count() == 2);
+                    CloudFixture.Execute(dialog, "DoneSelectingFolders", new Collection<object> { dialog.Folders.Single(f => f.Name == "Steel") });
                 };
 
                 CloudFixture.Execute(panel, "AttachFolders");
 
-                var steel = cloud.Feature.GetFoldersList(cloud.Feature.GetFoldersList(null).Result.Single()).Result.Single();
-                Assert.Equal("Steel", steel.Name);
+                var steel = cloud.Feature.GetFoldersList(cloud.Feature.GetFoldersList(null).Result.Single()).Result.Single(f => f.Name == "Steel");
                 Assert.Equal("Steel", panel.Folders.Single().Name);
-                CloudFixture.Until(() => cloud.Feature.GetAttachedFoldersList().Result.Count == 1);
-                Assert.Equal(steel.Id, cloud.Feature.GetAttachedFoldersList().Result.Single().Id);
+                Func<string[]> attached = () => Directory.GetFiles(Path.Combine(cloud.ModelFolder, "TConnect"), "*.folder").Select(Path.GetFileNameWithoutExtension).ToArray();
+                Eventually(() => attached().Length == 1);
+                Assert.Equal(new[] { steel.Id }, attached());
 
                 CloudFixture.Execute(panel, "DetachFolder", panel.Folders.Single());
 
                 Assert.Empty(panel.Folders);
-                CloudFixture.Until(() => cloud.Feature.GetAttachedFoldersList().Result.Count == 0);
-                Assert.Empty(cloud.Feature.GetAttachedFoldersList().Result);
+                Eventually(() => attached().Length == 0);
+                Assert.Empty(attached());
             }
         }
 
@@ -153,14 +172,14 @@ namespace Tests.WelsaRo
                 Assert.Equal(new[] { ReferenceModelVersionStatus.ReadyForDownload, ReferenceModelVersionStatus.InTeklaStructures }, frame.Versions.Select(v => v.Status).ToArray());
                 Assert.Equal(older.File.Version, frame.Versions[1].FileVersion.File.Version);
                 Assert.Equal(ReferenceModelVersionStatus.ReadyForDownload, roof.Versions.Single().Status);
-                CloudFixture.Until(() => frame.Status == ReferenceModelStatus.ReadyForDownloadVersion);
+                Eventually(() => frame.Status == ReferenceModelStatus.ReadyForDownloadVersion);
                 Assert.Equal(new[] { ReferenceModelStatus.ReadyForDownloadVersion, ReferenceModelStatus.ReadyForDownload }, new[] { frame.Status, roof.Status });
                 Assert.Equal("local.ifc", panel.UnpublishedModels.Single().Name);
             }
         }
-    
+
         /// <summary>Downloading a version inserts it at the alignment and scale stored with it; downloading the next
-        /// version points the same reference model at it.</summary>
+        /// version points the same reference model at it, and syncing the first again switches back to it.</summary>
         [Fact]
         public void DownloadInsertsAtTheStoredAlignmentThenPointsTheLinkedModelAtTheNextVersion()
         {
@@ -177,7 +196,7 @@ namespace Tests.WelsaRo
                 var inserted = ReferenceModels().Single();
                 var placement = inserted.GetCoordinateSystem();
                 Assert.Equal(new[] { 1000.0, 2000, 300, 0, 1, 2 }, new[] { placement.Origin.X, placement.Origin.Y, placement.Origin.Z, placement.AxisX.X, placement.AxisX.Y, inserted.Scale });
-                CloudFixture.Until(() => frame.Versions.Single().Status == ReferenceModelVersionStatus.InTeklaStructures);
+                Eventually(() => frame.Versions.Single().Status == ReferenceModelVersionStatus.InTeklaStructures);
                 Assert.Equal(ReferenceModelVersionStatus.InTeklaStructures, frame.Versions.Single().Status);
 
                 Upload(cloud, steel, "frame.ifc", "frame 2");
@@ -189,6 +208,37 @@ namespace Tests.WelsaRo
                 var pointed = ReferenceModels().Single();
                 Assert.Equal(new object[] { inserted.Identifier.GUID, frame.Versions[0].FileVersion.Hash, 1000.0 }, new object[] { pointed.Identifier.GUID, pointed.GetCurrentRevision().Hash, pointed.Position.X });
                 Assert.Equal(2, pointed.GetRevisions().Count);
+                Eventually(() => frame.Versions[1].Status == ReferenceModelVersionStatus.NotInTeklaStructures);
+
+                panel.SyncReferenceModelVersion(frame.Versions[1]);
+
+                Eventually(() => ReferenceModels().Single().GetCurrentRevision().Hash == frame.Versions[1].FileVersion.Hash);
+                Assert.Equal(frame.Versions[1].FileVersion.Hash, ReferenceModels().Single().GetCurrentRevision().Hash);
+            }
+        }
+
+        /// <summary>When the linked reference model was deleted from the model, the link is dropped and the file is
+        /// offered for download again, which inserts it anew.</summary>
+        [Fact]
+        public void AFileWhoseReferenceModelWasDeletedIsOfferedForDownloadAgain()
+        {
+            using (var cloud = Open(out var panel))
+            {
+                var steel = Folder(cloud, "Steel");
+                var file = Upload(cloud, steel, "frame.ifc", "frame 1");
+                Assert.True(cloud.Feature.DownloadFileVersion(cloud.Feature.GetFileVersionsList(file).Result.Single(), "Steel"));
+                var deleted = ReferenceModels().Single();
+                Assert.True(deleted.Delete());
+
+                var frame = Show(cloud, panel, steel, 1).ReferenceModels.Single();
+
+                Assert.Equal(ReferenceModelVersionStatus.ReadyForDownload, frame.Versions.Single().Status);
+                Assert.Equal(Guid.Empty, cloud.Feature.LocalFilesService.GetReferenceModelId(file));
+
+                panel.SyncReferenceModelVersion(frame.Versions.Single());
+
+                Assert.NotEqual(deleted.Identifier.GUID, ReferenceModels().Single().Identifier.GUID);
+                Assert.Equal(ReferenceModels().Single().Identifier.GUID, cloud.Feature.LocalFilesService.GetReferenceModelId(file));
             }
         }
 
@@ -228,7 +278,7 @@ namespace Tests.WelsaRo
                 var steel = Folder(cloud, "Steel");
                 Assert.True(new ReferenceModel { Filename = LocalFile(cloud, "local.ifc", "local"), Position = new Point(700, 0, 0) }.Insert());
                 var folder = Show(cloud, panel, steel, 0);
-                CloudFixture.Until(() => panel.UnpublishedModels.Any());
+                Eventually(() => panel.UnpublishedModels.Any());
                 var unpublished = panel.UnpublishedModels.Single();
 
                 panel.PublishModel(unpublished);
@@ -258,7 +308,7 @@ namespace Tests.WelsaRo
 
                 var file = cloud.Feature.GetFilesList(steel).Result.Single();
                 Assert.Equal(new object[] { "Frame.ifc", true }, new object[] { file.Name, file.CanExport });
-                CloudFixture.Until(() => Settled(folder, 1));
+                Eventually(() => Settled(folder, 1));
 
                 panel.Export(folder);
 
@@ -315,14 +365,14 @@ namespace Tests.WelsaRo
             using (var cloud = Open(out var panel))
             {
                 var steel = Folder(cloud, "Steel");
-                Upload(cloud, steel, "frame.ifc", "frame 1");
+                var file = Upload(cloud, steel, "frame.ifc", "frame 1");
                 var folder = Show(cloud, panel, steel, 1);
 
                 panel.DeleteReferenceModel(folder.ReferenceModels.Single());
 
                 Assert.Equal(string.Format(cloud.Text("JalvoVel.DeleteModel"), "frame.ifc"), cloud.Messages.Last());
                 Assert.Empty(folder.ReferenceModels);
-                CloudFixture.Until(() => cloud.Feature.GetFilesList(steel).Result.Count == 0);
+                Eventually(() => !File.Exists(Path.Combine(cloud.ProjectFolder, "items", file.Id + ".json")));
                 Assert.Empty(cloud.Feature.GetFilesList(steel).Result);
             }
         }
@@ -341,13 +391,13 @@ namespace Tests.WelsaRo
                 try
                 {
                     panel.SelectModel(frame);
-                    CloudFixture.Until(() => new ModelObjectSelector().GetSelectedObjects().MoveNext());
+                    Eventually(() => new ModelObjectSelector().GetSelectedObjects().MoveNext());
                     var selected = new ModelObjectSelector().GetSelectedObjects().OfType<ReferenceModel>().Single();
                     Assert.Equal(ReferenceModels().Single().Identifier.GUID, selected.Identifier.GUID);
 
                     panel.ZoomToModel(frame);
 
-                    CloudFixture.Until(() => view.DisplayCoordinateSystem.Origin.Z != 10000);
+                    Eventually(() => view.DisplayCoordinateSystem.Origin.Z != 10000);
                     Assert.Equal(new[] { 0.0, 0, 0 }, new[] { view.DisplayCoordinateSystem.Origin.X, view.DisplayCoordinateSystem.Origin.Y, view.DisplayCoordinateSystem.Origin.Z });
                 }
                 finally
@@ -357,16 +407,5 @@ namespace Tests.WelsaRo
             }
         }
 
-        [Fact]
-        public void DebugExport()
-        {
-            using (var cloud = Open(out var panel))
-            {
-                Directory.CreateDirectory(Path.Combine(cloud.ModelFolder, "attributes"));
-                Assert.True(new Beam { StartPoint = new Point(0, 0, 0), EndPoint = new Point(6000, 0, 0), Name = "B1", Profile = { ProfileString = "HEA200" }, Material = { MaterialString = "S235" } }.Insert());
-                var ok = cloud.Feature.ExportService.ExportModel(new IfcModelCollaboration.ExportVersionData { Name = "Frame", NameFull = "Frame", StandardFile = "", Filter = "" }, out var errors, out var output, "Steel", "");
-                File.WriteAllText("/tmp/h7b/dbg.txt", ok + " " + errors.ErrorCode + " " + errors.ErrorInfo + " " + output + "\n" + string.Join("\n", Directory.GetFileSystemEntries(Path.GetTempPath(), "*", SearchOption.TopDirectoryOnly).Where(f => f.Contains("xTo") || f.Contains("IfcExport"))));
-            }
-        }
     }
 }

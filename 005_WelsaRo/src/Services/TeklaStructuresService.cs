@@ -1165,7 +1165,7 @@ namespace WelsaRo.Services
         private ReferenceModel? GetReferenceModel(Guid referenceModelGuid)
         {
             Identifier identifier = ModelInstance!.GetIdentifierByGUID(referenceModelGuid.ToString());
-            if (!identifier.IsValid())
+            if (identifier == null || !identifier.IsValid())
             {
                 return null;
             }

@@ -1,5 +1,5 @@
 // Stand-in for the CAD host's Tekla.Structures.Model.ReferenceModel: a file shown in the model at a position.
-// A relative file name (".\name") is found in the model folder; the file must exist. The placement follows the work
+// A relative file name (".\name") is found in the model folder; the file must exist when it is set. The placement follows the work
 // plane that is current when the object is inserted or modified.
 using System;
 using System.Collections.Generic;
@@ -97,8 +97,12 @@ namespace Tekla.Structures.Model
         {
             var name = Filename.Replace('\\', Path.DirectorySeparatorChar);
             if (name.StartsWith("." + Path.DirectorySeparatorChar)) name = Path.Combine(model.ModelPath, name.Substring(2));
-            if (!File.Exists(name)) return false;
-            if (current == null || Filename != revisedFilename) KeepRevision(model, name);
+            // The file is read only to keep a new revision; a current revision is kept in the model folder.
+            if (current == null || Filename != revisedFilename)
+            {
+                if (!File.Exists(name)) return false;
+                KeepRevision(model, name);
+            }
             var plane = model.Plane;
             global = new CoordinateSystem(plane.ToGlobal(Position), plane.DirectionToGlobal(axisX), plane.DirectionToGlobal(axisY));
             return true;
