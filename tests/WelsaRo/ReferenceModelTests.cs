@@ -114,7 +114,9 @@ namespace Tests.WelsaRo
 
                     CloudFixture.Execute(dialog, "OpenFolder", root);
                     Eventually(() => !dialog.Folders.Any());
+                    // Each new folder is added to the list where its creation ends (a pool thread here): one at a time.
                     CloudFixture.Execute(dialog, "CreateFolder", "Steel");
+                    Eventually(() => dialog.Folders.Count() == 1);
                     CloudFixture.Execute(dialog, "CreateFolder", "Old");
                     Eventually(() => dialog.Folders.Count() == 2);
                     CloudFixture.Execute(dialog, "RemoveFolder", dialog.Folders.Single(f => f.Name == "Old"));
@@ -138,7 +140,8 @@ namespace Tests.WelsaRo
                 var steel = cloud.Feature.GetFoldersList(cloud.Feature.GetFoldersList(null).Result.Single()).Result.Single(f => f.Name == "Steel");
                 Assert.Equal("Steel", panel.Folders.Single().Name);
                 Func<string[]> attached = () => Directory.GetFiles(Path.Combine(cloud.ModelFolder, "TConnect"), "*.folder").Select(Path.GetFileNameWithoutExtension).ToArray();
-                Eventually(() => attached().Length == 1);
+                // The attach writes its file in the background: detach only once it has ended.
+                Eventually(() => attached().Length == 1 && !cloud.Feature.Data.IsBusy);
                 Assert.Equal(new[] { steel.Id }, attached());
 
                 CloudFixture.Execute(panel, "DetachFolder", panel.Folders.Single());
