@@ -42,18 +42,7 @@ namespace Tests.WelsaRo
 
         static CloudFixture()
         {
-            string file = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-            var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = file }, ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove("ServiceUri");
-            config.AppSettings.Settings.Remove("AuthUri");
-            config.AppSettings.Settings.Add("ServiceUri", new Uri(CloudFolder + Path.DirectorySeparatorChar).AbsoluteUri);
-            config.AppSettings.Settings.Add("AuthUri", "https://identity.example/");
-            config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
-            // Mono's RefreshSection does nothing: drop the configuration it has read already (the trace reads it at
-            // its first use), so that the saved file is read again.
-            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
-            system?.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
+            SetAppSettings("ServiceUri", new Uri(CloudFolder + Path.DirectorySeparatorChar).AbsoluteUri, "AuthUri", "https://identity.example/");
         }
 
         /// <param name="openModel">False: the CAD program has no model open (MODEL_FOLDER names a missing folder).</param>
@@ -95,8 +84,9 @@ namespace Tests.WelsaRo
             };
             this.Host.UI.DialogPresenter = this.Present;
 
-            // WelsaRoApp does not load under Mono (its OnKeyDown takes WPF's KeyEventArgs): ProgramApp loads the
-            // features as its LoadFeatures does, the user as Main sets it, and records WelsaRoApp_Shutdown.
+            // WelsaRoApp_Shutdown of WelsaRoApp ends the WPF application, which does not run here: ProgramApp loads the
+            // features as WelsaRoApp.LoadFeatures does (StartTests loads the real one), the user as Main sets it, and
+            // records WelsaRoApp_Shutdown.
             this.Provider = new AtcAuthProvider();
             var app = new ProgramApp(this) { User = this.Provider };
             IList<App.Feature> features = app.Load(this.Host);
@@ -195,6 +185,25 @@ namespace Tests.WelsaRo
             {
                 Thread.Sleep(10);
             }
+        }
+
+        /// <summary>Sets app.config entries of this process: a key, its value, the next key, ...</summary>
+        public static void SetAppSettings(params string[] keysAndValues)
+        {
+            string file = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            var config = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = file }, ConfigurationUserLevel.None);
+            for (int i = 0; i < keysAndValues.Length; i += 2)
+            {
+                config.AppSettings.Settings.Remove(keysAndValues[i]);
+                config.AppSettings.Settings.Add(keysAndValues[i], keysAndValues[i + 1]);
+            }
+
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
+            // Mono's RefreshSection does nothing: drop the configuration it has read already (the trace reads it at
+            // its first use), so that the saved file is read again.
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)?.GetValue(null);
+            system?.GetType().GetField("cfg", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(system, null);
         }
 
         public static void WriteJson(string path, object value)

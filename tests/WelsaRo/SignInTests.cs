@@ -5,13 +5,14 @@ namespace Tests.WelsaRo
     [Collection("CAD model")]
     public class SignInTests
     {
-        private delegate void WelsaRoAppConnectivity_LogOut();
-
-        /// <summary>Sign in, the refused licence, then the sign-out that closing the window sends (WelsaRoApp.Stopping).</summary>
-        [Fact]
-        public void SignInIsRefusedTheLicenceAndSignOutLogsTheFeatureOut()
+        /// <summary>Sign in, the refused licence, then closing the window (WelsaRoApp.Stopping), which signs out
+        /// unless the sign-in was saved.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SignInIsRefusedTheLicenceAndClosingSignsOutUnlessSaved(bool saved)
         {
-            using (var cloud = new CloudFixture())
+            using (var cloud = new CloudFixture { SaveSignIn = saved })
             {
                 cloud.SignIn();
 
@@ -20,9 +21,9 @@ namespace Tests.WelsaRo
                 Assert.Equal(1, cloud.AppShutdowns);
                 Assert.Null(cloud.Connectivity.AuthorizationToken);
 
-                cloud.Host.Invoke((WelsaRoAppConnectivity_LogOut m) => m());
+                StartTests.NewApp(cloud.Host, cloud.Provider).RaiseStopping(new System.ComponentModel.CancelEventArgs());
 
-                Assert.Equal(new object[] { false, null, null, false }, new object[] { cloud.Connectivity.Online, cloud.Connectivity.DisplayName, cloud.Connectivity.AuthenticationToken, cloud.Feature.Data.UserLoggedIn });
+                Assert.Equal(saved ? new object[] { true, CloudFixture.UserName, cloud.Connectivity.AuthenticationToken, true } : new object[] { false, null, null, false }, new object[] { cloud.Connectivity.Online, cloud.Connectivity.DisplayName, cloud.Connectivity.AuthenticationToken, cloud.Feature.Data.UserLoggedIn });
                 Assert.Single(cloud.Messages);
             }
         }
