@@ -103,8 +103,8 @@ namespace InsertExportReferenceModels
                 // IFC export always writes to the fixed base name "1" in the working folder; the
                 // file is renamed after each export, so the next key can reuse the same name.
                 string outputFileIfcExport = modelPath + "\\1";
-                // model stays null when the key maps to null; how the selection helpers treat null
-                // is not decided here.
+                // model stays null when the key maps to null: the last branch then takes the
+                // current selection.
                 dictionaryNameListOfObjects.TryGetValue(nameString, out List<Identifier> model);
                 // AllObjects clears the selection and passes true, so the exporters take the whole
                 // model rather than a selection.
@@ -183,7 +183,12 @@ namespace InsertExportReferenceModels
                 else
                 {
                     // The filter is used only in this branch; the branch above selects with an
-                    // empty filter.
+                    // empty filter. A null list stands for the current selection (Selected content).
+                    if (model == null)
+                    {
+                        model = new List<Identifier>();
+                        tools.AddSelected(ref model);
+                    }
                     tools.UnselectObjects();
                     if (!tools.SelectObjects(model, filter, ref instanceGuid))
                     {

@@ -39,6 +39,7 @@ namespace Tests.WelsaRo
         private readonly string root = Path.Combine(Path.GetTempPath(), "welsaro-" + Guid.NewGuid().ToString("N"));
         private readonly string dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         private readonly List<MessageDialog> messages = new List<MessageDialog>();
+        private readonly byte[] screenshot;
 
         static CloudFixture()
         {
@@ -46,8 +47,11 @@ namespace Tests.WelsaRo
         }
 
         /// <param name="openModel">False: the CAD program has no model open (MODEL_FOLDER names a missing folder).</param>
-        public CloudFixture(bool openModel = true)
+        /// <param name="screenshot">The image that the CAD program's snapshot gives (it puts it on the clipboard, which
+        /// holds no images under Mono); null: the snapshot gives none.</param>
+        public CloudFixture(bool openModel = true, byte[] screenshot = null)
         {
+            this.screenshot = screenshot;
             this.ProjectId = "p" + Guid.NewGuid().ToString("N");
             this.ModelFolder = Path.Combine(this.root, "model");
             if (openModel)
@@ -221,6 +225,7 @@ namespace Tests.WelsaRo
                 typeof(TeklaStructures.ModelEvents).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(TeklaStructures.Model, null);
             }
 
+            Tekla.Structures.Model.UI.ViewHandler.CloseAll();
             Environment.SetEnvironmentVariable("MODEL_FOLDER", null);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", this.dataHome);
             foreach (string folder in new[] { this.root, CloudFolder })
@@ -276,7 +281,7 @@ namespace Tests.WelsaRo
 
                 Uri serviceUri = new Uri(ConfigurationManager.AppSettings["ServiceUri"]);
                 Uri authUri = new Uri(ConfigurationManager.AppSettings["AuthUri"]);
-                var teklaStructuresService = new TeklaStructuresService(this.Host);
+                var teklaStructuresService = this.fixture.screenshot == null ? new TeklaStructuresService(this.Host) : new SnapshotService(this.Host, this.fixture.screenshot);
                 var mainFeature = new JalvoVelFeature(
                     new JalvoVelService(serviceUri, authUri, JalvoVelFeature.AppRealm.Prod),
                     new JalvoVelDesktopService(),
@@ -292,6 +297,18 @@ namespace Tests.WelsaRo
                 yield return mainFeature.InitializeTodoFeature(applicationServices);
                 yield return new CoreFeature(applicationServices);
             }
+        }
+
+        private sealed class SnapshotService : TeklaStructuresService
+        {
+            private readonly byte[] screenshot;
+
+            public SnapshotService(IHost host, byte[] screenshot) : base(host)
+            {
+                this.screenshot = screenshot;
+            }
+
+            public override byte[] GetScreenshotImageBytes(string text) => this.screenshot;
         }
     }
 }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Windows.Input;
 using Fusion;
 using JalvoVel.Data.Models;
@@ -194,6 +196,33 @@ namespace Tests.WelsaRo
             Assert.Empty(Stored);
             Assert.Empty(Drawn);
         }
+
+        /// <summary>The pencil maps each mouse move from the picked point onto the view's display plane (screen Y down,
+        /// one pixel a zoom unit), draws it and stores the stroke as a polyline at the left click. The cursor position
+        /// and the global mouse hook are Windows calls: the test gives the start cursor and the hook's events.</summary>
+        [Fact]
+        public void PencilStrokeFollowsTheMouseInTheViewPlaneAndIsStored()
+        {
+            Pick(new Point(100, 200, 0));
+            var pencil = new Pencil(Feature.MarkupStorage);
+            Assert.ThrowsAny<TypeLoadException>(() => pencil.AddPencilMarkup(TeklaStructuresService.ToDoMarkup));
+            var start = new System.Drawing.Point(10, 10);
+            Set(pencil, "mousePoints", new List<System.Drawing.Point> { start });
+            Set(pencil, "mousePoint", start);
+            Set(pencil, "actHook", System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(gma.System.Windows.UserActivityHook)));
+
+            foreach (var e in new[] { (MouseButtons.None, 20, 10), (MouseButtons.None, 20, 30), (MouseButtons.Left, 20, 30) })
+            {
+                typeof(Pencil).GetMethod("GetPosition", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(pencil, new object[] { null, new MouseEventArgs(e.Item1, 0, e.Item2, e.Item3, 0) });
+            }
+
+            var polyline = Assert.IsType<SegmentsMarkup>(Assert.Single(Stored));
+            Assert.Equal(new double[] { 100, 200, 0, 110, 200, 0, 110, 180, 0 }, new[] { polyline.Segments[0].NegativeEnd, polyline.Segments[0].PositiveEnd, polyline.Segments[1].PositiveEnd }.SelectMany(p => new[] { p.X, p.Y, p.Z }).Select(c => Math.Round(c, 6)));
+            Assert.Equal(2, Drawn.Length);
+        }
+
+        private static void Set(Pencil pencil, string field, object value) =>
+            typeof(Pencil).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pencil, value);
 
         [Fact]
         public void RemoveMarkupsClearsTheStorageAndTheScreen()

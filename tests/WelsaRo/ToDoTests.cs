@@ -1,10 +1,16 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using Fusion;
 using JalvoVel.Data;
 using JalvoVel.Data.Models;
+using Tekla.Structures.Geometry3d;
+using Tekla.Structures.Model;
+using Tekla.Structures.Model.UI;
+using WelsaRo.Utils;
 using Xunit;
+using View = Tekla.Structures.Model.UI.View;
 
 namespace Tests.WelsaRo
 {
@@ -56,6 +62,34 @@ namespace Tests.WelsaRo
                 CloudFixture.Until(() => CloudTodos(cloud).Length == 2 && !cloud.Feature.Data.IsBusy);
                 Assert.Equal(2, CloudTodos(cloud).Length);
                 Assert.Equal(new[] { "Check the bolts", "Fix the base plate" }, Titles(cloud));
+            }
+        }
+
+        /// <summary>A to-do's view: the selected objects are exported to the project's to-do folder and uploaded, and the
+        /// view holds that model, the selection and the snapshot as its preview.</summary>
+        [Fact]
+        public void ToDoViewExportsTheSelectionToTheToDoFolder()
+        {
+            byte[] snapshot = { 1, 2, 3 };
+            using (var cloud = new CloudFixture(screenshot: snapshot))
+            {
+                cloud.Bind();
+                cloud.SignIn();
+                var folder = cloud.Feature.CreateFolder(cloud.Feature.GetFoldersList(null).Result.Single(), "TeklaStructures-ToDos").Result;
+                Directory.CreateDirectory(Path.Combine(cloud.ModelFolder, "attributes"));
+                var beam = new Beam { StartPoint = new Point(0, 0, 0), EndPoint = new Point(1000, 0, 0) };
+                beam.Insert();
+                new ModelObjectSelector().Select(new ArrayList { beam });
+                ViewHandler.Open(new View(), select: true);
+                var viewServices = cloud.Feature.InitializeApplicationservices().ViewServices;
+
+                var view = viewServices.CreateViewAsync().Result;
+
+                var file = Assert.Single(cloud.Feature.JalvoVelService.GetFiles(cloud.Feature.Data.Project, folder));
+                Assert.StartsWith("Tekla Structures ToDo-", file.Name);
+                Assert.Equal(file.Id, Assert.Single(view.Models).Identifier);
+                Assert.Equal(beam.Identifier.GUID, IfcGuid.FromIfcGuid(((ModelElementIdState)Assert.Single(view.ElementStates)).SourceId));
+                Assert.Equal(snapshot, viewServices.GetViewPreview());
             }
         }
 
