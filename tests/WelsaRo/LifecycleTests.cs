@@ -45,25 +45,61 @@ namespace Tests.WelsaRo
             }
         }
 
-        /// <summary>Closing the CAD program ends the program with exit code 1. Tests.exe runs as a program of its own
-        /// (Main below), so that the exit ends that process.</summary>
-        [Fact]
-        public void ClosingTheCadProgramEndsTheProgram()
+        /// <summary>The program ends its process: with exit code 1 when the CAD program closes, and with -1 when the user
+        /// keeps a bound project that they lost access to (403). Tests.exe runs as a program of its own (Main below), so
+        /// that the exit ends that process.</summary>
+        [Theory]
+        [InlineData("closed", 1)]
+        [InlineData("declined", 255)]
+        public void TheProgramEndsItsProcess(string scenario, int exitCode)
         {
-            using (Process process = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(LifecycleTests).Assembly.Location + "\"") { UseShellExecute = false, RedirectStandardError = true }))
+            // The program's temporary files (it ends before it removes them) go to a folder of this test.
+            var start = new ProcessStartInfo("mono", "\"" + typeof(LifecycleTests).Assembly.Location + "\" " + scenario) { UseShellExecute = false, RedirectStandardError = true };
+            start.EnvironmentVariables["TMPDIR"] = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "exit-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
             {
-                string error = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.Equal(new object[] { 1, string.Empty }, new object[] { process.ExitCode, error });
+                using (Process process = Process.Start(start))
+                {
+                    string error = process.StandardError.ReadToEnd();
+                    process.WaitForExit();
+                    Assert.Equal(new object[] { exitCode, string.Empty }, new object[] { process.ExitCode, error });
+                }
+            }
+            finally
+            {
+                Directory.Delete(start.EnvironmentVariables["TMPDIR"], true);
             }
         }
 
-        /// <summary>Tests.exe as a program: registers the program's model events in a model, then the CAD program closes.</summary>
-        public static int Main()
+        /// <summary>Tests.exe as a program, in the scenario its argument names.</summary>
+        public static int Main(string[] args)
         {
-            Environment.SetEnvironmentVariable("MODEL_FOLDER", Path.GetTempPath());
-            new TeklaStructuresService(new Fusion.Host()).RegisterModelEventActions(() => { }, () => { }, () => { });
-            TeklaStructures.RaiseClosed();
+            if (args[0] == "closed")
+            {
+                // The program's model events are registered in a model, then the CAD program closes.
+                Environment.SetEnvironmentVariable("MODEL_FOLDER", Path.GetTempPath());
+                new TeklaStructuresService(new Fusion.Host()).RegisterModelEventActions(() => { }, () => { }, () => { });
+                TeklaStructures.RaiseClosed();
+            }
+            else
+            {
+                // In a domain with its own copy of app.config, which the cloud fixture writes to.
+                AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+                string config = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".config");
+                File.Copy(setup.ConfigurationFile, config);
+                setup.ConfigurationFile = config;
+                AppDomain.CreateDomain(args[0], null, setup).DoCallBack(() =>
+                {
+                    using (var cloud = new CloudFixture())
+                    {
+                        cloud.AddProject(cloud.ProjectId, "Bridge", "u-bob");
+                        cloud.Bind();
+                        cloud.Answer = dialog => dialog.ButtonKeys.Length == 2 ? "JalvoVel.No" : null;
+                        cloud.SignIn();
+                    }
+                });
+            }
+
             return 0;
         }
 
