@@ -23,7 +23,7 @@ namespace Tests.WelsaRo
 
                 StartTests.NewApp(cloud.Host, cloud.Provider).RaiseStopping(new System.ComponentModel.CancelEventArgs());
 
-                Assert.Equal(saved ? new object[] { true, CloudFixture.UserName, cloud.Connectivity.AuthenticationToken, true } : new object[] { false, null, null, false }, new object[] { cloud.Connectivity.Online, cloud.Connectivity.DisplayName, cloud.Connectivity.AuthenticationToken, cloud.Feature.Data.UserLoggedIn });
+                Assert.Equal(new object[] { saved, saved ? CloudFixture.UserName : null, saved, saved }, new object[] { cloud.Connectivity.Online, cloud.Connectivity.DisplayName, cloud.Connectivity.AuthenticationToken != null, cloud.Feature.Data.UserLoggedIn });
                 Assert.Single(cloud.Messages);
             }
         }
