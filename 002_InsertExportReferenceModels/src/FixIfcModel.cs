@@ -68,13 +68,13 @@ namespace InsertExportReferenceModels
 						string line;
 						while ((line = reader.ReadLine()) != null)
 						{
-							// The last line starting with "#" gives the highest entity number; the
-							// new entities are numbered after it.
+							line = CheckMaterialType(line);
+							// The last line starting with "#", as written, gives the highest entity
+							// number; the new entities are numbered and written after it.
 							if (line.StartsWith("#"))
 							{
 								lastLine = line;
 							}
-							line = CheckMaterialType(line);
 							lines.Add(line);
 						}
 						reader.Close();

@@ -45,6 +45,7 @@ namespace Tests.IFCObjectsReader
             Assert.Equal(IfcObject.EntityTypeEnum.IfcRectangleHollowProfileDef, column.DetectedProfileEntityType);
             AssertPoint(0, 0, 3000, column.EndPointTS);
 
+            Assert.Equal("Phase 9", objects.Single(o => o.SourceGuid == "2I9sPO7YUXm8fgO_maxUQa").Phase); // a layer on the representation item
             // Material, profile and name come from the "Tekla Common" property set when the file has none.
             var plate = objects.Single(o => o.SourceGuid == "2I9sPO7YUXm8fgO_maxUQa").ObjectDataList[0];
             Assert.Equal("S235JR", plate.Material);

@@ -206,6 +206,21 @@ namespace Tests.InsertExportReferenceModels
             Assert.Contains("IFCMATERIAL('STEEL/S235')", ifc);
         }
 
+        [Fact]
+        public void FixIfcModel_LastEntityRelabelled_StillWritesTheNewPlacement()
+        {
+            Directory.CreateDirectory(ExportFolder);
+            File.WriteAllLines(Path.Combine(ExportFolder, "Frame.ifc"), new[] { "ISO-10303-21;", "DATA;", "#1= IFCCARTESIANPOINT((0.,0.,0.));",
+                "#2= IFCAXIS2PLACEMENT3D(#1,$,$);", "#3= IFCLOCALPLACEMENT($,#2);", "#4= IFCMATERIAL('/STEEL');", "ENDSEC;", "END-ISO-10303-21;" });
+
+            Assert.True(Api.FixIfcModel(ExportFolder, new Dictionary<string, string> { { "S235", "STEEL" } }));
+
+            var ifc = Exported("Frame.ifc");
+            Assert.All(System.Text.RegularExpressions.Regex.Matches(ifc, @"[(,]#(\d+)").Cast<System.Text.RegularExpressions.Match>(),
+                m => Entity(ifc, m.Groups[1].Value));
+            Assert.Contains("IFCMATERIAL('STEEL/S235')", ifc);
+        }
+
         [Theory]
         [InlineData("45", 0.70710678, -0.70710678)]
         [InlineData("-135", -0.70710678, 0.70710678)]

@@ -241,8 +241,8 @@ namespace IFCObjectsReader.Data
             {
                 foreach (var layeredItem in layerAssignment.AssignedItems)
                 {
-                    // Items with no representation are skipped whatever their select type.
-                    if (layeredItem.sIfcRepresentation == null)
+                    // Items with neither a representation nor a representation item are skipped.
+                    if (layeredItem.sIfcRepresentation == null && layeredItem.sIfcRepresentationItem == null)
                     {
                         continue;
                     }
@@ -262,7 +262,7 @@ namespace IFCObjectsReader.Data
                             break;
                         case IfcLayeredItemType.SelectType.IfcRepresentationItem:
                             {
-                                AddPhaseName(((IIfcRepresentationItem)layeredItem.sIfcRepresentation).id.key, layerAssignment.Name != null ? layerAssignment.Name.value : string.Empty, ref repItemPhases);
+                                AddPhaseName(layeredItem.sIfcRepresentationItem.id.key, layerAssignment.Name != null ? layerAssignment.Name.value : string.Empty, ref repItemPhases);
                             }
 
                             break;
