@@ -442,8 +442,11 @@ namespace WelsaRo
                 };
 
                 // The extracted IFC file is deleted only on success; an exception above leaves it
-                // on disk.
-                this.LocalFilesService.TryDelete(ifcFile);
+                // on disk. A plain IFC file is the model's own and stays.
+                if (ifcFile != localPath)
+                {
+                    this.LocalFilesService.TryDelete(ifcFile);
+                }
             });
             return localVersion;
         }
@@ -491,7 +494,10 @@ namespace WelsaRo
                     CopyExists = this.LocalFilesService.Exist(metadataPath, referenceModelInstance.Path)
                 };
 
-                this.LocalFilesService.TryDelete(ifcFile);
+                if (ifcFile != localPath)
+                {
+                    this.LocalFilesService.TryDelete(ifcFile);
+                }
             });
             return localVersion;
         }

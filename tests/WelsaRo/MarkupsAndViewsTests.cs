@@ -623,6 +623,16 @@ namespace Tests.WelsaRo
         }
 
         [Fact]
+        public void AdjustTsViewWithoutAViewerProjectReportsItOnce()
+        {
+            Viewer.DesktopViewer.ActiveProject = null;
+
+            Run(Tcd(), "AdjustTsView");
+
+            Assert.Equal(new[] { Host.GetLocalizedText("JalvoVel.OpenJalvoVelDesktopProject") }, messages);
+        }
+
+        [Fact]
         public void SelectObjectsInTcdSelectsTheModelsSelectionThere()
         {
             var beam = ViewerObject(IfcGuid.ToIfcGuid(SelectedBeam().Identifier.GUID));

@@ -181,6 +181,12 @@ namespace Tests.WelsaRo
             }
         }
 
+        /// <summary>The file that the model's one reference model now shows.</summary>
+        private static string ModelFile(CloudFixture cloud)
+        {
+            return Path.Combine(cloud.ModelFolder, ReferenceModels().Single().ActiveFilePath.Replace('\\', Path.DirectorySeparatorChar));
+        }
+
         /// <summary>Downloading a version inserts it at the alignment and scale stored with it; downloading the next
         /// version points the same reference model at it, and syncing the first again switches back to it.</summary>
         [Fact]
@@ -269,6 +275,7 @@ namespace Tests.WelsaRo
                 Assert.Equal(new[] { versions[0].File.Version, versions[1].File.Version }, frame.Versions.Select(v => v.FileVersion.File.Version).ToArray());
                 var alignment = cloud.Feature.JalvoVelService.GetAlignment(cloud.Feature.Data.Project, file.Id, versions[0].File.Version);
                 Assert.Equal(new[] { 500.0, 0, 0, 1 }, new[] { alignment.Origin.X, alignment.Origin.Y, alignment.Origin.Z, alignment.Scale });
+                Assert.True(File.Exists(ModelFile(cloud)));
             }
         }
 
@@ -291,6 +298,7 @@ namespace Tests.WelsaRo
                 Assert.Empty(panel.UnpublishedModels);
                 Assert.Equal(unpublished.Id, cloud.Feature.LocalFilesService.GetReferenceModelId(file));
                 Assert.Equal(700, cloud.Feature.JalvoVelService.GetAlignment(cloud.Feature.Data.Project, file.Id, file.Version).Origin.X);
+                Assert.True(File.Exists(ModelFile(cloud)));
             }
         }
 
@@ -361,7 +369,7 @@ namespace Tests.WelsaRo
             }
         }
 
-        /// <summary>Deleting a model of the folder deletes its remote file.</summary>
+        /// <summary>Deleting a model of the folder deletes its remote file, with all its versions.</summary>
         [Fact]
         public void DeletingAModelDeletesItsRemoteFile()
         {
@@ -369,6 +377,7 @@ namespace Tests.WelsaRo
             {
                 var steel = Folder(cloud, "Steel");
                 var file = Upload(cloud, steel, "frame.ifc", "frame 1");
+                Upload(cloud, steel, "frame.ifc", "frame 2");
                 var folder = Show(cloud, panel, steel, 1);
 
                 panel.DeleteReferenceModel(folder.ReferenceModels.Single());
@@ -388,6 +397,8 @@ namespace Tests.WelsaRo
             {
                 var steel = Folder(cloud, "Steel");
                 var file = Upload(cloud, steel, "frame.ifc", "frame 1");
+                cloud.Feature.JalvoVelService.SetAlignment(cloud.Feature.Data.Project, file.Id, file.Version,
+                    new ReferenceModelAlignment { AxisX = new Vector3(1, 0, 0), AxisY = new Vector3(0, 1, 0), AxisZ = new Vector3(0, 0, 1), Origin = new Vector3(1000, 2000, 300), Scale = 1 });
                 Assert.True(cloud.Feature.DownloadFileVersion(cloud.Feature.GetFileVersionsList(file).Result.Single(), "Steel"));
                 var frame = Show(cloud, panel, steel, 1).ReferenceModels.Single();
                 var view = ViewHandler.Open(new Tekla.Structures.Model.UI.View());
@@ -401,7 +412,7 @@ namespace Tests.WelsaRo
                     panel.ZoomToModel(frame);
 
                     Eventually(() => view.DisplayCoordinateSystem.Origin.Z != 10000);
-                    Assert.Equal(new[] { 0.0, 0, 0 }, new[] { view.DisplayCoordinateSystem.Origin.X, view.DisplayCoordinateSystem.Origin.Y, view.DisplayCoordinateSystem.Origin.Z });
+                    Assert.Equal(new[] { 1000.0, 2000, 300 }, new[] { view.DisplayCoordinateSystem.Origin.X, view.DisplayCoordinateSystem.Origin.Y, view.DisplayCoordinateSystem.Origin.Z });
                 }
                 finally
                 {

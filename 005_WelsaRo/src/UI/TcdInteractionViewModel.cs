@@ -55,9 +55,10 @@ namespace WelsaRo.UI
     public void AdjustTsView(object parameter)
     {
       JalvoVelDesktopStatus error = JalvoVelDesktopStatus.Default;
-      // Any status other than ProjectOpen is reported here, even if a view was still returned.
+      // Any status other than ProjectOpen is reported here, even if a view was still returned;
+      // with no view the status is reported whatever it is. Each status is reported once.
       View view = this.jalvoVelDektopService.GetTcdViewAsConnectorView(false, out error);
-      if (error != JalvoVelDesktopStatus.ProjectOpen)
+      if (error != JalvoVelDesktopStatus.ProjectOpen || view == null)
       {
         this.HandleConnectionIssue(error);
       }
@@ -65,9 +66,7 @@ namespace WelsaRo.UI
       if (view != null)
       {
         this.teklaStructuresService.UpdateSelectedViews(view, this.settings);
-        return;
       }
-      this.HandleConnectionIssue(error);
     }
 
     [CommandHandler (MeasurePerformance = false)]

@@ -125,17 +125,10 @@ namespace JalvoVel.Client
 
                 foreach (string fileFolder in Directory.Exists(this.ItemsFolder) ? Directory.GetDirectories(this.ItemsFolder) : new string[0])
                 {
-                    string content = Path.Combine(fileFolder, id);
-                    if (File.Exists(content))
+                    // A version id names its file: the whole file goes, with all its versions.
+                    if (File.Exists(Path.Combine(fileFolder, id)))
                     {
-                        File.Delete(content);
-                        File.Delete(content + ".json");
-                        string fileId = Path.GetFileName(fileFolder);
-                        if (!this.ReadVersions(fileId).Any())
-                        {
-                            this.DeleteItem(fileId);
-                        }
-
+                        this.DeleteItem(Path.GetFileName(fileFolder));
                         return true;
                     }
                 }

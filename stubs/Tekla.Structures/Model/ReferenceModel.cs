@@ -1,6 +1,6 @@
 // Stand-in for the CAD host's Tekla.Structures.Model.ReferenceModel: a file shown in the model at a position.
 // A relative file name (".\name") is found in the model folder; the file must exist when it is set. The placement follows the work
-// plane that is current when the object is inserted or modified.
+// plane that is current when the object is inserted or modified; its box is the point where it stands (its content is not read).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,6 +25,8 @@ namespace Tekla.Structures.Model
         private CoordinateSystem global;
 
         internal override ModelObjectEnum ObjectType => ModelObjectEnum.REFERENCE_MODEL;
+
+        internal override AABB GlobalBox => global == null ? null : Boxes.Around(global.Origin);
 
         /// <summary>A version of the file, kept in the model folder under the hash of its content.</summary>
         public class Revision
