@@ -181,10 +181,10 @@ namespace Tests.WelsaRo
             }
         }
 
-        /// <summary>The file that the model's one reference model now shows.</summary>
+        /// <summary>The file that the model's one reference model now shows, found as the program finds it.</summary>
         private static string ModelFile(CloudFixture cloud)
         {
-            return Path.Combine(cloud.ModelFolder, ReferenceModels().Single().ActiveFilePath.Replace('\\', Path.DirectorySeparatorChar));
+            return cloud.Feature.TeklaStructuresService.GetAbsolutePath(ReferenceModels().Single().ActiveFilePath);
         }
 
         /// <summary>Downloading a version inserts it at the alignment and scale stored with it; downloading the next
