@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ShapeDetection;
+using ShapeDetection.Calculators;
 using ShapeDetection.Data;
+using ShapeDetection.ShapeRules;
 using Tekla.Structures.Geometry3d;
 using Xunit;
 
@@ -19,6 +21,8 @@ namespace Tests.ShapeDetection
             ["TaperedI"] = new double[] { 0,0,0, 200,0,0, 200,10,0, 104,23.5285,0, 104,276.4715,0, 200,290,0, 200,300,0, 0,300,0, 0,290,0, 96,276.4715,0, 96,23.5285,0, 0,10,0 },
             ["UnequalFlangesI"] = new double[] { 0,0,0, 200,0,0, 200,10,0, 104,10,0, 104,288,0, 200,288,0, 200,300,0, 0,300,0, 0,288,0, 96,288,0, 96,10,0, 0,10,0 },
             ["ShiftedFlangeI"] = new double[] { 0,0,0, 200,0,0, 200,10,0, 104,10,0, 104,290,0, 200.02,290,0, 200.02,300,0, 0.02,300,0, 0.02,290,0, 96,290,0, 96,10,0, 0,10,0 },
+            // Toes rounded with radius 4 at the ends of both flanges.
+            ["I5"] = new double[] { 0,0,0, 200,0,0, 200,6,0, 196,6,4, 196,10,0, 104,10,0, 104,290,0, 196,290,0, 196,294,4, 200,294,0, 200,300,0, 0,300,0, 0,294,0, 4,294,4, 4,290,0, 96,290,0, 96,10,0, 4,10,0, 4,6,4, 0,6,0 },
             ["L1"] = new double[] { 0,0,0, 100,0,0, 100,10,0, 10,10,0, 10,150,0, 0,150,0 },
             ["L2"] = new double[] { 0,0,0, 100,0,0, 100,5,0, 95,5,5, 95,10,0, 22,10,0, 22,22,12, 10,22,0, 10,145,0, 5,145,5, 5,150,0, 0,150,0 },
             ["L3"] = new double[] { 0,0,0, 100,0,0, 100,5,0, 95,5,5, 95,10,0, 10,10,0, 10,145,0, 5,145,5, 5,150,0, 0,150,0 },
@@ -125,6 +129,7 @@ namespace Tests.ShapeDetection
         [InlineData("U2", "WebThickness", 6)]
         [InlineData("U3", "WebThickness", 6)]
         [InlineData("U4", "FlangeThickness", 10)]
+        [InlineData("I5", "Radius2", 4)]
         [InlineData("L1", "WebThickness", 10)]
         [InlineData("L2", "WebThickness", 10)]
         [InlineData("L3", "WebThickness", 10)]
@@ -137,6 +142,19 @@ namespace Tests.ShapeDetection
             var found = Detect(outlines);
 
             Assert.Equal(expected, (double)typeof(DetectedProfileData).GetProperty(dimension).GetValue(found), 3);
+        }
+
+        // A calculator given only the outline adds the toe radius it measures itself.
+        [Theory]
+        [InlineData("I5", ProfileShape.I5, "FlangeThickness", 10)]
+        [InlineData("L2", ProfileShape.L2, "WebThickness", 10)]
+        public void MeasuresTheSectionFromTheOutlineAlone(string outline, ProfileShape shape, string dimension, double expected)
+        {
+            var rule = ProfileShapeRules.GetAllProfileShapeRules().ProfileShapeList.Single(r => r.ProfileShape == shape);
+            var profile = new DetectedProfileData { PolygonPoints = Place(Outlines[outline], 0, false).Item1, ProfileShape = shape };
+
+            Assert.True(ParameterCalculator.GetProfileParameters(rule, profile, false));
+            Assert.Equal(expected, (double)typeof(DetectedProfileData).GetProperty(dimension).GetValue(profile), 3);
         }
 
         [Theory]

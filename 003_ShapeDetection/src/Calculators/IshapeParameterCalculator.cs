@@ -22,9 +22,11 @@ namespace ShapeDetection.Calculators
             ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius1Idx1, shapeData.Radius1Idx2, out double radius1);
             ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius2Idx1, shapeData.Radius2Idx2, out double radius2);
 
-            // Reads Radius2 from profileData before it is assigned below, so it uses the value
-            // already stored there.
+            // The flange thickness reads Width and Radius2 from profileData, so the measured
+            // values are stored first.
             profileData.Width = width;
+            profileData.Radius1 = radius1;
+            profileData.Radius2 = radius2;
             if (!CalculateFlangeThickness(shapeData, profileData, out double flangeThickness))
             {
                 return false;
@@ -33,8 +35,6 @@ namespace ShapeDetection.Calculators
             profileData.Height = height;
             profileData.WebThickness = webThickness;
             profileData.FlangeThickness = flangeThickness;
-            profileData.Radius1 = radius1;
-            profileData.Radius2 = radius2;
 
             return true;
         }

@@ -19,6 +19,8 @@ namespace ShapeDetection.Calculators
 
             ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius1Idx1, shapeData.Radius1Idx2, out double radius1);
             ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius2Idx1, shapeData.Radius2Idx2, out double radius2);
+            profileData.Radius1 = radius1;
+            profileData.Radius2 = radius2;
 
             // Overwrites the webThickness measured above with the rounding-corrected value.
             if (!CalculateFlangeandWebThickness(shapeData, profileData, out double flangeThickness, out webThickness))
@@ -30,8 +32,6 @@ namespace ShapeDetection.Calculators
             profileData.Width = width;
             profileData.WebThickness = webThickness;
             profileData.FlangeThickness = flangeThickness;
-            profileData.Radius1 = radius1;
-            profileData.Radius2 = radius2;
             
             return true;
         }
@@ -42,8 +42,7 @@ namespace ShapeDetection.Calculators
             if (ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.FlangeThickness1Idx1, shapeData.FlangeThickness1Idx2, out flangeThickness)
                 && ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.WebThicknessIdx1, shapeData.WebThicknessIdx2, out webThickness))
             {
-                // These use Radius2 as already stored on profileData, not the radius just
-                // measured.
+                // These use the Radius2 that Calculate has just measured and stored.
                 flangeThickness += profileData.Radius2;
                 webThickness += profileData.Radius2;
                 return true;

@@ -83,6 +83,11 @@ namespace ShapeDetection.Calculators
 
             }
 
+            ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius1Idx1, shapeData.Radius1Idx2, out double radius1);
+            ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius2Idx1, shapeData.Radius2Idx2, out double radius2);
+            profileData.Radius1 = radius1;
+            profileData.Radius2 = radius2;
+
             if (!CalculateFlangeThickness(shapeData, profileData, out double flangeThickness))
             {
                 return false;
@@ -125,6 +130,11 @@ namespace ShapeDetection.Calculators
                 profileData.WebThickness = webThickness;
 
             }
+
+            ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius1Idx1, shapeData.Radius1Idx2, out double radius1);
+            ShapeDetectionTools.TryGetDistance(profileData.PolygonPoints, shapeData.Radius2Idx1, shapeData.Radius2Idx2, out double radius2);
+            profileData.Radius1 = radius1;
+            profileData.Radius2 = radius2;
 
             if (!CalculateFlangeThicknessU6(shapeData, profileData, out double flangeThickness))
             {

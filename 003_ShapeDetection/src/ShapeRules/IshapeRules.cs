@@ -385,10 +385,10 @@ namespace ShapeDetection.ShapeRules
             res.FlangeThickness2Idx1 = 11;
             res.FlangeThickness2Idx2 = 12;
 
-            // Radius is taken from the chamfer edge from 2 to 3 at the flange tip, which is unlike
-            // I3, where it sits at the web.
-            res.Radius1Idx1 = 2;
-            res.Radius1Idx2 = 3;
+            // Radius2 is taken from the chamfer edge from 2 to 3 at the flange tip, which is unlike
+            // I3, where the radius sits at the web.
+            res.Radius2Idx1 = 2;
+            res.Radius2Idx2 = 3;
 
             return res;
         }
@@ -458,8 +458,8 @@ namespace ShapeDetection.ShapeRules
             res.FlangeThickness2Idx1 = 8;
             res.FlangeThickness2Idx2 = 9;
 
-            res.Radius1Idx1 = 2;
-            res.Radius1Idx2 = 3;
+            res.Radius2Idx1 = 2;
+            res.Radius2Idx2 = 3;
 
             return res;
         }
