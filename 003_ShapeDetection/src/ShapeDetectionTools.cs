@@ -51,9 +51,9 @@ namespace ShapeDetection
         }
 
         /// <summary>
-        /// Each entry must be exactly one pair of indexes into the polygon; any malformed pair or
-        /// index past the end fails the whole check. An empty list passes. Negative indexes are not
-        /// tested here.
+        /// All points listed in one entry must share X; an empty entry adds no constraint. A null
+        /// entry or an index past the end fails the whole check. An empty list passes. Negative
+        /// indexes are not tested here.
         /// </summary>
         public static bool CheckXpoints(List<List<int>> indexesX, List<Point> polygonPoints)
         {
@@ -64,17 +64,17 @@ namespace ShapeDetection
 
             foreach (List<int> xIndexes in indexesX)
             {
-                if (xIndexes == null || xIndexes.Count != 2)
+                if (xIndexes == null)
                 {
                     return false;
                 }
 
-                int firstIndex = xIndexes[0];
-                int secondIndex = xIndexes[1];
-                if (firstIndex >= polygonPoints.Count || secondIndex >= polygonPoints.Count
-                    || !IsSameX(polygonPoints[firstIndex], polygonPoints[secondIndex]))
+                foreach (int index in xIndexes)
                 {
-                    return false;
+                    if (index >= polygonPoints.Count || !IsSameX(polygonPoints[xIndexes[0]], polygonPoints[index]))
+                    {
+                        return false;
+                    }
                 }
             }
             return true;
@@ -92,17 +92,17 @@ namespace ShapeDetection
 
             foreach (List<int> yIndexes in indexesY)
             {
-                if (yIndexes == null || yIndexes.Count != 2)
+                if (yIndexes == null)
                 {
                     return false;
                 }
 
-                int firstIndex = yIndexes[0];
-                int secondIndex = yIndexes[1];
-                if (firstIndex >= polygonPoints.Count || secondIndex >= polygonPoints.Count
-                    || !IsSameY(polygonPoints[firstIndex], polygonPoints[secondIndex]))
+                foreach (int index in yIndexes)
                 {
-                    return false;
+                    if (index >= polygonPoints.Count || !IsSameY(polygonPoints[yIndexes[0]], polygonPoints[index]))
+                    {
+                        return false;
+                    }
                 }
             }
             return true;
