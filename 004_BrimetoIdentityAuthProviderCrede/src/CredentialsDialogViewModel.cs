@@ -116,7 +116,7 @@ namespace Brimeto.Identity.AuthProvider.CredentialsDialog
         {
             // The link opens before any close, so the dialog closes only after the page was
             // started.
-            Process.Start(link);
+            Process.Start(link)?.Dispose();
             if (CloseDialogOnLinkClick)
             {
                 Window.Close(null);
