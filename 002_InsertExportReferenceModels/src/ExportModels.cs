@@ -139,7 +139,7 @@ namespace InsertExportReferenceModels
                         ExportDwg EI = new ExportDwg();
                         exportAll = EI.CreateDwgFile(outputFile, true);
                         ExportSkp Skp = new ExportSkp();
-                        exportAll = Skp.CreateSkpFile(outputFile, true, attributes);
+                        exportAll &= Skp.CreateSkpFile(outputFile, true, attributes);
                         extension = ".skp";
                     }
                 }
@@ -179,6 +179,14 @@ namespace InsertExportReferenceModels
                         exportAll = EI.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
+                    else if (modelFormat == ModelFormat.dwgAndSkp)
+                    {
+                        ExportDwg EI = new ExportDwg();
+                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        ExportSkp Skp = new ExportSkp();
+                        exportAll &= Skp.CreateSkpFile(outputFile, false, attributes);
+                        extension = ".skp";
+                    }
                 }
                 else
                 {
@@ -216,6 +224,14 @@ namespace InsertExportReferenceModels
                     {
                         ExportSkp EI = new ExportSkp();
                         exportAll = EI.CreateSkpFile(outputFile, false, attributes);
+                        extension = ".skp";
+                    }
+                    else if (modelFormat == ModelFormat.dwgAndSkp)
+                    {
+                        ExportDwg EI = new ExportDwg();
+                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        ExportSkp Skp = new ExportSkp();
+                        exportAll &= Skp.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     // The selection is cleared again so the next key starts from an empty

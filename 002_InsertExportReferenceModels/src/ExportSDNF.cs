@@ -51,17 +51,17 @@ namespace InsertExportReferenceModels
                 bool exportAll;
                 string nameString = keyString;
                 // A trailing ".lis" is stripped because CreateSDNFFile appends it again, so
-                // "frame.lis" and "frame" both produce "frame.lis". Replace removes every ".lis"
-                // in the name, not only the last one.
+                // "frame.lis" and "frame" both produce "frame.lis". Only the trailing one is removed.
                 if (nameString != null && nameString.EndsWith(Extension))
                 {
-                    nameString = nameString.Replace(Extension, String.Empty);
+                    nameString = nameString.Remove(nameString.Length - Extension.Length);
                 }
                 string outputFile = modelPath + "\\" + nameString;
                 // This check runs after stripping, so a key of just ".lis" also aborts the whole
-                // run with null.
+                // run with null, after removing the working folder.
                 if (String.IsNullOrEmpty(nameString))
                 {
+                    tools.RemoveFolder(modelPath);
                     return null;
                 }
                 dictionaryNameListOfObjects.TryGetValue(keyString, out List<Identifier> model);
@@ -79,10 +79,10 @@ namespace InsertExportReferenceModels
                 {
                     string instanceGuid = String.Empty;
                     tools.UnselectObjects();
-                    // When selection fails, the name is skipped without being added to the error
-                    // list.
+                    // When selection fails, the name is added to the error list and skipped.
                     if (!tools.SelectObjects(model, String.Empty, ref instanceGuid))
                     {
+                        exportErrorList.Add(nameString);
                         continue;
                     }
                     exportAll = CreateSDNFFile(outputFile, false);
@@ -108,6 +108,12 @@ namespace InsertExportReferenceModels
             // outputFile arrives without an extension; the file existence check below uses this
             // full name.
             outputFile = outputFile + Extension;
+            // The component exports the current selection, or the whole model when nothing is
+            // selected, so all clears the selection first.
+            if (all)
+            {
+                tools.UnselectObjects();
+            }
 
             ComponentInput input = new ComponentInput();
             // The component needs one input point; the model origin is used here.

@@ -109,6 +109,10 @@ namespace InsertExportReferenceModels
 					MessageBox.Show("Starting of ExportSketchUp.exe failed.");
 					return false;
 				}
+				finally
+				{
+					p.Dispose();
+				}
 			}
 			else
 			{

@@ -117,17 +117,18 @@ namespace InsertExportReferenceModels
             double localZ = 0;
             double localRot = 0;
 
-            // If any text fails to parse, the values already read are kept and the rest stay 0.
-            // The empty catch means the stores below still run, with zeros in place of bad fields.
-            // Rotation is parsed last, so a bad coordinate also leaves the rotation at 0.
+            // If any text fails to parse, nothing is stored, so the stored values stay as they
+            // were.
             try
             {
                 if (imp)
                 {
                     ConversionTool.UnitConverter uc = new ConversionTool.UnitConverter(true);
-                    uc.TryConvertFromCurrentUnitsToMm(oXtb, out localX);
-                    uc.TryConvertFromCurrentUnitsToMm(oYtb, out localY);
-                    uc.TryConvertFromCurrentUnitsToMm(oZtb, out localZ);
+                    if (!uc.TryConvertFromCurrentUnitsToMm(oXtb, out localX) || !uc.TryConvertFromCurrentUnitsToMm(oYtb, out localY)
+                        || !uc.TryConvertFromCurrentUnitsToMm(oZtb, out localZ))
+                    {
+                        return;
+                    }
                     // The unit converter is run on the typed text, and the sign is then applied
                     // from a leading minus. For example "-12" gives localX = -12 only if the
                     // converter returns the magnitude, 12. Removing these checks would change the
@@ -156,7 +157,7 @@ namespace InsertExportReferenceModels
                 }
                 localRot = double.Parse(rtb);
             }
-            catch { }
+            catch { return; }
 
             // Rotation is folded into degrees: values above 360 drop by whole turns, then exactly
             // plus or minus 360 becomes 0, then values below -360 rise by whole turns. For example

@@ -60,6 +60,7 @@ namespace InsertExportReferenceModels
             _ = h.SetCurrentTransformationPlane(plane);
             if (!CheckProjectOriginFile())
             {
+                _ = h.SetCurrentTransformationPlane(currentPlane);
                 return false;
             }
             // The relative ".\\" name is resolved against the model folder where

@@ -77,8 +77,17 @@ namespace InsertExportReferenceModels
                 }
 
                 // This runs whether or not the file existed or was backed up, and replaces any
-                // file with the same name.
-                File.Copy(file.FullName, filename, true);
+                // file with the same name. A file that cannot be copied puts its name in the
+                // failed list, and the other files are still moved.
+                try
+                {
+                    File.Copy(file.FullName, filename, true);
+                }
+                catch (Exception)
+                {
+                    var name = Path.GetFileNameWithoutExtension(file.Name);
+                    if (!failedList.Contains(name)) failedList.Add(name);
+                }
             }
 
 

@@ -64,6 +64,21 @@ namespace Tests.InsertExportReferenceModels
             Assert.Contains("Parts: yes", Exported("Frame.skp"));
         }
 
+        [Theory]
+        [InlineData(ExportContentOptions.AllObjectsExceptFromSelected)]
+        [InlineData(ExportContentOptions.Selected)]
+        public void Export_DwgAndSkpOfListedObjects_WritesBothWithTheSelection(ExportContentOptions content)
+        {
+            var listed = AddBeam("LISTED");
+            var other = AddBeam("OTHER");
+
+            Assert.Empty(Export(ModelFormat.dwgAndSkp, content, Content("Frame", listed), out _));
+
+            Assert.Contains(listed.Identifier.GUID.ToString(), Exported("Frame.dwg"));
+            Assert.DoesNotContain(other.Identifier.GUID.ToString(), Exported("Frame.dwg"));
+            Assert.Contains("Content: selected objects", Exported("Frame.skp"));
+        }
+
         [Fact]
         public void Export_AllObjectsExceptFromSelected_ExportsListedAndSelectedObjects()
         {
@@ -168,10 +183,11 @@ namespace Tests.InsertExportReferenceModels
         }
 
         [Fact]
-        public void ExportSdnf_NullListExportsAllObjectsAndListExportsThose()
+        public void ExportSdnf_NullListExportsAllObjectsEvenWithASelectionAndListExportsThose()
         {
             var listed = AddBeam("LISTED");
             var other = AddBeam("OTHER");
+            new ModelObjectSelector().Select(new ArrayList { listed });
             var names = Content("all.lis");
             names.Add("some", new List<Identifier> { listed.Identifier });
 

@@ -43,6 +43,19 @@ namespace Tests.InsertExportReferenceModels
             Assert.Equal(1, Uda("L_COORD_SPACE_X"));
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SetLocationValuesToUdas_WithTextThatIsNoNumber_KeepsTheStoredValues(bool imp)
+        {
+            Api.SetLocationValuesToUdas(imp, "100", "200", "300", "30", true);
+            var stored = new[] { Uda("L_COORD_SPACE_X"), Uda("L_COORD_SPACE_Y"), Uda("L_COORD_SPACE_Z"), Uda("P_COORD_SPACE_Z_R") };
+
+            Api.SetLocationValuesToUdas(imp, "1", "abc", "3", "0", true);
+
+            Assert.Equal(stored, new[] { Uda("L_COORD_SPACE_X"), Uda("L_COORD_SPACE_Y"), Uda("L_COORD_SPACE_Z"), Uda("P_COORD_SPACE_Z_R") });
+        }
+
         [Fact]
         public void GetOffsetInformation_GivesLocalAndProjectOffsetsWithTheRotationNegated()
         {
@@ -104,6 +117,23 @@ namespace Tests.InsertExportReferenceModels
             Assert.Equal(new[] { 1000.0, 2000, 300 }, new[] { x, y, z });
             Assert.Equal(expected, r, 6);
             Assert.True(System.IO.File.Exists(System.IO.Path.Combine(ModelFolder, "ProjectOrigin.ifc")));
+        }
+
+        [Fact]
+        public void UpdateProjectOriginSymbol_WithoutTheOriginFile_ReturnsFalseAndKeepsTheWorkPlane()
+        {
+            var shipped = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Api.GetType().Assembly.Location), "ProjectOrigin.ifc");
+            System.IO.File.Move(shipped, shipped + ".away");
+            try
+            {
+                Assert.False(Api.UpdateProjectOriginSymbol(1000, 2000, 300, 30));
+            }
+            finally
+            {
+                System.IO.File.Move(shipped + ".away", shipped);
+            }
+
+            Assert.Equal(new Point(), new Model().GetWorkPlaneHandler().GetCurrentTransformationPlane().TransformationMatrixToLocal.Transform(new Point()));
         }
 
         [Fact]
