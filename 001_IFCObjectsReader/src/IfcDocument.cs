@@ -331,6 +331,8 @@ namespace IFCObjectsReader
 
                     foreach (var entity in aggregates.RelatedObjects)
                     {
+                        // An entity of none of the kinds below is no child, not the one before it.
+                        childEntity = null;
                         if (entity is Tekla.Technology.IfcLib.IIfcSite)
                         {
                             childEntity = sites.First(site => site.Guid == entity.GlobalId.value);
@@ -738,7 +740,7 @@ namespace IFCObjectsReader
                         AxisX = xVector,
                         AxisY = yVector,
                         AxisZ = zVector,
-                        CoordSpaceZrotation = zVector.GetAngleBetween(new Vector(0, 0, 1))
+                        CoordSpaceZrotation = xVector.GetAngleBetween(new Vector(1, 0, 0))
                     };
                 }
                 else

@@ -11,9 +11,11 @@ namespace Tests.IFCObjectsReader
 {
     public class GeometryCaseTests
     {
+        private static Dictionary<string, string> Breps;
+
         private static readonly List<IfcObject> Objects = new IfcDocument(
             Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "geometry_cases.ifc")).GetIfcObjectList(
-            out Dictionary<string, string> breps, out List<string> allGuids, out List<string> profiles, out List<string> materials,
+            out Breps, out List<string> allGuids, out List<string> profiles, out List<string> materials,
             out List<string> cutOfCuts, out List<string> brepCuts, false);
 
         private static IfcObjectGeometryData Body(string guid)
@@ -34,6 +36,9 @@ namespace Tests.IFCObjectsReader
         [Theory]
         [InlineData("3ZcPxeMPX1B9BdVzW3QJ7S")] // arc trimmed by its end points
         [InlineData("0Hw9JqlsT0Jw0vLhXfWkJd")] // arc trimmed by angles
+        [InlineData("2Qr5St6Uv7Wx8Yz9Ab0Cd1")] // the same on a circle placed without a reference direction
+        [InlineData("1kQ7aVq3n5Bv2WxYz0Lm9P")] // arc trimmed by a point and an angle
+        [InlineData("2v1bZmcN9D0eYlIVO7b1Xq")] // elliptical arc trimmed by its end points
         public void RoundedCorner_GivesItsArcMiddlePoint(string guid)
         {
             new PolygonCreator().GetPolygonPointsArcMiddelePoint(Body(guid), out List<Point> points, out List<double> chamfers);
@@ -42,7 +47,23 @@ namespace Tests.IFCObjectsReader
             Assert.Equal(new[] { new Point(0, 0), new Point(100, 0), new Point(100, 80), new Point(corner, corner), new Point(80, 100), new Point(0, 100) },
                 points.Select(p => new Point(Math.Round(p.X, 6), Math.Round(p.Y, 6), Math.Round(p.Z, 6))));
         }
-    
+
+        [Fact]
+        public void ProfilePlacementWithoutReferenceDirection_TakesTheXAxis()
+        {
+            var beam = Body("0aXb8Cd7Ef6Gh5Ij4Kl3Mn");
+
+            Assert.DoesNotContain("0aXb8Cd7Ef6Gh5Ij4Kl3Mn", Breps.Keys);
+            Assert.Equal("curvedbeam", beam.ObjectType);
+            Assert.Equal(90, beam.ObjectPosition.RotationOffset);
+            Assert.Equal(new[] { new Point(50, 25), new Point(50, -25), new Point(-50, -25), new Point(-50, 25) }, beam.PolygonPointsTS);
+        }
+
+        [Fact]
+        public void ElementWhoseOutlineCannotBeRead_IsNotReturned()
+        {
+            Assert.DoesNotContain(Objects, o => o.SourceGuid == "3Fg4Hi5Jk6Lm7No8Pq9Rs0");
+        }
 
         [Fact]
         public void BrepFaceWithHole_IsSplitIntoTrianglesAroundTheHole()

@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using IFCObjectsReader;
 using IFCObjectsReader.Data;
+using IFCObjectsReader.Geometry;
+using IFCObjectsReader.Tools;
+using Tekla.Technology.IfcLib;
 using Tekla.Structures.Geometry3d;
 using Xunit;
 
@@ -97,10 +100,32 @@ namespace Tests.IFCObjectsReader
             Assert.Equal("0szdNCWUTEzUZYNPGEsGHr", storey.Guid);
             var assembly = Assert.Single(storey.Assemblies);
             Assert.Equal("FRAME", assembly.Name);
+            // the brace after the column has no geometry, so it is no part, and the column is there once
             Assert.Equal(new[] { "0CiUASPOpQ59Nc2lMJlGJF", "2EWPS_2_pNi3YOqP3vwzhC" }, assembly.Parts.Select(p => p.SourceGuid));
             Assert.Equal(1, assembly.AssemblyPropertySetValues["Assembly Data"]["Phase"].IntegerValue);
             Assert.Equal(new[] { "2I9sPO7YUXm8fgO_maxUQa", "2kbxgKqEseBuzj1LXE_Aeu", "2GUd3341BmDxPCv2ACEFif" }, storey.Parts.Select(p => p.SourceGuid));
             Assert.Equal("SLAB", storey.Parts[1].ObjectDataList[0].Name);
+        }
+
+        [Fact]
+        public void SetElementSetData_ProductWithoutRepresentation_GivesNoEntries()
+        {
+            var api = new IfcDatabaseAPI();
+            Assert.True(api.OpenModel(ModelPath));
+            var assembly = api.GetAllEntitiesByType(IfcEntityType.IfcElementAssembly).ToList().Cast<IIfcProduct>().Single();
+            var ifcObject = new IfcObject();
+
+            Assert.True(new IfcGeometryExtractor().SetElementSetData(new IfcElementSet { IfcElement = assembly }, ifcObject));
+            Assert.Empty(ifcObject.ObjectDataList);
+        }
+
+        [Fact]
+        public void IsProfileTooThin_OutlineOfTrimmedCurvesOnly_IsNotThin()
+        {
+            var column = ReadModel(out var breps, out var allGuids, out var profiles, out var materials)
+                .Single(o => o.SourceGuid == "2EWPS_2_pNi3YOqP3vwzhC").ObjectDataList[0];
+
+            Assert.False(Tools.IsProfileTooThin((IIfcArbitraryClosedProfileDef)column.ExtrusionItem.Profile));
         }
 
         [Fact]

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using IFCObjectsReader.Tools;
 using Tekla.Structures.Geometry3d;
 using Xunit;
@@ -17,6 +19,25 @@ namespace Tests.IFCObjectsReader
             var chamfers = new List<double> { 0, radius, 0, 0, 0 };
 
             Assert.Equal(PolygonProfileTools.PolygonPointsDirection.AntiClockwise, PolygonProfileTools.GetProfileDirection(points, chamfers));
+        }
+
+        [Fact]
+        public void ConvertArcPointsToChamferPoint_ArcAcrossTheStartPoint_GetsTheScaledRadiusOnBothPieces()
+        {
+            // A circle of radius 10 with a bump of radius 5 on its right, given as points in
+            // centimetres, starting halfway along the big arc.
+            Func<double, double, double, Point> onCircle = (x, r, degrees) =>
+                new Point(x + r * Math.Cos(degrees * Math.PI / 180), r * Math.Sin(degrees * Math.PI / 180), 0);
+            var bumpX = 10 * Math.Cos(Math.PI / 6);
+            var points = Enumerable.Range(0, 11).Select(i => onCircle(0, 10, 180 + 15 * i))
+                .Concat(Enumerable.Range(0, 17).Select(i => onCircle(bumpX, 5, -80 + 10 * i)))
+                .Concat(Enumerable.Range(0, 10).Select(i => onCircle(0, 10, 30 + 15 * i))).ToList();
+            var chamfers = points.Select(p => 0.0).ToList();
+
+            PolygonProfileTools.ConvertArcPointsToChamferPoint(10, ref points, ref chamfers);
+
+            // The big arc is written in two pieces, one on each side of the start point.
+            Assert.Equal(new[] { 100.0, 0, 0, 50, 0, 0, 100, 0 }, chamfers);
         }
     }
 }

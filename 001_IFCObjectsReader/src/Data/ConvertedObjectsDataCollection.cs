@@ -27,17 +27,24 @@ namespace IFCObjectsReader.Data
         public List <ConvertedObjectData> ConvertedObjectsCollection { get; set; }
 
         /// <summary>
+        /// Gets the element at the index; the XML serializer needs it to write the items.
+        /// </summary>
+        public ConvertedObjectData this[int index] => (ConvertedObjectData)List[index];
+
+        /// <summary>
         /// Add a new element to the ConvertedObjectData collection
         /// </summary>
         /// <param name="convertedObjectData"></param>
         public void Add(ConvertedObjectData convertedObjectData)
         {
             // Null entries are silently dropped, so the list never holds null through this method.
+            // The base collection gets the object too, so Count, enumeration and serialization see it.
             if(convertedObjectData == null)
             {
                 return;
             }
             ConvertedObjectsCollection.Add(convertedObjectData);
+            List.Add(convertedObjectData);
         }
     }
 }

@@ -83,10 +83,10 @@ namespace IFCObjectsReader.Geometry
                 SetXYDimensions(ref objectGeometryData, xdim, ydim);
             }
 
-            // Polybeams, curved beams and anything with an extrusion axis are handed off entirely.
-            // The position computed below is never set for them, and true is returned whatever the
-            // earlier checks gave.
-            if (objectGeometryData.ObjectType == "polybeam" || objectGeometryData.ObjectType == "curvedbeam" || objectGeometryData.ExtrusionItem.Axis != null)
+            // Polybeams and curved beams are handed off entirely. The position computed below is
+            // never set for them, and true is returned whatever the earlier checks gave. A
+            // revolved item, with its axis and angle, gives the result of its own geometry.
+            if (objectGeometryData.ObjectType == "polybeam" || objectGeometryData.ObjectType == "curvedbeam")
             {
                 var polybeam = new IfcRevolvedAreaSolidGeometry();
                 polybeam.SetGeometry(objectGeometryData, angleUnit, lengthFactor, transformationHandler);
@@ -413,7 +413,7 @@ namespace IFCObjectsReader.Geometry
             {
                 pointCalculator.GetArbitraryIfcStartAndEndPoint(objectGeometryData, lengthFactor, ref startPoint, ref endPoint, ref xdim, ref ydim);
                 // Walls and panels get their start and end points reworked from the parametric
-                // panel rule, using the stored X dimension.
+                // panel rule, using the X dimension just computed.
                 if (objectGeometryData.ObjectType == "wall" || objectGeometryData.ObjectType == "panel")
                 {
                     pointCalculator.CalculateParametricPanelStartAndEndPoint(xdim, ref startPoint, ref endPoint);

@@ -112,11 +112,15 @@ namespace IFCObjectsReader.Geometry
                 }
 
                 // If the point is removed, both lists shrink together, so their indexes stay
-                // aligned.
+                // aligned, and the point that moved into its index is checked next.
                 if (!TryRemoveChamferPointWithSmallAngle(i, previousIdx, nextIdx, ref polygonPoints, ref chamfers))
                 {
                     double dir = 1;
                     chamfers[i] *= dir;
+                }
+                else
+                {
+                    i--;
                 }
             }
 
@@ -236,8 +240,9 @@ namespace IFCObjectsReader.Geometry
                                       : basisCircle.Position.sIfcAxis2Placement3D.RefDirection;
 
             // RefDirection sets where angle zero lies on the circle, and it is moved into [0, 2π).
-            // For example, RefDirection (0, -1) gives Atan2 = -π/2, which becomes 3π/2.
-            double startAngle = IncreaseAngleAboveMinimum(Math.Atan2(refDir.DirectionRatios[1], refDir.DirectionRatios[0]), 0, 2 * Math.PI); // start angle is (Cos(θ), Sin(θ))
+            // For example, RefDirection (0, -1) gives Atan2 = -π/2, which becomes 3π/2. Without a
+            // RefDirection the x axis (1, 0) is meant, so angle zero.
+            double startAngle = refDir == null ? 0 : IncreaseAngleAboveMinimum(Math.Atan2(refDir.DirectionRatios[1], refDir.DirectionRatios[0]), 0, 2 * Math.PI); // start angle is (Cos(θ), Sin(θ))
 
             // Convert the arc end angle to radians so trig functions will work correctly
             if (angleUnit != IfcSIUnitName.RADIAN)
@@ -435,7 +440,7 @@ namespace IFCObjectsReader.Geometry
             IIfcDirection refDir = basisEllipse.Position.sIfcAxis2Placement2D.RefDirection;
             IIfcCartesianPoint endCirclePoint = GetCircleEndPoint(trimmedCurve, angleUnit, points);
             bool wrongSign = false;
-            chamfers.Add(GetChamferValue(trimmedCurve, lengthFactor, angleUnit, CheckChamferDirection(trimmedCurve, angleUnit, lastPoint, point, refDir, endCirclePoint, out wrongSign)));
+            chamfers.Add(GetChamferValue(trimmedCurve, lengthFactor, angleUnit, CheckChamferDirection(trimmedCurve, angleUnit, point, lastPoint, refDir, endCirclePoint, out wrongSign)));
             // Ellipse arcs never record an end point.
             circleEndPoints.Add(null);
         }
@@ -479,9 +484,9 @@ namespace IFCObjectsReader.Geometry
             chamfers.Add(GetChamferValue(trimmedCurve, lengthFactor, angleUnit, CheckChamferDirection(trimmedCurve, angleUnit, location, lastPoint, refDir, endCirclePoint, out wrongSign)));
             // The arc end becomes the reference for the next segment's start check.
             lastPoint = endCirclePoint;
-            // An end point is recorded only when start and end directions differ. Otherwise null
-            // keeps the lists aligned.
-            if (!wrongSign && lastPoint.Coordinates[0] != null && lastPoint.Coordinates[1] != null)
+            // An end point is recorded only when it is known and start and end directions differ.
+            // Otherwise null keeps the lists aligned.
+            if (!wrongSign && lastPoint != null && lastPoint.Coordinates[0] != null && lastPoint.Coordinates[1] != null)
             {
                 circleEndPoints.Add(new Point(lastPoint.Coordinates[0].value, lastPoint.Coordinates[1].value, 0));
             }
@@ -525,7 +530,8 @@ namespace IFCObjectsReader.Geometry
                 return returnValue;
             }
 
-            Vector refVector = new Vector(refDir.DirectionRatios[0], refDir.DirectionRatios[1], 0);
+            // Without a RefDirection the x axis (1, 0) is meant.
+            Vector refVector = refDir == null ? new Vector(1, 0, 0) : new Vector(refDir.DirectionRatios[0], refDir.DirectionRatios[1], 0);
             Vector lastVector = new Vector(lastPoint.Coordinates[0].value - curveCenter.Coordinates[0].value, lastPoint.Coordinates[1].value - curveCenter.Coordinates[1].value, 0);
             lastVector.Normalize(1);
 

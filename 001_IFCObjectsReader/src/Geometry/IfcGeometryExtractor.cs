@@ -40,8 +40,11 @@ namespace IFCObjectsReader.Geometry
                 }
             }
 
-            // Only the first entry gets a reference type.
-            SetRefType(ifcObject);
+            // Only the first entry gets a reference type, when the host gave one.
+            if (ifcObject.ObjectDataList.Count > 0)
+            {
+                SetRefType(ifcObject);
+            }
 
             return true;
         }
@@ -88,7 +91,7 @@ namespace IFCObjectsReader.Geometry
                     }
                     else
                     {
-                        return true;
+                        return false;
                     }
                 }
             }
@@ -523,7 +526,8 @@ namespace IFCObjectsReader.Geometry
                 ifcRevolvedAreaSolidGeometry.GetRotation(firstSegment, profileDef);
 
                 var profileAxisSet = new IfcRevolvedAreaSolidCalculations();
-                var extDir = firstSegment.ExtrusionItem.Position.RefDirection.DirectionRatios;
+                // Without a RefDirection the x axis (1, 0, 0) is meant.
+                var extDir = firstSegment.ExtrusionItem.Position.RefDirection == null ? new List<double> { 1, 0, 0 } : firstSegment.ExtrusionItem.Position.RefDirection.DirectionRatios;
                 var extrusionDirection = new Vector(extDir[0], extDir[1], extDir[2]);
                 IfcRevolvedAreaSolidCalculations.AxisDirection axisDir = profileAxisSet.GetAxisDirection(extrusionDirection);
                 ifcRevolvedAreaSolidGeometry.SetInternalRotation(axisDir, firstSegment);

@@ -41,6 +41,8 @@ namespace IFCObjectsReader.Geometry
                     {
                         try
                         {
+                            // Items of a representation that failed are not kept.
+                            items.Clear();
                             parseResult = FindSolidFromRepresentation(items, representation, null,
                                 element.ObjectPlacement);
                             if (parseResult)
@@ -465,10 +467,9 @@ namespace IFCObjectsReader.Geometry
             switch (booleanResult.FirstOperand.type)
             {
                 case IfcBooleanOperandType.SelectType.IIfcBooleanResult:
-                    // Nested union operands are always parsed as non-openings, while direct solids
-                    // keep the caller's isOpening flag.
+                    // Nested union operands keep the caller's isOpening flag, as direct solids do.
                     parseResult = ParseCsgTree(itemList, booleanResult.FirstOperand.sIfcBooleanResult,
-                        mapping, placement, false);
+                        mapping, placement, isOpening);
                     if (parseResult)
                     {
                         // When both operands give a solid, the one from the second operand is
@@ -489,7 +490,7 @@ namespace IFCObjectsReader.Geometry
             {
                 case IfcBooleanOperandType.SelectType.IIfcBooleanResult:
                     parseResult = ParseCsgTree(itemList, booleanResult.SecondOperand.sIfcBooleanResult,
-                        mapping, placement, false);
+                        mapping, placement, isOpening);
                     if (parseResult)
                     {
                         part = itemList[itemList.Count - 1];

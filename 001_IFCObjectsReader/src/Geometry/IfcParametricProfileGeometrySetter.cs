@@ -537,7 +537,8 @@ namespace IFCObjectsReader.Geometry
             if (placement != null)
             {
                 Point currentLocation = new Point(placement.Location.Coordinates[0].value, placement.Location.Coordinates[1].value, 0);
-                Vector xDir = new Vector(placement.RefDirection.DirectionRatios[0], placement.RefDirection.DirectionRatios[1], 0);
+                // Without a RefDirection the x axis (1, 0) is meant.
+                Vector xDir = placement.RefDirection == null ? new Vector(1, 0, 0) : new Vector(placement.RefDirection.DirectionRatios[0], placement.RefDirection.DirectionRatios[1], 0);
                 // The y axis is the x direction turned 90 degrees counter-clockwise in the profile
                 // plane. Only the x and y direction ratios are used.
                 Vector yDir = new Vector(-xDir.Y, xDir.X, 0);

@@ -129,9 +129,9 @@ namespace IFCObjectsReader.Geometry
             }
 
             // The angle comes from the first two ratios of the 2D placement's RefDirection,
-            // converted by Vec2deg.
+            // converted by Vec2deg; without a RefDirection the x axis (1, 0) is meant.
             if (position != null)
-                angle = Vec2deg(position.RefDirection.DirectionRatios[0], position.RefDirection.DirectionRatios[1]);
+                angle = position.RefDirection == null ? Vec2deg(1, 0) : Vec2deg(position.RefDirection.DirectionRatios[0], position.RefDirection.DirectionRatios[1]);
             
             objectGeometryData.ObjectPosition.RotationOffset = angle;
         }

@@ -409,7 +409,7 @@ namespace IFCObjectsReader.Tools
 		/// <summary>
 		/// Readable constant LShapeProfile sub type.
 		/// </summary>
-		public static readonly string LShapeProfileSubType = "PROFILE_FPL-PROFILE_L_HOT_ROLLED";
+		public static readonly string LShapeProfileSubType = "PROFILE_L-PROFILE_L_HOT_ROLLED";
 
 		/// <summary>
 		/// Readable constant TShapeProfile sub type.

@@ -741,6 +741,13 @@ namespace IFCObjectsReader.Tools
                         newChamfers.Add(Math.Round(radius * lengthFactor, 1));
                         newChamfers.Add(chamfers[lastPointIndex]);
 
+                        // A closing arc that runs to the last point ends the arc written first, so
+                        // that one takes the same rounded radius.
+                        if (lastPointIndex == polygonPoints.Count - 1 && first_and_last_points_formed_arc)
+                        {
+                            newChamfers[0] = newChamfers[newChamfers.Count - 2];
+                        }
+
                         currentIndex = lastPointIndex + 1;
                     }
                 }

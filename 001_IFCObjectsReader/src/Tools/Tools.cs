@@ -46,6 +46,11 @@ namespace IFCObjectsReader.Tools
             {
                 var curve = GetPoints(arbitrary.OuterCurve);
                 int curveCount = curve.Count;
+                // An outer curve that gives no points has no edge to measure and is not thin.
+                if (curveCount == 0)
+                {
+                    return false;
+                }
 
                 // Checks the edge lengths in XY between consecutive outer-curve points, except the
                 // final edge. Any edge shorter than 0.79 marks the profile as thin.
