@@ -60,9 +60,12 @@ namespace WelsaRo
                 {
                     loginResult = await JalvoVelService.Login(IdToken);
                     // Marked logged in before InitializeProject because that method does nothing
-                    // unless UserLoggedIn is true.
-                    Data.UserLoggedIn = true;
-                    await InitializeProject();
+                    // unless UserLoggedIn is true; a refused login leaves both undone.
+                    if (loginResult)
+                    {
+                        Data.UserLoggedIn = true;
+                        await InitializeProject();
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -331,6 +331,16 @@ namespace Tests.WelsaRo
             Assert.Equal(selectsObjects ? 1 : 0, Selected().Length);
         }
 
+        /// <summary>A macro run with a parameter (the view) after a run of the same macro without one runs for that view.</summary>
+        [Fact]
+        public void AMacroRunWithAParameterAfterARunWithoutUsesTheParameter()
+        {
+            Assert.True(TeklaStructuresMacros.RunMacro(TeklaStructuresMacros.Macro.ViewProjectionPerspective));
+            Assert.True(TeklaStructuresMacros.RunMacro(TeklaStructuresMacros.Macro.ViewProjectionPerspective, "View 2"));
+
+            Assert.Contains("\"View 2\"", Tekla.Structures.Model.Operations.Operation.RanMacros.Last());
+        }
+
         [Fact]
         public void ToDoViewHoldsCameraClipPlanesMarkupsFileAndSelection()
         {

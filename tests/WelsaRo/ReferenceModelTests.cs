@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
@@ -223,6 +224,30 @@ namespace Tests.WelsaRo
 
                 Eventually(() => ReferenceModels().Single().GetCurrentRevision().Hash == frame.Versions[1].FileVersion.Hash);
                 Assert.Equal(frame.Versions[1].FileVersion.Hash, ReferenceModels().Single().GetCurrentRevision().Hash);
+            }
+        }
+
+        /// <summary>A version downloaded over a longer file at its place (an earlier copy changed since) holds just the
+        /// downloaded content.</summary>
+        [Fact]
+        public void ADownloadOverALongerLocalCopyHoldsJustTheDownloadedContent()
+        {
+            string model = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "h21-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                var local = new LocalFilesService();
+                local.InitializeModelPath(model);
+                var file = new RemoteFile { Id = "f1", Name = "frame.ifc", Version = "v1" };
+                Action<Stream> download(string content) => stream => stream.Write(Encoding.ASCII.GetBytes(content), 0, content.Length);
+                string path = local.CompleteVersionDownload(file, file.Version, download("frame 1 changed here"));
+
+                local.CompleteVersionDownload(file, file.Version, download("frame 1"));
+
+                Assert.Equal("frame 1", File.ReadAllText(path));
+            }
+            finally
+            {
+                Directory.Delete(model, true);
             }
         }
 

@@ -1,3 +1,11 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using global::WelsaRo;
+using WelsaRo.Models;
+using WelsaRo.Services;
 using Xunit;
 
 namespace Tests.WelsaRo
@@ -53,6 +61,48 @@ namespace Tests.WelsaRo
 
                 Assert.Equal(new[] { cloud.Text("JalvoVel.GenericErrorMessage") }, cloud.Messages);
                 Assert.Equal(new object[] { false, 0 }, new object[] { cloud.Feature.Data.UserLoggedIn, cloud.AppShutdowns });
+            }
+        }
+
+        /// <summary>A cloud service whose sign-in answers false, without an error.</summary>
+        private sealed class RefusingService : JalvoVelService
+        {
+            public RefusingService() : base(new Uri(CloudFixture.CloudFolder + Path.DirectorySeparatorChar), new Uri("https://identity.example/"), JalvoVelFeature.AppRealm.Prod)
+            {
+            }
+
+            public override Task<bool> Login(string idToken) => Task.FromResult(false);
+        }
+
+        /// <summary>A sign-in that the cloud service answers with false leaves the feature logged out.</summary>
+        [Fact]
+        public void ASignInThatTheServiceRefusesLeavesTheFeatureLoggedOut()
+        {
+            using (var cloud = new CloudFixture())
+            {
+                var tss = new TeklaStructuresService(cloud.Host);
+                var feature = new JalvoVelFeature(new RefusingService(), null, new LocalFilesService(), tss, null, new ExportService(tss), new MemorySettings()) { Data = new FeatureData() };
+
+                Assert.False(feature.Login("id.ann").Result);
+
+                Assert.False(feature.Data.UserLoggedIn);
+            }
+        }
+
+        /// <summary>An access token that has expired is renewed with the id token, and the refused request is sent again.</summary>
+        [Fact]
+        public void AnExpiredAccessTokenIsRenewedAndTheRequestSentAgain()
+        {
+            using (var cloud = new CloudFixture())
+            {
+                CloudFixture.WriteJson(Path.Combine(CloudFixture.CloudFolder, "users.json"), new[]
+                {
+                    new { Id = CloudFixture.UserId, IdToken = "id.ann", FirstName = "Ann", LastName = "Lee", Unlicensed = false, AccessTokenLifetime = 0.5 }
+                });
+                cloud.SignIn();
+                Thread.Sleep(1000);
+
+                Assert.Equal(new[] { "Bridge" }, cloud.Feature.GetProjectsList(CloudFixture.Region).Result.Select(p => p.Name));
             }
         }
     }

@@ -261,20 +261,16 @@ namespace WelsaRo.Services
                 Type modelObjectManagerType = modelObjectManager.GetType();
 
                 MethodInfo method = null;
-                int count = 0;
 
                 foreach (MethodInfo item in modelObjectManagerType.GetMethods().ToList())
                 {
-                    // Picks the first method named GetModelObjects only when it is also the second
-                    // method in the reflected list; if that slot holds another name, method stays
-                    // null and Invoke throws, which the catch reports as DataHandlingFailed.
-                    if (item.Name == "GetModelObjects" && count == 1)
+                    // Picks the GetModelObjects overload that takes the filter and the mode, wherever
+                    // it stands in the reflected list.
+                    if (item.Name == "GetModelObjects" && item.GetParameters().Length == 2)
                     {
                         method = item;
                         break;
                     }
-
-                    count++;
                 }
 
                 object[] parameters = new object[] { modelFilter, mode };
@@ -348,17 +344,14 @@ namespace WelsaRo.Services
                 Type modelObjectManagerType = modelObjectManager.GetType();
 
                 MethodInfo method = null;
-                int count = 0;
 
                 foreach (MethodInfo item in modelObjectManagerType.GetMethods().ToList())
                 {
-                    if (item.Name == "GetModelObjects" && count == 1)
+                    if (item.Name == "GetModelObjects" && item.GetParameters().Length == 2)
                     {
                         method = item;
                         break;
                     }
-
-                    count++;
                 }
 
                 object[] parameters = new object[] { modelFilter, mode };

@@ -168,6 +168,8 @@ namespace WelsaRo.Services
                         request.Headers.Authorization =
                             new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer",
                                 mainClient.CurrentUser.AuthenticationToken);
+                        // retry with the renewed access token
+                        return true;
                     }
                     else if (e.ErrorCode == "UNAUTHORIZED_LICENSE")
                     {

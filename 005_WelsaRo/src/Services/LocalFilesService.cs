@@ -184,8 +184,9 @@ namespace WelsaRo.Services
             try
             {
                 // If the download action throws, the partly written file is removed and the
-                // exception is passed on, so no truncated version is left in the version folder.
-                using (FileStream fileStream = File.OpenWrite(path))
+                // exception is passed on, so no truncated version is left in the version folder. An
+                // earlier file at the path is cut to the downloaded length.
+                using (FileStream fileStream = File.Create(path))
                 {
                     download(fileStream);
                 }

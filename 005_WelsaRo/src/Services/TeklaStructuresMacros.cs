@@ -73,11 +73,11 @@ namespace WelsaRo.Services
 
             if (File.Exists(mf))
             {
-                // The file is reused only if its local last-write date is today. A file written
-                // yesterday is regenerated even if its content is unchanged. The check ignores the
-                // parameter. This holds because scripts written with a parameter are deleted below
-                // and never reach this check on a later call.
-                if (File.GetLastWriteTime(mf).Date == DateTime.Now.Date) MacroCreateAndRunMacro = true;
+                // The file is reused only if its local last-write date is today and no parameter
+                // is given. A file written yesterday is regenerated even if its content is
+                // unchanged. A parameter is baked into the script text, so such a call always
+                // writes the script anew.
+                if (parameter == null && File.GetLastWriteTime(mf).Date == DateTime.Now.Date) MacroCreateAndRunMacro = true;
             }
           
             if (!MacroCreateAndRunMacro)

@@ -1,7 +1,7 @@
 // Stands in for the cloud service client: the service's data lives in the folder that the service URI (a file: URI) names; no network.
 //
 // The folder:
-//   users.json                                   [{"Id","IdToken","FirstName","LastName","Unlicensed"}]
+//   users.json                                   [{"Id","IdToken","FirstName","LastName","Unlicensed","AccessTokenLifetime" (optional, seconds)}]
 //   <region>/                                    one folder per region (its name is the Location)
 //   <region>/<projectId>/project.json            {"Name","RootFolderIdentifier","Users":[user ids with access]}
 //   <region>/<projectId>/items/<id>.json         a folder or file: {"Type":"FOLDER"|"FILE","Name","ParentIdentifier"}
@@ -26,6 +26,7 @@ namespace JalvoVel.Client
         private readonly HttpMessageInvoker invoker;
         private List<UserRecord> users = new List<UserRecord>();
         private UserRecord user;
+        private DateTime signedInOn;
 
         public JalvoVelClient(Uri serviceUri, RetryHandler retryHandler)
         {
@@ -51,6 +52,7 @@ namespace JalvoVel.Client
             }
 
             this.CurrentUser = new AuthenticatedUser { UserId = this.user.Id, AuthenticationToken = Guid.NewGuid().ToString("N") };
+            this.signedInOn = DateTime.UtcNow;
             return Task.FromResult(true);
         }
 
@@ -156,9 +158,9 @@ namespace JalvoVel.Client
 
         private void CheckUser()
         {
-            if (this.user == null)
+            if (this.user == null || (this.user.AccessTokenLifetime > 0 && (DateTime.UtcNow - this.signedInOn).TotalSeconds > this.user.AccessTokenLifetime))
             {
-                throw new InvalidServiceOperationException(401, "API_INVALID_ACCESS_TOKEN", "Not signed in.");
+                throw new InvalidServiceOperationException(401, "API_INVALID_ACCESS_TOKEN", "Not signed in, or the access token has expired.");
             }
 
             if (this.user.Unlicensed)

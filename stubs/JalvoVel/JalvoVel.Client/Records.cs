@@ -21,6 +21,9 @@ namespace JalvoVel.Client
 
         /// <summary>When true every call of this user is answered 401 UNAUTHORIZED_LICENSE.</summary>
         public bool Unlicensed { get; set; }
+
+        /// <summary>Seconds that an access token of this user is valid after its sign-in; 0: no end.</summary>
+        public double AccessTokenLifetime { get; set; }
     }
 
     /// <summary>&lt;root&gt;/&lt;region&gt;/&lt;projectId&gt;/project.json.</summary>

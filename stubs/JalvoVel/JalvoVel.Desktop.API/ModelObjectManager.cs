@@ -11,6 +11,8 @@ namespace JalvoVel.Desktop.API
         /// <summary>The objects of the models loaded in the project (the viewer's side).</summary>
         public List<ModelObject> Objects { get; } = new List<ModelObject>();
 
+        public List<ModelObject> GetModelObjects(ModelObjectFilter filter) => GetModelObjects(filter, ObjectSelectionMode.Object);
+
         public List<ModelObject> GetModelObjects(ModelObjectFilter filter, ObjectSelectionMode mode) =>
             Objects.Where(filter.Matches).ToList();
 
