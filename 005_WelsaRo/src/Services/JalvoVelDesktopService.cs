@@ -481,13 +481,15 @@ namespace WelsaRo.Services
 
                 // Reads the 64-bit registry view so the lookup works the same from a 32-bit
                 // process.
-                Microsoft.Win32.RegistryKey localKey = Microsoft.Win32.RegistryKey.OpenBaseKey(
+                using (Microsoft.Win32.RegistryKey localKey = Microsoft.Win32.RegistryKey.OpenBaseKey(
                     Microsoft.Win32.RegistryHive.LocalMachine,
-                    Microsoft.Win32.RegistryView.Registry64);
-
-                if (localKey.OpenSubKey(keyName) != null && localKey.OpenSubKey(keyName).GetValue(value) != null)
+                    Microsoft.Win32.RegistryView.Registry64))
+                using (Microsoft.Win32.RegistryKey installerKey = localKey.OpenSubKey(keyName))
                 {
-                    installDir = localKey.OpenSubKey(keyName).GetValue(value).ToString();
+                    if (installerKey != null && installerKey.GetValue(value) != null)
+                    {
+                        installDir = installerKey.GetValue(value).ToString();
+                    }
                 }
 
                 if (installDir != null && !string.IsNullOrEmpty(installDir))

@@ -360,7 +360,7 @@ namespace WelsaRo.Services
 
             var cancellationToken = progress != null ? progress.CancellationToken : CancellationToken.None;
 
-            mainClient.GetProjectClientAsync(new JalvoVel.Client.Models.Project()
+            using (var content = mainClient.GetProjectClientAsync(new JalvoVel.Client.Models.Project()
                     {Identifier = project.Id, Location = project.Location}).Result.Files
                 .DownloadAsync(fileId, version, null, p =>
                 {
@@ -376,7 +376,10 @@ namespace WelsaRo.Services
                         progress.Report(string.Format("{0} {1}%", fileName, value), value);
                     }
                 }
-                    , cancellationToken).Result.CopyToAsync(stream, 4096, cancellationToken).Wait();
+                    , cancellationToken).Result)
+            {
+                content.CopyToAsync(stream, 4096, cancellationToken).Wait();
+            }
         }
 
         /// <summary>
@@ -495,12 +498,12 @@ namespace WelsaRo.Services
 
             var item = mainClient.GetProjectClientAsync(new JalvoVel.Client.Models.Project()
                     {Identifier = project.Id, Location = project.Location})
-                .Result.Files.CreateFolderAsync(parentFolder.Id, name).Result;
+                .Result.Files.CreateFolderAsync(parentFolder?.Id, name).Result;
 
             return new RemoteFolder()
             {
                 Id = item.Identifier, Name = item.Name, Path = parentFolder != null
-                    ? Path.Combine(parentFolder.Name, item.Name)
+                    ? Path.Combine(parentFolder.Path, item.Name)
                     : item.Name
             };
         }

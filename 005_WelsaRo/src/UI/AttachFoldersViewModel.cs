@@ -240,6 +240,12 @@ namespace WelsaRo.UI
             try
             {
                 IList<IRemoteFolder> folderResult = await this.FeatureLogic.GetFoldersList(folder);
+                // A listing that arrives after the user moved on to another folder is dropped.
+                if (folder != this.currentFolder)
+                {
+                    return;
+                }
+
                 this.Host.Diagnostics.Information(string.Format("AttachFoldersViewModel: OpenFolder: {0} folders received.", folderResult.Count));
                 this.folders.Clear();
                 // Sorted by name, so the order does not depend on the order the service returns.
@@ -277,7 +283,7 @@ namespace WelsaRo.UI
                     p =>
                     {
                         p();
-                    });
+                    }).ConfigureAwait(false);
 
                 return true;
             }

@@ -64,12 +64,12 @@ namespace WelsaRo.UI
 
             set
             {
-                // Projects are loaded before the field changes and no change notification is
-                // raised here. A Refresh during loading still sees the old region.
+                // The field changes before the projects are loaded, and no change notification is
+                // raised here; a listing of a region no longer selected is dropped when it arrives.
                 if (value != this.selectedRegion)
                 {
-                    this.RefreshProjects(value);
                     this.selectedRegion = value;
+                    this.RefreshProjects(value);
                 }
             }
         }
@@ -178,6 +178,11 @@ namespace WelsaRo.UI
             try
             {
                 IList<IRemoteProject> projectsResult = await this.FeatureLogic.GetProjectsList(location);
+                if (location != this.selectedRegion)
+                {
+                    return;
+                }
+
                 this.projects.Clear();
                 this.projects.AddRange(projectsResult.OrderBy(w => w.Name));
 
@@ -216,7 +221,7 @@ namespace WelsaRo.UI
                     p =>
                     {
                         p();
-                    });
+                    }).ConfigureAwait(false);
 
                 return true;
             }
@@ -229,7 +234,7 @@ namespace WelsaRo.UI
                     p =>
                     {
                         p();
-                    });
+                    }).ConfigureAwait(false);
 
                 return true;
             }

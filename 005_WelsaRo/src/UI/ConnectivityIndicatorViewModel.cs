@@ -324,8 +324,8 @@ namespace WelsaRo.UI
             }
 
             // The timer runs on a pool thread, so Online is set through the application dispatcher
-            // for its bindings.
-            App.Current.Dispatcher.InvokeAsync(() => this.Online = reached);
+            // for its bindings. It is online only while a user is signed in.
+            App.Current.Dispatcher.InvokeAsync(() => this.Online = reached && this.FeatureLogic.Data.UserLoggedIn);
             // Checks again after 60 seconds while reachable and every 5 seconds while not, so
             // recovery is noticed sooner.
             this.timer.Change(reached ? 60000 : 5000, Timeout.Infinite);

@@ -144,15 +144,17 @@ namespace WelsaRo.UI
     /// </summary>
     private bool LaunchProcess(string arg)
     {
-      Process process = new Process();
-      process.StartInfo.FileName = arg;
-      try
+      using (Process process = new Process())
       {
-        process.Start();
-      }
-      catch
-      {
-        return false;
+        process.StartInfo.FileName = arg;
+        try
+        {
+          process.Start();
+        }
+        catch
+        {
+          return false;
+        }
       }
       return true;
     }

@@ -992,20 +992,21 @@ namespace WelsaRo.UI
         /// <summary>
         /// Returns true and runs the host's failed-licence handler for an UNAUTHORIZED_LICENSE
         /// service error or a licence-check exception. Any other exception returns false, and the
-        /// caller reports it.
+        /// caller reports it. Callers block on the result on the UI thread, so the awaits do not
+        /// resume on it.
         /// </summary>
         private async Task<bool> TryHandleLicenseCheckException(Exception exception)
         {
             if (exception is InvalidServiceOperationException invalidOperationException &&
                 invalidOperationException.ErrorCode == "UNAUTHORIZED_LICENSE")
             {
-                await this.Host.Invoke<WelsaRoAppConnectivity_HandleFailedLicenseCheck>(m => m());
+                await this.Host.Invoke<WelsaRoAppConnectivity_HandleFailedLicenseCheck>(m => m()).ConfigureAwait(false);
 
                 return true;
             }
             else if (exception is JalvoVelLicenceCheckException)
             {
-                await this.Host.Invoke<WelsaRoAppConnectivity_HandleFailedLicenseCheck>(m => m());
+                await this.Host.Invoke<WelsaRoAppConnectivity_HandleFailedLicenseCheck>(m => m()).ConfigureAwait(false);
 
                 return true;
             }
