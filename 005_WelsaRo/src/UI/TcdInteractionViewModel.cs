@@ -144,17 +144,19 @@ namespace WelsaRo.UI
     /// </summary>
     private bool LaunchProcess(string arg)
     {
-      using (Process process = new Process())
+      Process process = new Process();
+      process.StartInfo.FileName = arg;
+      try
       {
-        process.StartInfo.FileName = arg;
-        try
-        {
-          process.Start();
-        }
-        catch
-        {
-          return false;
-        }
+        process.Start();
+      }
+      catch
+      {
+        return false;
+      }
+      finally
+      {
+        process.Dispose();
       }
       return true;
     }
