@@ -154,6 +154,10 @@ namespace WelsaRo.UI
       {
         return false;
       }
+      finally
+      {
+        process.Dispose();
+      }
       return true;
     }
   }
