@@ -150,6 +150,17 @@ namespace Tests.WelsaRo
         }
 
         [Fact]
+        public void VerticalLineGetsArrowheadsAlongIt()
+        {
+            Pick(new Point(0, 0, 0), new Point(0, 0, 2000));
+
+            Run(markups, "AddLineMarkup");
+
+            var arrowheads = Assert.Single(Drawn).Surfaces.Select(f => f.Polygon.Points.Cast<Point>().ToList()).ToList();
+            Assert.All(arrowheads, points => Assert.Equal(new double[] { 150, 60 }, new[] { Math.Round(Extent(points, p => p.Z), 6), Math.Round(Extent(points, p => p.Y), 6) }));
+        }
+
+        [Fact]
         public void TextIsDrawnAtTheSecondPointWithALeaderAndStored()
         {
             ((MarkupsViewModel)markups).TextMarkupText = "Check weld";
@@ -222,7 +233,67 @@ namespace Tests.WelsaRo
         }
 
         private static void Set(Pencil pencil, string field, object value) =>
-            typeof(Pencil).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(pencil, value);
+            typeof(Pencil).GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic).SetValue(pencil, value);
+
+        /// <summary>The pencil is run again (from the keyboard) while a stroke is still being drawn: that stroke ends and is
+        /// stored as a left click would end it, and the new stroke starts on its own.</summary>
+        [Fact]
+        public void PencilRunAgainEndsTheStrokeStillBeingDrawn()
+        {
+            var first = new Pencil(Feature.MarkupStorage);
+            Set(first, "actHook", System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(gma.System.Windows.UserActivityHook)));
+            Feature.MarkupStorage.PencilPoints.AddRange(new[] { new Point(0, 0, 0), new Point(100, 0, 0) });
+            Pick(new Point(500, 0, 0));
+
+            Assert.ThrowsAny<TypeLoadException>(() => new Pencil(Feature.MarkupStorage).AddPencilMarkup(TeklaStructuresService.ToDoMarkup));
+
+            var stroke = Assert.IsType<SegmentsMarkup>(Assert.Single(Stored));
+            Assert.Equal(100, Assert.Single(stroke.Segments).PositiveEnd.X);
+            Assert.Empty(Feature.MarkupStorage.PencilPoints);
+        }
+
+        /// <summary>With several views open and none selected, the user is asked to select one and click OK (a
+        /// Windows Forms message box, answered here while it is shown); the markup then goes to that view.</summary>
+        [Fact]
+        public void CloudAndPencilGoToTheViewSelectedAtThePrompt()
+        {
+            var other = ViewHandler.Open(new TsView());
+            Assert.True(new ViewCamera { View = other, Location = new Point(0, -10000, 0), DirectionVector = new Vector(0, 1, 0), UpVector = new Vector(0, 0, 1), ZoomFactor = 1 }.Modify());
+            ViewHandler.Select();
+            Pick(new Point(0, 0, 0), new Point(500, 0, 0));
+            Pick(new Point(0, 0, 0));
+            var pencil = new Pencil(Feature.MarkupStorage);
+
+            Assert.Equal(1, AnswerPrompt(() => ViewHandler.Select(other), () => Run(markups, "AddCloudMarkup")));
+            ViewHandler.Select();
+            Assert.Equal(1, AnswerPrompt(() => ViewHandler.Select(other), () => Assert.ThrowsAny<TypeLoadException>(() => pencil.AddPencilMarkup(TeklaStructuresService.ToDoMarkup))));
+
+            var normal = Assert.IsType<CloudMarkup>(Assert.Single(Stored)).Plane.Normal;
+            Assert.Equal(new double[] { 0, -1, 0 }, new[] { normal.X, normal.Y, normal.Z }.Select(c => Math.Round(c, 6)));
+            Assert.Same(other, typeof(Pencil).GetField("tsView", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pencil));
+        }
+
+        /// <summary>Runs the action; each message box it shows is answered by the user's step and OK. Gives the count of boxes.</summary>
+        private static int AnswerPrompt(Action user, Action action)
+        {
+            var boxes = 0;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        boxes++;
+                        user();
+                        box.DialogResult = DialogResult.OK;
+                    }
+                };
+                timer.Start();
+                action();
+            }
+
+            return boxes;
+        }
 
         [Fact]
         public void RemoveMarkupsClearsTheStorageAndTheScreen()
@@ -390,10 +461,12 @@ namespace Tests.WelsaRo
             Assert.Equal(new[] { "JalvoVel.NoSelectedObjects", "JalvoVel.ViewSynchronized" }, Info);
         }
 
-        [Fact]
-        public void CloudKeepsItsWidthAcrossAndHeightUp()
+        [Theory]
+        [InlineData(1)]
+        [InlineData(-2)]
+        public void CloudKeepsItsWidthAcrossAndHeightUp(double normalZ)
         {
-            Load(ViewWith(new CloudMarkup { Position = V(0, 0, 0), Plane = new Plane3 { Point = V(0, 0, 0), Normal = V(0, 0, 1) }, Width = 1000, Height = 200 }));
+            Load(ViewWith(new CloudMarkup { Position = V(0, 0, 0), Plane = new Plane3 { Point = V(0, 0, 0), Normal = V(0, 0, normalZ) }, Width = 1000, Height = 200 }));
 
             var points = Points(Assert.Single(Drawn)).ToList();
             Assert.Equal(0.98 * 1000, Extent(points, p => p.X), 0);
@@ -510,6 +583,7 @@ namespace Tests.WelsaRo
 
         [Theory]
         [InlineData(false, "Part;;NOTE_X;String;;True", "Beam B-12")]
+        [InlineData(false, "Part;NAME;NAME;String;;False", "Beam B-12")]
         [InlineData(false, "Part;LENGTH;LENGTH;Double;mm;False", "Beam 1,000.00 [mm]")]
         [InlineData(true, "Part;WEIGHT;WEIGHT;Double;kg;False", "Beam 12.50 [kg]")]
         [InlineData(true, "Part;NUMBER;NUMBER;Integer;;False", "Beam 7")]
@@ -523,7 +597,7 @@ namespace Tests.WelsaRo
             }
             else
             {
-                var beam = new Beam { StartPoint = new Point(0, 0, 0), EndPoint = new Point(1000, 0, 0) };
+                var beam = new Beam { Name = "B-12", StartPoint = new Point(0, 0, 0), EndPoint = new Point(1000, 0, 0) };
                 Assert.True(beam.Insert());
                 beam.SetUserProperty("NOTE_X", "B-12");
             }
@@ -537,6 +611,16 @@ namespace Tests.WelsaRo
 
             Assert.Equal(expected, ((TextMarkup)Assert.Single(Stored)).Text);
             Assert.Equal(expected, Assert.Single(Assert.Single(Drawn).Texts).Text);
+        }
+
+        [Fact]
+        public void ImperialTextOfAUnitWithoutAnImperialOneKeepsItsNumber()
+        {
+            Assert.True(new ReferenceModelObject(new Point(0, -100, 0), new Point(1000, 100, 100), new Dictionary<string, object> { { "SLOPE", 12.5 } }).Insert());
+            var markups = Markups("Part;SLOPE;SLOPE;Double;Degrees;False");
+            Pick(new Point(500, 0, 0), new Point(800, 400, 0));
+
+            Assert.Equal("12.50 [Degrees]", Feature.TextMarkupObject.GetString(markups.Attributes[1], true, out _));
         }
 
         [Fact]

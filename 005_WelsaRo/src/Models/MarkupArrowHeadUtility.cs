@@ -40,9 +40,10 @@ namespace WelsaRo.Models
         public List<GraphicFace> GenerateArrowHeads(GraphicLine line, Color markupColor, bool start, bool end)
         {
             var defaultUp = new Vector(0, 0, 1);
-            var lineDir = line.Line.GetDirectionVector();
-            // A line parallel to global Z would make the cross product with the up vector zero, so
-            // X is used as up instead.
+            // The direction is made unit length, so a line parallel to global Z of any length
+            // matches Z below: its cross product with the up vector would be zero, so X is used
+            // as up instead.
+            var lineDir = line.Line.GetDirectionVector().GetNormal();
             if (defaultUp.Equals(lineDir) || defaultUp.Equals(lineDir * -1))
             {
                 defaultUp = new Vector(1, 0, 0);

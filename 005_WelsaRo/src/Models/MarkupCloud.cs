@@ -97,9 +97,9 @@ namespace WelsaRo.Models
                 Origin = new Point(position.X, position.Y, position.Z)
             };
             var globalUp = new Vector(0, 0, 1);
-            // Only an exact +Z normal takes this branch; a -Z normal yields a zero cross product
-            // and degenerate axes.
-            if (normal.Equals(globalUp))
+            // A vertical normal, up or down and of any length, would give a zero cross product
+            // with up, so the global X and Y axes are used instead.
+            if (normal.GetNormal().Equals(globalUp) || normal.GetNormal().Equals(globalUp * -1))
             {
                 dotsLocal.AxisX = new Vector(1, 0, 0);
                 dotsLocal.AxisY = new Vector(0, 1, 0);

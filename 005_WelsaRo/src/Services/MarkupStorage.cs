@@ -135,19 +135,18 @@ namespace WelsaRo.Services
                 NegativeEnd = TcdDataConverter.TsPointToTcVector3(measureEndLinesegment.Point2),
             };
 
-            // The start pick is built from the end point and end edge, and the end pick from the
-            // start data, so Start and End are swapped relative to the input.
+            // The start pick holds the start point and edge, the end pick the end ones.
             var tcdStartPick = new MeasurementPick
             {
-                LineSegment = tcdEndLine,
-                Point = tcdEnd,
+                LineSegment = tcdStartLine,
+                Point = tcdStart,
                 Type = MeasurementPickType.ArbitraryEdge
             };
 
             var tcdEndPick = new MeasurementPick
             {
-                LineSegment = tcdStartLine,
-                Point = tcdStart,
+                LineSegment = tcdEndLine,
+                Point = tcdEnd,
                 Type = MeasurementPickType.ArbitraryEdge
 
             };

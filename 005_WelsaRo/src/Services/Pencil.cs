@@ -23,7 +23,8 @@ namespace WelsaRo.Services
     /// </summary>
     public class Pencil
     {
-        gma.System.Windows.UserActivityHook actHook;
+        // One hook for every pencil: a new stroke stops the hook of one still being drawn.
+        static gma.System.Windows.UserActivityHook actHook;
         private Tekla.Structures.Geometry3d.Point startPoint;
         private View tsView;
        
@@ -52,6 +53,17 @@ namespace WelsaRo.Services
         {
             toDoMarkup = toDoMarkupIn;
             drawaHandler = new GraphicsRenderer();
+
+            // A stroke not yet ended by a left click ends here as the click would end it, so its
+            // hook feeds no more points and the new stroke starts on its own.
+            if (actHook != null)
+            {
+                actHook.Stop();
+                if (markupStorage.PencilPoints.Count > 0)
+                {
+                    markupStorage.PencilToPolyLine();
+                }
+            }
 
             Tekla.Structures.Model.UI.Picker picker = new Tekla.Structures.Model.UI.Picker();
 
@@ -97,18 +109,23 @@ namespace WelsaRo.Services
                     ModelViewEnumerator views1 = ViewHandler.GetSelectedViews();
                     if (views1.Count == 1)
                     {
-                        while (selectedViews.MoveNext())
+                        while (views1.MoveNext())
                         {
                             tsView = (View)views1.Current;
-                            return;
                         }
                     }
-                    return;
+                    else
+                    {
+                        return;
+                    }
 
                 }
-                while (selectedViews.MoveNext())
+                else
                 {
-                    tsView = (View)selectedViews.Current;
+                    while (selectedViews.MoveNext())
+                    {
+                        tsView = (View)selectedViews.Current;
+                    }
                 }
             }
 

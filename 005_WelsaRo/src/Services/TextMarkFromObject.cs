@@ -369,9 +369,9 @@ namespace WelsaRo.Services
             }
             else
             {
-                // Strings are always read as report properties with the "USERDEFINED." prefix,
-                // whatever the Uda flag says.
-                modelObject.GetReportProperty(UserdefinedDot + attribute.Name, ref textFromString);
+                // Strings are read as report properties; a user-defined one takes the
+                // "USERDEFINED." prefix.
+                modelObject.GetReportProperty((uda ? UserdefinedDot : string.Empty) + attribute.Name, ref textFromString);
                 text = textFromString;
             }
 
@@ -406,10 +406,9 @@ namespace WelsaRo.Services
             }
 
             referenceObject.GetReportProperty(attribute.Name, ref intFromObject);
-            // The second condition tests doubleFromObject, not intFromObject. Control only gets
-            // here when the double read was the sentinel or zero; if it stayed at zero, an integer
-            // found by the second read is not returned and the string lookup runs instead.
-            if (intFromObject != -213456789 && doubleFromObject != 0)
+            // As for the double, an integer that reads as zero is treated as absent, and the
+            // string lookup runs instead.
+            if (intFromObject != -213456789 && intFromObject != 0)
             {
                 return intFromObject.ToString();
             }
@@ -425,8 +424,8 @@ namespace WelsaRo.Services
             if (isImperial && !string.IsNullOrEmpty(unit))
             {
                 // ConvertToImp rewrites unit to the imperial unit name, so everything below sees
-                // the converted unit. A unit with no map entry, such as "Degrees" or "m2/m", gives
-                // empty text and keeps its metric unit.
+                // the converted unit. A unit with no map entry, such as "Degrees" or "m2/m", keeps
+                // its number unconverted and its metric unit.
                 textFromObject = ConvertToImp(doubleValue, ref unit);
             }
             else
@@ -458,7 +457,7 @@ namespace WelsaRo.Services
 
             if (impUnit == null)
             {
-                return string.Empty;
+                return doubleValue.ToString("N2", CultureInfo.InvariantCulture);
             }
 
             // Millimetres go through UnitConverter, which formats them in the current units. Only

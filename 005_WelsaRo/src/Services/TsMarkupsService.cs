@@ -255,14 +255,16 @@ namespace WelsaRo.Services
                     ModelViewEnumerator selView = ViewHandler.GetSelectedViews();
                     if (selView.Count == 1)
                     {
-                        while (selectedMvEnum.MoveNext())
+                        while (selView.MoveNext())
                         {
                             this.tsView = selView.Current;
                             break;
                         }
                     }
-
-                    return null;
+                    else
+                    {
+                        return null;
+                    }
                 }
                 else
                 {

@@ -97,9 +97,7 @@ namespace WelsaRo.UI
       {
         if (this.referenceObjectReportFieldText != value)
         {
-          // The property name passed here differs from the public property, so the text box is not
-          // notified of changes made from code.
-          this.SetValue(ref referenceObjectReportFieldText, value, "ReferenceObjectReportFieldText");
+          this.SetValue(ref referenceObjectReportFieldText, value, nameof(this.ObjectAttributeFieldText));
         }
       }
     }

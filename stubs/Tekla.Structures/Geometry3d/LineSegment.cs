@@ -12,8 +12,8 @@ namespace Tekla.Structures.Geometry3d
 
         public double Length() => Distance.PointToPoint(Point1, Point2);
 
-        /// <summary>The unit vector from Point1 to Point2; zero when the ends meet.</summary>
-        public Vector GetDirectionVector() => (Point2 - Point1).GetNormal();
+        /// <summary>The vector from Point1 to Point2, as long as the segment (not a unit vector); zero when the ends meet.</summary>
+        public Vector GetDirectionVector() => Point2 - Point1;
 
         public LineSegment(Point point1, Point point2)
         {

@@ -22,9 +22,9 @@ namespace Tekla.Structures.Model
 
         internal override Geometry3d.AABB GlobalBox => Boxes.Around(globalStart, globalEnd);
 
-        /// <summary>LENGTH is the distance between the ends.</summary>
+        /// <summary>LENGTH is the distance between the ends, NAME the name.</summary>
         internal override object ReportProperty(string name) =>
-            name == "LENGTH" ? Geometry3d.Distance.PointToPoint(globalStart, globalEnd) : base.ReportProperty(name);
+            name == "LENGTH" ? Geometry3d.Distance.PointToPoint(globalStart, globalEnd) : name == "NAME" ? Name : base.ReportProperty(name);
 
         internal override bool ToModel(ModelState model)
         {
