@@ -23,7 +23,7 @@ namespace ShapeDetection.ShapeRules
             // the previous angle, or the default of 0.8 on the first call.
             flangeSlopeAngle = maxFlangeSlopeAngle;
             // The patterns are returned in fixed order I1 to I8, one of each kind.
-            var res = new List<Data.ProfileShapeData>
+            return new List<Data.ProfileShapeData>
             {
                 ShapeI1(),
                 ShapeI2(),
@@ -34,8 +34,6 @@ namespace ShapeDetection.ShapeRules
                 ShapeI7(),
                 ShapeI8()
             };
-
-            return res;
         }
 
         private Data.ProfileShapeData ShapeI1()

@@ -32,7 +32,7 @@ namespace ShapeDetection.ShapeRules
             // Height runs from point 0 to point 5, because the last edge (-Y) returns to the
             // start. Width runs from 0 to 1 along the first +X edge. Each flange thickness is read
             // across one of the inward -X steps.
-            var profileShape = new ProfileShapeData
+            return new ProfileShapeData
             {
                 ProfileShape = ProfileShape.L1,
                 PolygonPointCount = 6,
@@ -71,8 +71,6 @@ namespace ShapeDetection.ShapeRules
                 WebThicknessIdx1 = 4,
                 WebThicknessIdx2 = 5
             };
-
-            return profileShape;
         }
 
         /// <summary>
@@ -84,7 +82,7 @@ namespace ShapeDetection.ShapeRules
             // Point 6 is the web chamfer and points 3 and 9 are flange chamfers. Radius1 is
             // measured between points 5 and 6, and Radius2 between points 3 and 4. The web
             // thickness uses the same pair as the second flange thickness (10 and 11).
-            var profileShape = new ProfileShapeData
+            return new ProfileShapeData
             {
                 ProfileShape = ProfileShape.L2,
                 PolygonPointCount = 12,
@@ -135,8 +133,6 @@ namespace ShapeDetection.ShapeRules
                 Radius2Idx1 = 3,
                 Radius2Idx2 = 4
             };
-
-            return profileShape;
         }
 
         /// <summary>
@@ -146,7 +142,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeL3()
         {
-            var profileShape = new ProfileShapeData
+            return new ProfileShapeData
             {
                 ProfileShape = ProfileShape.L3,
                 PolygonPointCount = 10,
@@ -192,8 +188,6 @@ namespace ShapeDetection.ShapeRules
                 Radius2Idx1 = 3,
                 Radius2Idx2 = 4
             };
-
-            return profileShape;
         }
 
         /// <summary>
@@ -202,7 +196,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeL4()
         {
-            var profileShape = new ProfileShapeData
+            return new ProfileShapeData
             {
                 ProfileShape = ProfileShape.L4,
                 PolygonPointCount = 8,
@@ -246,8 +240,6 @@ namespace ShapeDetection.ShapeRules
                 Radius1Idx1 = 3,
                 Radius1Idx2 = 4
             };
-
-            return profileShape;
         }
     }
 }

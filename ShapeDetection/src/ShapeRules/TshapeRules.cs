@@ -28,7 +28,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeT1()
         {
-            ProfileShapeData tShapeRules = new ProfileShapeData
+            return new ProfileShapeData
             {
                 ProfileShape = ProfileShape.T1,
                 PolygonPointCount = 12,
@@ -68,7 +68,6 @@ namespace ShapeDetection.ShapeRules
                 Radius1Idx1 = 2,
                 Radius1Idx2 = 3
             };
-            return tShapeRules;
         }
 
         /// <summary>
@@ -76,7 +75,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeT2()
         {
-            ProfileShapeData tShapeRules = new ProfileShapeData
+            return new ProfileShapeData
             {
                 ProfileShape = ProfileShape.T2,
                 PolygonPointCount = 8,
@@ -108,7 +107,6 @@ namespace ShapeDetection.ShapeRules
                 FlangeThickness1Idx1 = 3,
                 FlangeThickness1Idx2 = 4
             };
-            return tShapeRules;
         }
     }
 }

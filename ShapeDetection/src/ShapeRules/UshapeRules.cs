@@ -36,7 +36,7 @@ namespace ShapeDetection.ShapeRules
         {
             // Index lists and direction vectors refer to points counted from the normalised start
             // point, so changing the start rule breaks every index here.
-            var shape = new ProfileShapeData()
+            return new ProfileShapeData()
             {
                 ProfileShape = ProfileShape.U1,
                 PolygonPointCount = 12,
@@ -80,7 +80,6 @@ namespace ShapeDetection.ShapeRules
                 Radius1Idx1 = 3,
                 Radius1Idx2 = 4
             };
-            return shape;
         }
 
 
@@ -90,7 +89,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeU2()
         {
-            var shape = new ProfileShapeData()
+            return new ProfileShapeData()
             {
                 ProfileShape = ProfileShape.U2,
                 PolygonPointCount = 12,
@@ -133,8 +132,6 @@ namespace ShapeDetection.ShapeRules
                 Radius1Idx1 = 4,
                 Radius1Idx2 = 5
             };
-
-            return shape;
         }
 
         /// <summary>
@@ -143,7 +140,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeU3()
         {
-            var shape = new ProfileShapeData()
+            return new ProfileShapeData()
             {
                 ProfileShape = ProfileShape.U3,
                 PolygonPointCount = 16,
@@ -193,7 +190,6 @@ namespace ShapeDetection.ShapeRules
                 Radius2Idx1 = 3,
                 Radius2Idx2 = 4
             };
-            return shape;
         }
         
         /// <summary>
@@ -202,7 +198,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeU4()
         {
-            var shape = new ProfileShapeData()
+            return new ProfileShapeData()
             {
                 ProfileShape = ProfileShape.U4,
                 PolygonPointCount = 16,
@@ -258,7 +254,6 @@ namespace ShapeDetection.ShapeRules
                 Radius2Idx1 = 3,
                 Radius2Idx2 = 4
             };
-            return shape;
         }
 
         /// <summary>
@@ -267,7 +262,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeU5()
         {
-            var shape = new ProfileShapeData()
+            return new ProfileShapeData()
             {
                 ProfileShape = ProfileShape.U5,
                 PolygonPointCount = 8,
@@ -305,7 +300,6 @@ namespace ShapeDetection.ShapeRules
                 WebThicknessIdx1 = 0,
                 WebThicknessIdx2 = 3
             };
-            return shape;
         }
 
         /// <summary>
@@ -314,7 +308,7 @@ namespace ShapeDetection.ShapeRules
         /// </summary>
         private ProfileShapeData ShapeU6()
         {
-            var shape = new ProfileShapeData()
+            return new ProfileShapeData()
             {
                 ProfileShape = ProfileShape.U6,
                 PolygonPointCount = 8,
@@ -353,7 +347,6 @@ namespace ShapeDetection.ShapeRules
                 WebThicknessIdx1 = 0,
                 WebThicknessIdx2 = 3
             };
-            return shape;
         }
     }
 }
