@@ -117,18 +117,18 @@ namespace ShapeDetection
             // The inner void is checked first, so the outer outline is only tested once a
             // hollow-rectangle inner shape is confirmed.
             RectangleHollowRules rectangleHollowRules = new RectangleHollowRules();
-            List<ProfileShapeData> profileShapeRules = rectangleHollowRules.GetShapeRules();
+            List<ProfileShapeData> rectangleHollowShapeRules = rectangleHollowRules.GetShapeRules();
 
             // Check if either variant of rectangle hollow matches inner shape
-            if (!DetectShapeData(profileShapeRules[0], profileData, innerChamfers, true)
-                && !DetectShapeData(profileShapeRules[1], profileData, innerChamfers, true))
+            if (!DetectShapeData(rectangleHollowShapeRules[0], profileData, innerChamfers, true)
+                && !DetectShapeData(rectangleHollowShapeRules[1], profileData, innerChamfers, true))
             {
                 return false;
             }
 
             // Check if either variant of rectangle hollow matches outer shape
-            if (DetectShapeData(profileShapeRules[0], profileData, chamfers, false)
-                || DetectShapeData(profileShapeRules[1], profileData, chamfers, false))
+            if (DetectShapeData(rectangleHollowShapeRules[0], profileData, chamfers, false)
+                || DetectShapeData(rectangleHollowShapeRules[1], profileData, chamfers, false))
             {
                 return true;
             }

@@ -43,18 +43,18 @@ namespace ShapeDetection.Check
             return true;
         }
 
-        private List<int> GetChamferIndexes(List<double> chamferPoints)
+        private List<int> GetChamferIndexes(List<double> chamfers)
         {
             List<int> pointsFound = new List<int>();
 
-            if (chamferPoints == null)
+            if (chamfers == null)
             {
                 return pointsFound;
             }
 
-            for (int i = 0; i < chamferPoints.Count; i++)
+            for (int i = 0; i < chamfers.Count; i++)
             {
-                if (Math.Abs(chamferPoints[i]) > ShapeDetectionTools.Tolerance)
+                if (Math.Abs(chamfers[i]) > ShapeDetectionTools.Tolerance)
                 {
                     pointsFound.Add(i);
                 }
@@ -72,7 +72,7 @@ namespace ShapeDetection.Check
 
             foreach (int i in chamferRuleIndexes)
             {
-                if (!chamferPointsFound.Contains(i) || !ShapeDetectionTools.TryGetRadius(polygonPoints, i, out double r))
+                if (!chamferPointsFound.Contains(i) || !ShapeDetectionTools.TryGetRadius(polygonPoints, i, out double pointRadius))
                 {
                     return false;
                 }
@@ -82,13 +82,13 @@ namespace ShapeDetection.Check
                 // corner of the group.
                 if (radius < 0)
                 {
-                    radius = r;
+                    radius = pointRadius;
                 }
                 else
                 {
                     // The first corner is not compared against its own stored rounding value; only
                     // later corners are.
-                    if (Math.Abs(radius - r) > ShapeDetectionTools.Tolerance ||
+                    if (Math.Abs(radius - pointRadius) > ShapeDetectionTools.Tolerance ||
                         !RadiusValueMatchesWithChamferValue(chamfers, i, radius))
                     {
                         return false;
