@@ -39,7 +39,7 @@ namespace IFCObjectsReader
 
         #region methods
         /// <summary>
-        /// Returns slabs and coverings with full geometry. The out lists are always new instances,
+        /// Returns elements and fasteners with full geometry. The out lists are always new instances,
         /// and the names in profiles and materials are unique and non-empty. An element that throws
         /// during processing appears only in breps and not in the result or in allGuids. Returns
         /// null when the model cannot be read.
@@ -65,15 +65,15 @@ namespace IFCObjectsReader
             if (!IfcObjectsData.GetDataFromReferenceModel(filePath, out RelAssociatesMaterialHandler relAssociatesMaterialHandler,
                 out double lengthFactor, out Tekla.Technology.IfcLib.IfcSIUnitName angleUnit,
                 out Dictionary<string, IfcElementSet> relVoidsElementSetDict,
-                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> slabList,
-                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> coveringList))
+                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> ifcElements,
+                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> ifcAccessories))
             {
                 return null;
             }
 
-            // Slabs come first and coverings follow, and the result keeps this order.
-            List<Tekla.Technology.IfcLib.IIfcElement> elementsList = slabList.GetAllObjects();
-            elementsList.AddRange(coveringList.GetAllObjects());
+            // Elements come first and fasteners follow, and the result keeps this order.
+            List<Tekla.Technology.IfcLib.IIfcElement> elementsList = ifcElements.GetAllObjects();
+            elementsList.AddRange(ifcAccessories.GetAllObjects());
 
             foreach (var element in elementsList)
             {
@@ -199,14 +199,14 @@ namespace IFCObjectsReader
             if (!IfcObjectsData.GetDataFromReferenceModel(filePath, out RelAssociatesMaterialHandler relAssociatesMaterialHandler,
                 out double lengthFactor, out Tekla.Technology.IfcLib.IfcSIUnitName angleUnit,
                 out Dictionary<string, IfcElementSet> relVoidsElementSetDict,
-                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> slabList,
-                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> coveringList))
+                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> ifcElements,
+                out Tekla.Technology.IfcLib.EntityContainer<Tekla.Technology.IfcLib.IIfcElement> ifcAccessories))
             {
                     return null;
             }
 
-            List<Tekla.Technology.IfcLib.IIfcElement> elementsList = slabList.GetAllObjects();
-            elementsList.AddRange(coveringList.GetAllObjects());
+            List<Tekla.Technology.IfcLib.IIfcElement> elementsList = ifcElements.GetAllObjects();
+            elementsList.AddRange(ifcAccessories.GetAllObjects());
 
             foreach (var element in elementsList)
             {
@@ -512,11 +512,11 @@ namespace IFCObjectsReader
             bool isProfileThin = false;
             if (ifcObject.ObjectDataList[0].ObjectType == "arbitrary")
             {
-                var googProfile = (Tekla.Technology.IfcLib.IIfcArbitraryClosedProfileDef)
+                var arbitraryProfile = (Tekla.Technology.IfcLib.IIfcArbitraryClosedProfileDef)
                     ifcObject.ObjectDataList[0].ExtrusionItem.Profile;
                 try
                 {
-                    isProfileThin = Tools.Tools.IsProfileTooThin(googProfile);
+                    isProfileThin = Tools.Tools.IsProfileTooThin(arbitraryProfile);
                 }
                 catch
                 {

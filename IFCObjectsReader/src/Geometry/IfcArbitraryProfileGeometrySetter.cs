@@ -322,20 +322,20 @@ namespace IFCObjectsReader.Geometry
             List<Point> polygonPoints = new List<Point>();
             List<List<Point>> innerVoidsPoints = new List<List<Point>>();
             List<List<Point>> innerVoidsPointsBeforeConversion = new List<List<Point>>();
-            List<Point> innerVoidsCircleEndpoints = new List<Point>();
+            List<Point> circleEndpoints = new List<Point>();
             List<double> chamfers = new List<double>();
             List<List<double>> innerVoidsChamfers = new List<List<double>>();
             List<List<double>> innerVoidsChamfersBeforeConversion = new List<List<double>>();
             List<List<Point>> innerVoidsCircleEndpointsList = new List<List<Point>>();
 
-            if (!pointCalculator.GetPolygonPoints(ref polygonPoints, ref chamfers, ref innerVoidsCircleEndpoints, ref innerVoidsPointsBeforeConversion, ref innerVoidsChamfersBeforeConversion, ref innerVoidsCircleEndpointsList, lengthFactor, angleUnit))
+            if (!pointCalculator.GetPolygonPoints(ref polygonPoints, ref chamfers, ref circleEndpoints, ref innerVoidsPointsBeforeConversion, ref innerVoidsChamfersBeforeConversion, ref innerVoidsCircleEndpointsList, lengthFactor, angleUnit))
             {
                 return false;
             }
 
             // The outer outline and each void go through the same cleanup, so their start points
             // and winding directions follow one rule.
-            var mainSurfaceResult = ProcessPolygonPoints(polygonPoints, chamfers, innerVoidsCircleEndpoints, lengthFactor);
+            var mainSurfaceResult = ProcessPolygonPoints(polygonPoints, chamfers, circleEndpoints, lengthFactor);
             polygonPoints = mainSurfaceResult.Item1;
             chamfers = mainSurfaceResult.Item2;
             foreach (var innerVoidPointsBeforeConversion in innerVoidsPointsBeforeConversion)

@@ -737,13 +737,13 @@ namespace IFCObjectsReader.Geometry
 
             if (trimmedCurve.BasisCurve is IIfcCircle)
             {
-                IIfcCircle basisEllipse = (IIfcCircle)trimmedCurve.BasisCurve;
+                IIfcCircle basisCircle = (IIfcCircle)trimmedCurve.BasisCurve;
                 IfcTrimmingSelect trimStart = trimmedCurve.Trim1[0];
                 if (trimmedCurve.SenseAgreement.HasValue)
                 {
                     if (trimStart.type == IfcTrimmingSelectType.SelectType.IfcTrimmingSelect_IfcParameterValue || trimStart.type == IfcTrimmingSelectType.SelectType.IfcCartesianPoint)
                     {
-                        chamfer = Math.Abs(basisEllipse.Radius.value * lengthFactor);
+                        chamfer = Math.Abs(basisCircle.Radius.value * lengthFactor);
                     }
                 }
             }

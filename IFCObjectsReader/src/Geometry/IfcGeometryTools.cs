@@ -547,7 +547,7 @@ namespace IFCObjectsReader.Geometry
             }
             if (item is IIfcSectionedSpine)
             {
-                var revolved =
+                var sectionedItem =
                     new SectionedItemParameters(placement, mapping, item)
                     {
                         Curve = ((IIfcSectionedSpine)item).SpineCurve
@@ -560,7 +560,7 @@ namespace IFCObjectsReader.Geometry
                 {
                     return false;
                 }
-                SectionedItemParameters extrItem = revolved;
+                SectionedItemParameters extrItem = sectionedItem;
                 extrItem.AxisDir = profilePositions[0].Axis;
                 extrItem.Location = profilePositions[0].Location;
                 // The length is set only for exactly two positions: the distance between their
@@ -575,8 +575,8 @@ namespace IFCObjectsReader.Geometry
                     extrItem.ExtrusionLength = GetVectorLength(dirVector);
                     extrItem.SpineDirection = profilePositions[0].RefDirection;
                 }
-                AddProfile(revolved, profiles[0]);
-                itemList.Add(revolved);
+                AddProfile(sectionedItem, profiles[0]);
+                itemList.Add(sectionedItem);
                 return true;
             }
 

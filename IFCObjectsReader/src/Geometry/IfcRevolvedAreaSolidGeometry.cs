@@ -241,16 +241,16 @@ namespace IFCObjectsReader.Geometry
             // calculator, not from the revolution arc.
             if (objectGeometryData.ExtrusionItem is SectionedItemParameters)
             {
-                // The polygon, segment, bulge and hole outputs are not used here. Only the points
+                // The circle end point and inner void outputs are not used here. Only the points
                 // and chamfers are stored.
                 IfcArbitraryProfilePointCalculator calculator = new IfcArbitraryProfilePointCalculator(objectGeometryData.ExtrusionItem);
                 List<Point> polyBeamPoints = new List<Point>();
-                List<List<Point>> segments = new List<List<Point>>();
+                List<List<Point>> innerVoids = new List<List<Point>>();
                 List<double> polyBeamChamfers = new List<double>();
-                List<Point> dummyPolygonPointsIfc = new List<Point>();
-                List<List<double>> pointBulges = new List<List<double>>();
-                List<List<Point>> polyBeamHoles = new List<List<Point>>();
-                calculator.GetPolygonPoints(ref polyBeamPoints, ref polyBeamChamfers, ref dummyPolygonPointsIfc, ref segments, ref pointBulges, ref polyBeamHoles, lengthFactor, angleUnit);
+                List<Point> circleEndPoints = new List<Point>();
+                List<List<double>> innerVoidChamfers = new List<List<double>>();
+                List<List<Point>> innerVoidCircleEndPoints = new List<List<Point>>();
+                calculator.GetPolygonPoints(ref polyBeamPoints, ref polyBeamChamfers, ref circleEndPoints, ref innerVoids, ref innerVoidChamfers, ref innerVoidCircleEndPoints, lengthFactor, angleUnit);
 
                 // Each point is carried through the whole placement chain into global model
                 // coordinates. The chamfer values are copied over unchanged.
