@@ -60,7 +60,7 @@ namespace IFCObjectsReader.Geometry
 
             var multigeometry = false;
             // Two or more non-opening entries mean the object is made of several geometries.
-            if (ResetHandleChangeIfMultiGeometry(ifcObject))
+            if (IsMultiGeometry(ifcObject))
             {
                 multigeometry = true;
             }
@@ -541,7 +541,7 @@ namespace IFCObjectsReader.Geometry
             }
         }
 
-        private bool ResetHandleChangeIfMultiGeometry(IfcObject ifcObject)
+        private bool IsMultiGeometry(IfcObject ifcObject)
         {
             // Opening entries are not counted. The method returns true as soon as the second solid
             // entry is found.
