@@ -620,7 +620,7 @@ namespace IFCObjectsReader.Geometry
             {
                 if (segment.ParentCurve.ifcType == IfcCurveType.POLYLINE)
                 {
-                    IIfcPolyline polylineSegment = (IIfcPolyline)((IIfcPolyline)segment.ParentCurve);
+                    IIfcPolyline polylineSegment = (IIfcPolyline)segment.ParentCurve;
                     GetPolyLinePoints(polylineSegment, lengthFactor, ref polygonPoints, ref chamfers, ref circleEndPoints);
                     // Later trimmed segments compare their start against this point to decide
                     // whether a corner must be added.
@@ -628,7 +628,7 @@ namespace IFCObjectsReader.Geometry
                 }
                 else if (segment.ParentCurve.ifcType == IfcCurveType.TRIMMED_CURVE)
                 {
-                    IIfcTrimmedCurve trimmedCurveSegment = (IIfcTrimmedCurve)((IIfcTrimmedCurve)segment.ParentCurve);
+                    IIfcTrimmedCurve trimmedCurveSegment = (IIfcTrimmedCurve)segment.ParentCurve;
                     IIfcEllipse ellipse = trimmedCurveSegment.BasisCurve as IIfcEllipse;
                     IIfcCircle circle = trimmedCurveSegment.BasisCurve as IIfcCircle;
                     IIfcLine line = trimmedCurveSegment.BasisCurve as IIfcLine;

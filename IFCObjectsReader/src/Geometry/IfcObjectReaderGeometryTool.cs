@@ -232,16 +232,16 @@ namespace IFCObjectsReader.Geometry
                 // lands on.
                 if (normal.Z < 0)
                     size = -size;
-                finalPoint = point + (Point)(beta * size);
+                finalPoint = point + beta * size;
             }
             else
             {
                 // Sum of the two unit edge vectors is the corner bisector. Example: point (0,0,0)
                 // with neighbours (10,0,0) and (0,10,0) gives the direction (0.707,0.707,0); a
                 // chamfer of 5 moves the point to (3.54,3.54,0).
-                beta = new Vector(xNext + (Point)xPrev);
+                beta = new Vector(xNext + xPrev);
                 beta.Normalize(1.0);
-                finalPoint = point + (Point)(beta * size);
+                finalPoint = point + beta * size;
             }
             // For an outline built from a single point, the corners are already where they belong,
             // so the offset is discarded.

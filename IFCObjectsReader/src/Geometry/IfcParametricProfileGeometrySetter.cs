@@ -623,7 +623,7 @@ namespace IFCObjectsReader.Geometry
                 // single segment gives tapered.
                 if (sectionedItem.Curve.Segments.Count != 1)
                 {
-                    if (((IIfcEntity)geometryData.ExtrusionItem.IfcRepresentationItem).ifcType == IfcEntityType.IFCSECTIONEDSOLIDHORIZONTAL)
+                    if (geometryData.ExtrusionItem.IfcRepresentationItem.ifcType == IfcEntityType.IFCSECTIONEDSOLIDHORIZONTAL)
                         return "curvedbeam";
                     else
                         return "polybeam";

@@ -476,7 +476,7 @@ namespace IFCObjectsReader.Tools
                         Vector normalVector = new Vector(polygonPoints[j] - polygonPoints[i]);
                         normalVector.Normalize();
 
-                        resultPoints.Add(polygonPoints[i] + (Point)(normalVector * Math.Abs(chamfers[i] / lengthFactor)));
+                        resultPoints.Add(polygonPoints[i] + normalVector * Math.Abs(chamfers[i] / lengthFactor));
                         resultChamfers.Add(0);
                     }
                 }
