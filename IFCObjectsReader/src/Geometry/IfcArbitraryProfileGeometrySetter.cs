@@ -126,8 +126,8 @@ namespace IFCObjectsReader.Geometry
                 }
 
                 // A sectioned item with more than one curve segment becomes a curved beam only for
-                // this one representation type; every other type becomes a polybeam.
-                if ((int)geometryData.ExtrusionItem.IfcRepresentationItem.ifcType != 496)
+                // a horizontal sectioned solid; every other type becomes a polybeam.
+                if (geometryData.ExtrusionItem.IfcRepresentationItem.ifcType != IfcEntityType.IFCSECTIONEDSOLIDHORIZONTAL)
                 {
                     return "polybeam";
                 }

@@ -869,7 +869,7 @@ namespace IFCObjectsReader.Tools
         //Test using vector info.
         private static bool IsZeroVector(Vector vector)
         {
-            if (Math.Abs(vector.X) < 0.0001 && Math.Abs(vector.Y) < 0.0001 && Math.Abs(vector.Z) < 0.0001)
+            if (Math.Abs(vector.X) < Tools.TOLERANCE && Math.Abs(vector.Y) < Tools.TOLERANCE && Math.Abs(vector.Z) < Tools.TOLERANCE)
             {
                 return true;
             }
