@@ -619,8 +619,7 @@ namespace IFCObjectsReader.Tools
         /// </summary>
         private static double GetRadius(Point centerpoint, Point firstPoint, Point lastPoint)
         {
-            double length1 = Distance.PointToPoint(centerpoint, firstPoint);
-            return length1;
+            return Distance.PointToPoint(centerpoint, firstPoint);
         }
         private static bool AllPointsAreSame(List<Point> points)
         {
