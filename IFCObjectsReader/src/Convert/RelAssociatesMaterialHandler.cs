@@ -35,8 +35,8 @@ namespace IFCObjectsReader.Convert
 
         private void SetSourceMaterialCollection(EntityContainer<IIfcRelAssociatesMaterial> associatesMaterials)
         {
-            // The map is filled only once, from the constructor, so the earlier fill is discarded
-            // here.
+            // The map is filled only once, from the constructor, so it is still empty when it is
+            // cleared here.
             sourceMaterialCollection.Clear();
 
             if (associatesMaterials == null)

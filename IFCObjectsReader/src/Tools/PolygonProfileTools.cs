@@ -183,9 +183,8 @@ namespace IFCObjectsReader.Tools
                     // point goes and i is stepped back so the new item at i is checked again.
                     if (Math.Abs(chamfers[nextIndex]) < Tools.TOLERANCE)
                     {
-                        // The next index is removed without stepping back, so the point that moves
-                        // into that slot is compared with point i on the next pass? No: i
-                        // advances, so that pair is not rechecked.
+                        // The next index is removed without stepping back; i advances, so the
+                        // point that moves into that slot is not compared with point i.
                         polygonPoints.RemoveAt(nextIndex);
                         chamfers.RemoveAt(nextIndex);
                         circleEndPoints.RemoveAt(nextIndex);
