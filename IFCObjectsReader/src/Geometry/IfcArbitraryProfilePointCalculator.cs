@@ -620,7 +620,7 @@ namespace IFCObjectsReader.Geometry
             {
                 if (segment.ParentCurve.ifcType == IfcCurveType.POLYLINE)
                 {
-                    IIfcPolyline polylineSegment = (IIfcPolyline)((IIfcPolyline)segment.ParentCurve);
+                    IIfcPolyline polylineSegment = (IIfcPolyline)segment.ParentCurve;
                     GetPolyLinePoints(polylineSegment, lengthFactor, ref polygonPoints, ref chamfers, ref circleEndPoints);
                     // Later trimmed segments compare their start against this point to decide
                     // whether a corner must be added.
@@ -628,7 +628,7 @@ namespace IFCObjectsReader.Geometry
                 }
                 else if (segment.ParentCurve.ifcType == IfcCurveType.TRIMMED_CURVE)
                 {
-                    IIfcTrimmedCurve trimmedCurveSegment = (IIfcTrimmedCurve)((IIfcTrimmedCurve)segment.ParentCurve);
+                    IIfcTrimmedCurve trimmedCurveSegment = (IIfcTrimmedCurve)segment.ParentCurve;
                     IIfcEllipse ellipse = trimmedCurveSegment.BasisCurve as IIfcEllipse;
                     IIfcCircle circle = trimmedCurveSegment.BasisCurve as IIfcCircle;
                     IIfcLine line = trimmedCurveSegment.BasisCurve as IIfcLine;
@@ -737,13 +737,13 @@ namespace IFCObjectsReader.Geometry
 
             if (trimmedCurve.BasisCurve is IIfcCircle)
             {
-                IIfcCircle basisEllipse = (IIfcCircle)trimmedCurve.BasisCurve;
+                IIfcCircle basisCircle = (IIfcCircle)trimmedCurve.BasisCurve;
                 IfcTrimmingSelect trimStart = trimmedCurve.Trim1[0];
                 if (trimmedCurve.SenseAgreement.HasValue)
                 {
                     if (trimStart.type == IfcTrimmingSelectType.SelectType.IfcTrimmingSelect_IfcParameterValue || trimStart.type == IfcTrimmingSelectType.SelectType.IfcCartesianPoint)
                     {
-                        chamfer = Math.Abs(basisEllipse.Radius.value * lengthFactor);
+                        chamfer = Math.Abs(basisCircle.Radius.value * lengthFactor);
                     }
                 }
             }

@@ -183,9 +183,8 @@ namespace IFCObjectsReader.Tools
                     // point goes and i is stepped back so the new item at i is checked again.
                     if (Math.Abs(chamfers[nextIndex]) < Tools.TOLERANCE)
                     {
-                        // The next index is removed without stepping back, so the point that moves
-                        // into that slot is compared with point i on the next pass? No: i
-                        // advances, so that pair is not rechecked.
+                        // The next index is removed without stepping back; i advances, so the
+                        // point that moves into that slot is not compared with point i.
                         polygonPoints.RemoveAt(nextIndex);
                         chamfers.RemoveAt(nextIndex);
                         circleEndPoints.RemoveAt(nextIndex);
@@ -476,7 +475,7 @@ namespace IFCObjectsReader.Tools
                         Vector normalVector = new Vector(polygonPoints[j] - polygonPoints[i]);
                         normalVector.Normalize();
 
-                        resultPoints.Add(polygonPoints[i] + (Point)(normalVector * Math.Abs(chamfers[i] / lengthFactor)));
+                        resultPoints.Add(polygonPoints[i] + normalVector * Math.Abs(chamfers[i] / lengthFactor));
                         resultChamfers.Add(0);
                     }
                 }
@@ -619,8 +618,7 @@ namespace IFCObjectsReader.Tools
         /// </summary>
         private static double GetRadius(Point centerpoint, Point firstPoint, Point lastPoint)
         {
-            double length1 = Distance.PointToPoint(centerpoint, firstPoint);
-            return length1;
+            return Distance.PointToPoint(centerpoint, firstPoint);
         }
         private static bool AllPointsAreSame(List<Point> points)
         {
@@ -869,7 +867,7 @@ namespace IFCObjectsReader.Tools
         //Test using vector info.
         private static bool IsZeroVector(Vector vector)
         {
-            if (Math.Abs(vector.X) < 0.0001 && Math.Abs(vector.Y) < 0.0001 && Math.Abs(vector.Z) < 0.0001)
+            if (Math.Abs(vector.X) < Tools.TOLERANCE && Math.Abs(vector.Y) < Tools.TOLERANCE && Math.Abs(vector.Z) < Tools.TOLERANCE)
             {
                 return true;
             }
