@@ -29,10 +29,10 @@ namespace InsertExportReferenceModels
             // -1E17 acts as a "not read" marker, so TranslateLocationDoublesToStrings shows "0"
             // for it. GetOffsetData always assigns its outputs, starting each at 0, so the marker
             // only survives if it is read back from the model itself.
-            double localX = -1E17;
-            double localY = -1E17;
-            double localZ = -1E17;
-            double localRot = -1E17;
+            double localX = Constants.DefaultDouble;
+            double localY = Constants.DefaultDouble;
+            double localZ = Constants.DefaultDouble;
+            double localRot = Constants.DefaultDouble;
 
             GetOffsetData(out localX, out localY, out localZ, out localRot, local);
 
@@ -46,7 +46,7 @@ namespace InsertExportReferenceModels
             // matching the marker are shown as "0". Others are converted from mm to the current
             // units when imp is true, or otherwise written with invariant formatting. If the
             // conversion fails, the text stays "0".
-            if (Math.Abs(oX - -1E17) > 0.01)
+            if (Math.Abs(oX - Constants.DefaultDouble) > 0.01)
             {
                 string convertedUnits = "0";
                 if (imp)
@@ -64,7 +64,7 @@ namespace InsertExportReferenceModels
             {
                 oX_tb = "0";
             }
-            if (Math.Abs(oY - -1E17) > 0.01)
+            if (Math.Abs(oY - Constants.DefaultDouble) > 0.01)
             {
                 string convertedUnits = "0";
                 if (imp)
@@ -82,7 +82,7 @@ namespace InsertExportReferenceModels
             {
                 oY_tb = "0";
             }
-            if (Math.Abs(oZ - -1E17) > 0.01)
+            if (Math.Abs(oZ - Constants.DefaultDouble) > 0.01)
             {
                 string convertedUnits = "0";
                 if (imp)
@@ -101,7 +101,7 @@ namespace InsertExportReferenceModels
                 oZ_tb = "0";
             }
             // Rotation is an angle, so it is never run through the length-unit converter.
-            if (Math.Abs(r - -1E17) > 0.01)
+            if (Math.Abs(r - Constants.DefaultDouble) > 0.01)
             {
                 r_tb = r.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
@@ -164,7 +164,7 @@ namespace InsertExportReferenceModels
             // 725 becomes 5, 360 becomes 0, and -725 becomes -5. The result can still be anywhere
             // in the open range -360 to 360.
             while (localRot > 360) { localRot -= 360; }
-            if (Math.Abs(localRot - 360) < 0.01 || Math.Abs(localRot + 360) < 0.01)
+            if (Math.Abs(localRot - 360) < Constants.Epsilon || Math.Abs(localRot + 360) < Constants.Epsilon)
             {
                 localRot = 0;
             }

@@ -255,7 +255,7 @@ namespace InsertExportReferenceModels
             double aX = coordinateSystem.AxisX.X;
             double aY = coordinateSystem.AxisX.Y;
             // Converts radians to degrees: 180 / π ≈ 57.2958.
-            double multi = 360 / (2 * 3.1415926535897931);
+            double multi = 360 / (2 * Math.PI);
 
             // The result covers the range -90 to 270; for example axis (-1, -1) gives 45 + 180 =
             // 225 and (1, -1) gives -45.
