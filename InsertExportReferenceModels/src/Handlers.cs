@@ -201,7 +201,6 @@ namespace InsertExportReferenceModels
             Tekla.Structures.Geometry3d.Point yAxisPoint = currentMatrix.Transform(new Tekla.Structures.Geometry3d.Point(0.0, 1.0, 0.0));
             Tekla.Structures.Geometry3d.Vector xav = new Tekla.Structures.Geometry3d.Vector(xAxisPoint.X - origoPoint.X, xAxisPoint.Y - origoPoint.Y, xAxisPoint.Z - origoPoint.Z);
             Tekla.Structures.Geometry3d.Vector yav = new Tekla.Structures.Geometry3d.Vector(yAxisPoint.X - origoPoint.X, yAxisPoint.Y - origoPoint.Y, yAxisPoint.Z - origoPoint.Z);
-            Tekla.Structures.Geometry3d.CoordinateSystem cs = new Tekla.Structures.Geometry3d.CoordinateSystem();
             Tekla.Structures.Model.TransformationPlane transformationPlane = new Tekla.Structures.Model.TransformationPlane(new Tekla.Structures.Geometry3d.CoordinateSystem(origoPoint, xav, yav));
             planeHandler.SetCurrentTransformationPlane(transformationPlane);
         }
