@@ -91,7 +91,7 @@ namespace InsertExportReferenceModels
 
             foreach (string nameString in dictionaryNameListOfObjects.Keys)
             {
-                bool exportAll = false;
+                bool exported = false;
                 // A null or empty key aborts the whole run with null, so names after it are not
                 // exported either.
                 if (String.IsNullOrEmpty(nameString))
@@ -114,32 +114,32 @@ namespace InsertExportReferenceModels
                     if (modelFormat == ModelFormat.ifc)
                     {
                         ExportIfc EI = new ExportIfc();
-                        exportAll = EI.CreateIfcFile(outputFileIfcExport, true, attributes, standardFile, out extension, ref errorInfo);
+                        exported = EI.CreateIfcFile(outputFileIfcExport, true, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
                         ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, true);
+                        exported = EI.CreateDwgFile(outputFile, true);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
                         ExportDgn EI = new ExportDgn();
-                        exportAll = EI.CreateDgnFile(outputFile, true);
+                        exported = EI.CreateDgnFile(outputFile, true);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
                         ExportSkp EI = new ExportSkp();
-                        exportAll = EI.CreateSkpFile(outputFile, true, attributes);
+                        exported = EI.CreateSkpFile(outputFile, true, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
                         ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, true);
+                        exported = EI.CreateDwgFile(outputFile, true);
                         ExportSkp Skp = new ExportSkp();
-                        exportAll &= Skp.CreateSkpFile(outputFile, true, attributes);
+                        exported &= Skp.CreateSkpFile(outputFile, true, attributes);
                         extension = ".skp";
                     }
                 }
@@ -159,32 +159,32 @@ namespace InsertExportReferenceModels
                     if (modelFormat == ModelFormat.ifc)
                     {
                         ExportIfc EI = new ExportIfc();
-                        exportAll = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
+                        exported = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
                         ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        exported = EI.CreateDwgFile(outputFile, false);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
                         ExportDgn EI = new ExportDgn();
-                        exportAll = EI.CreateDgnFile(outputFile, false);
+                        exported = EI.CreateDgnFile(outputFile, false);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
                         ExportSkp EI = new ExportSkp();
-                        exportAll = EI.CreateSkpFile(outputFile, false, attributes);
+                        exported = EI.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
                         ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        exported = EI.CreateDwgFile(outputFile, false);
                         ExportSkp Skp = new ExportSkp();
-                        exportAll &= Skp.CreateSkpFile(outputFile, false, attributes);
+                        exported &= Skp.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                 }
@@ -206,32 +206,32 @@ namespace InsertExportReferenceModels
                     if (modelFormat == ModelFormat.ifc)
                     {
                         ExportIfc EI = new ExportIfc();
-                        exportAll = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
+                        exported = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
                         ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        exported = EI.CreateDwgFile(outputFile, false);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
                         ExportDgn EI = new ExportDgn();
-                        exportAll = EI.CreateDgnFile(outputFile, false);
+                        exported = EI.CreateDgnFile(outputFile, false);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
                         ExportSkp EI = new ExportSkp();
-                        exportAll = EI.CreateSkpFile(outputFile, false, attributes);
+                        exported = EI.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
                         ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        exported = EI.CreateDwgFile(outputFile, false);
                         ExportSkp Skp = new ExportSkp();
-                        exportAll &= Skp.CreateSkpFile(outputFile, false, attributes);
+                        exported &= Skp.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     // The selection is cleared again so the next key starts from an empty
@@ -241,7 +241,7 @@ namespace InsertExportReferenceModels
 
                 // extension is the one the IFC export wrote, so "1.ifc" (or "1.ifcXML", "1.ifcZIP")
                 // is renamed to "<name>.ifc" (or .ifcXML, .ifcZIP).
-                if (modelFormat == ModelFormat.ifc && exportAll && File.Exists(outputFileIfcExport + extension))
+                if (modelFormat == ModelFormat.ifc && exported && File.Exists(outputFileIfcExport + extension))
                 {
                     // File.Copy does not overwrite; the target is in the new working subfolder,
                     // and dictionary keys are unique.
@@ -269,7 +269,7 @@ namespace InsertExportReferenceModels
                 {
                     rh.CreateDrvReport(true, outputFile);
                 }
-                if (!exportAll)
+                if (!exported)
                 {
                     exportErrorList.Add(nameString);
                 }

@@ -48,7 +48,7 @@ namespace InsertExportReferenceModels
             }
             foreach (string keyString in dictionaryNameListOfObjects.Keys)
             {
-                bool exportAll;
+                bool exported;
                 string nameString = keyString;
                 // A trailing ".lis" is stripped because CreateSDNFFile appends it again, so
                 // "frame.lis" and "frame" both produce "frame.lis". Only the trailing one is removed.
@@ -69,11 +69,11 @@ namespace InsertExportReferenceModels
                 // and without changing the selection, so it uses whatever is already selected.
                 if (model == null)
                 {
-                    exportAll = CreateSDNFFile(outputFile, true);
+                    exported = CreateSDNFFile(outputFile, true);
                 }
                 else if (model.Count == 0)
                 {
-                    exportAll = CreateSDNFFile(outputFile, false);
+                    exported = CreateSDNFFile(outputFile, false);
                 }
                 else
                 {
@@ -85,10 +85,10 @@ namespace InsertExportReferenceModels
                         exportErrorList.Add(nameString);
                         continue;
                     }
-                    exportAll = CreateSDNFFile(outputFile, false);
+                    exported = CreateSDNFFile(outputFile, false);
                     tools.UnselectObjects();
                 }
-                if (!exportAll)
+                if (!exported)
                 {
                     exportErrorList.Add(nameString);
                 }
