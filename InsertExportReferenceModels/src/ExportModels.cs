@@ -113,33 +113,33 @@ namespace InsertExportReferenceModels
                     tools.UnselectObjects();
                     if (modelFormat == ModelFormat.ifc)
                     {
-                        ExportIfc EI = new ExportIfc();
-                        exported = EI.CreateIfcFile(outputFileIfcExport, true, attributes, standardFile, out extension, ref errorInfo);
+                        ExportIfc exporter = new ExportIfc();
+                        exported = exporter.CreateIfcFile(outputFileIfcExport, true, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exported = EI.CreateDwgFile(outputFile, true);
+                        ExportDwg exporter = new ExportDwg();
+                        exported = exporter.CreateDwgFile(outputFile, true);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
-                        ExportDgn EI = new ExportDgn();
-                        exported = EI.CreateDgnFile(outputFile, true);
+                        ExportDgn exporter = new ExportDgn();
+                        exported = exporter.CreateDgnFile(outputFile, true);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
-                        ExportSkp EI = new ExportSkp();
-                        exported = EI.CreateSkpFile(outputFile, true, attributes);
+                        ExportSkp exporter = new ExportSkp();
+                        exported = exporter.CreateSkpFile(outputFile, true, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exported = EI.CreateDwgFile(outputFile, true);
-                        ExportSkp Skp = new ExportSkp();
-                        exported &= Skp.CreateSkpFile(outputFile, true, attributes);
+                        ExportDwg dwgExporter = new ExportDwg();
+                        exported = dwgExporter.CreateDwgFile(outputFile, true);
+                        ExportSkp skpExporter = new ExportSkp();
+                        exported &= skpExporter.CreateSkpFile(outputFile, true, attributes);
                         extension = ".skp";
                     }
                 }
@@ -158,33 +158,33 @@ namespace InsertExportReferenceModels
                     }
                     if (modelFormat == ModelFormat.ifc)
                     {
-                        ExportIfc EI = new ExportIfc();
-                        exported = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
+                        ExportIfc exporter = new ExportIfc();
+                        exported = exporter.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exported = EI.CreateDwgFile(outputFile, false);
+                        ExportDwg exporter = new ExportDwg();
+                        exported = exporter.CreateDwgFile(outputFile, false);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
-                        ExportDgn EI = new ExportDgn();
-                        exported = EI.CreateDgnFile(outputFile, false);
+                        ExportDgn exporter = new ExportDgn();
+                        exported = exporter.CreateDgnFile(outputFile, false);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
-                        ExportSkp EI = new ExportSkp();
-                        exported = EI.CreateSkpFile(outputFile, false, attributes);
+                        ExportSkp exporter = new ExportSkp();
+                        exported = exporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exported = EI.CreateDwgFile(outputFile, false);
-                        ExportSkp Skp = new ExportSkp();
-                        exported &= Skp.CreateSkpFile(outputFile, false, attributes);
+                        ExportDwg dwgExporter = new ExportDwg();
+                        exported = dwgExporter.CreateDwgFile(outputFile, false);
+                        ExportSkp skpExporter = new ExportSkp();
+                        exported &= skpExporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                 }
@@ -205,33 +205,33 @@ namespace InsertExportReferenceModels
                     }
                     if (modelFormat == ModelFormat.ifc)
                     {
-                        ExportIfc EI = new ExportIfc();
-                        exported = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
+                        ExportIfc exporter = new ExportIfc();
+                        exported = exporter.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exported = EI.CreateDwgFile(outputFile, false);
+                        ExportDwg exporter = new ExportDwg();
+                        exported = exporter.CreateDwgFile(outputFile, false);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
-                        ExportDgn EI = new ExportDgn();
-                        exported = EI.CreateDgnFile(outputFile, false);
+                        ExportDgn exporter = new ExportDgn();
+                        exported = exporter.CreateDgnFile(outputFile, false);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
-                        ExportSkp EI = new ExportSkp();
-                        exported = EI.CreateSkpFile(outputFile, false, attributes);
+                        ExportSkp exporter = new ExportSkp();
+                        exported = exporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exported = EI.CreateDwgFile(outputFile, false);
-                        ExportSkp Skp = new ExportSkp();
-                        exported &= Skp.CreateSkpFile(outputFile, false, attributes);
+                        ExportDwg dwgExporter = new ExportDwg();
+                        exported = dwgExporter.CreateDwgFile(outputFile, false);
+                        ExportSkp skpExporter = new ExportSkp();
+                        exported &= skpExporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     // The selection is cleared again so the next key starts from an empty
