@@ -94,25 +94,25 @@ namespace InsertExportReferenceModels
 					var coordinatesStarted = false;
 					using (StreamWriter writer = new StreamWriter(modelFile))
 					{
-						foreach (var line2 in lines)
+						foreach (var line in lines)
 						{
-							if (!added && !line2.Contains("IFCLOCALPLACEMENT"))
+							if (!added && !line.Contains("IFCLOCALPLACEMENT"))
 							{
-								writer.WriteLine(line2);
+								writer.WriteLine(line);
 								
-							}else if(!added && line2.Contains("IFCLOCALPLACEMENT"))
+							}else if(!added && line.Contains("IFCLOCALPLACEMENT"))
 							{
 								// Only the first IFCLOCALPLACEMENT is redirected: its text after
 								// the first comma is replaced with a reference to the new
 								// placement at count+5.
-								var start = line2.Remove(line2.IndexOf(',') + 1);
+								var start = line.Remove(line.IndexOf(',') + 1);
 								var newLine = start + "#" + (count + 5).ToString(CultureInfo.InvariantCulture) + ");";
 								writer.WriteLine(newLine);
 								added = true;
 							}
-							else if(line2 == lastLine)
+							else if(line == lastLine)
 							{
-								writer.WriteLine(line2);
+								writer.WriteLine(line);
 								coordinatesStarted = true;
 							}else if(coordinatesStarted)
 							{
@@ -134,11 +134,11 @@ namespace InsertExportReferenceModels
 								writer.WriteLine(newLine);
 								
 								
-								writer.WriteLine(line2);
+								writer.WriteLine(line);
 								coordinatesStarted = false;
 							}else
 							{
-								writer.WriteLine(line2);
+								writer.WriteLine(line);
 							}
 						}
 						writer.Close();
