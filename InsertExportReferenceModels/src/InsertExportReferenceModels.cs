@@ -235,8 +235,8 @@ namespace InsertExportReferenceModels
         /// </summary>
         public void HideProjectOrigin()
         {
-            InsertReferenceModel phr = new InsertReferenceModel();
-            phr.HideProjectOrigin();
+            InsertReferenceModel i = new InsertReferenceModel();
+            i.HideProjectOrigin();
         }
         /// <summary>
         /// Method get locations values from given TextBox strings
@@ -253,10 +253,10 @@ namespace InsertExportReferenceModels
         /// <returns>False if something goes badly wrong</returns>
         public bool GetUiLocationValues(bool imp, string oXs, string oYs, string oZs, string rs, out double oX, out double oY, out double oZ, out double r)
         {
-            InsertReferenceModel phr = new InsertReferenceModel();
+            InsertReferenceModel i = new InsertReferenceModel();
             // Returns false only when parsing throws; the rotation is brought into the range -360
             // to 360 before returning.
-            return phr.GetUiLocationValues(imp, oXs, oYs, oZs, rs, out oX, out oY, out oZ, out r);
+            return i.GetUiLocationValues(imp, oXs, oYs, oZs, rs, out oX, out oY, out oZ, out r);
         }
         /// <summary>
         /// Method get Coordinates and Rotation from Symbol
@@ -268,10 +268,10 @@ namespace InsertExportReferenceModels
         /// <returns>False if Symbol not found</returns>
         public bool GetLocationFromSymbol(out double oX, out double oY, out double oZ, out double r)
         {
-            InsertReferenceModel phr = new InsertReferenceModel();
+            InsertReferenceModel i = new InsertReferenceModel();
             // Coordinates are read from the symbol's coordinate system and the rotation is in
             // degrees.
-            return phr.GetLocationFromSymbol(out oX, out oY, out oZ, out r);
+            return i.GetLocationFromSymbol(out oX, out oY, out oZ, out r);
         }
 
         /// <summary>
@@ -279,8 +279,8 @@ namespace InsertExportReferenceModels
         /// </summary>
         public void ZoomToLocalSymbol()
         {
-            InsertReferenceModel phr = new InsertReferenceModel();
-            phr.ZoomToLocalSymbol();
+            InsertReferenceModel i = new InsertReferenceModel();
+            i.ZoomToLocalSymbol();
         }
         /// <summary>
         /// Method get Identifier by guid
@@ -289,8 +289,8 @@ namespace InsertExportReferenceModels
         /// <returns>If found identifier otherwise null</returns>
         public Identifier GetIdentifierByGuid(string guid)
         {
-            Tools s = new Tools();
-            return s.GetIdentifierByGuid(guid);
+            Tools t = new Tools();
+            return t.GetIdentifierByGuid(guid);
         }
 
         /// <summary>

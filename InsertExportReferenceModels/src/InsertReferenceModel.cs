@@ -65,12 +65,12 @@ namespace InsertExportReferenceModels
             }
             // The relative ".\\" name is resolved against the model folder where
             // CheckProjectOriginFile puts the file.
-            bool hEj = InsertRefModel(".\\" + ProjectOriginIfc);
+            bool inserted = InsertRefModel(".\\" + ProjectOriginIfc);
             // The caller's plane is restored before committing, so later model work uses the
             // original coordinates.
             _ = h.SetCurrentTransformationPlane(currentPlane);
             currentModel.CommitChanges();
-            return hEj;
+            return inserted;
         }
         /// <summary>
         /// Method hides Project origin
@@ -95,11 +95,11 @@ namespace InsertExportReferenceModels
             {
                 // Selecting an empty list first clears the selection, so only the symbol is
                 // selected when ZoomToSelected runs.
-                ArrayList d = new ArrayList();
-                Tekla.Structures.Model.UI.ModelObjectSelector n = new Tekla.Structures.Model.UI.ModelObjectSelector();
-                n.Select(d);
-                d.Add(existing);
-                n.Select(d);
+                ArrayList objectsToSelect = new ArrayList();
+                Tekla.Structures.Model.UI.ModelObjectSelector modelObjectSelector = new Tekla.Structures.Model.UI.ModelObjectSelector();
+                modelObjectSelector.Select(objectsToSelect);
+                objectsToSelect.Add(existing);
+                modelObjectSelector.Select(objectsToSelect);
                 Tekla.Structures.ModelInternal.Operation.dotStartAction("ZoomToSelected", String.Empty);
             }
         }
