@@ -91,7 +91,7 @@ namespace InsertExportReferenceModels
 
             foreach (string nameString in dictionaryNameListOfObjects.Keys)
             {
-                bool exportAll = false;
+                bool exported = false;
                 // A null or empty key aborts the whole run with null, so names after it are not
                 // exported either.
                 if (String.IsNullOrEmpty(nameString))
@@ -113,33 +113,33 @@ namespace InsertExportReferenceModels
                     tools.UnselectObjects();
                     if (modelFormat == ModelFormat.ifc)
                     {
-                        ExportIfc EI = new ExportIfc();
-                        exportAll = EI.CreateIfcFile(outputFileIfcExport, true, attributes, standardFile, out extension, ref errorInfo);
+                        ExportIfc exporter = new ExportIfc();
+                        exported = exporter.CreateIfcFile(outputFileIfcExport, true, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, true);
+                        ExportDwg exporter = new ExportDwg();
+                        exported = exporter.CreateDwgFile(outputFile, true);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
-                        ExportDgn EI = new ExportDgn();
-                        exportAll = EI.CreateDgnFile(outputFile, true);
+                        ExportDgn exporter = new ExportDgn();
+                        exported = exporter.CreateDgnFile(outputFile, true);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
-                        ExportSkp EI = new ExportSkp();
-                        exportAll = EI.CreateSkpFile(outputFile, true, attributes);
+                        ExportSkp exporter = new ExportSkp();
+                        exported = exporter.CreateSkpFile(outputFile, true, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, true);
-                        ExportSkp Skp = new ExportSkp();
-                        exportAll &= Skp.CreateSkpFile(outputFile, true, attributes);
+                        ExportDwg dwgExporter = new ExportDwg();
+                        exported = dwgExporter.CreateDwgFile(outputFile, true);
+                        ExportSkp skpExporter = new ExportSkp();
+                        exported &= skpExporter.CreateSkpFile(outputFile, true, attributes);
                         extension = ".skp";
                     }
                 }
@@ -158,33 +158,33 @@ namespace InsertExportReferenceModels
                     }
                     if (modelFormat == ModelFormat.ifc)
                     {
-                        ExportIfc EI = new ExportIfc();
-                        exportAll = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
+                        ExportIfc exporter = new ExportIfc();
+                        exported = exporter.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        ExportDwg exporter = new ExportDwg();
+                        exported = exporter.CreateDwgFile(outputFile, false);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
-                        ExportDgn EI = new ExportDgn();
-                        exportAll = EI.CreateDgnFile(outputFile, false);
+                        ExportDgn exporter = new ExportDgn();
+                        exported = exporter.CreateDgnFile(outputFile, false);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
-                        ExportSkp EI = new ExportSkp();
-                        exportAll = EI.CreateSkpFile(outputFile, false, attributes);
+                        ExportSkp exporter = new ExportSkp();
+                        exported = exporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
-                        ExportSkp Skp = new ExportSkp();
-                        exportAll &= Skp.CreateSkpFile(outputFile, false, attributes);
+                        ExportDwg dwgExporter = new ExportDwg();
+                        exported = dwgExporter.CreateDwgFile(outputFile, false);
+                        ExportSkp skpExporter = new ExportSkp();
+                        exported &= skpExporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                 }
@@ -205,33 +205,33 @@ namespace InsertExportReferenceModels
                     }
                     if (modelFormat == ModelFormat.ifc)
                     {
-                        ExportIfc EI = new ExportIfc();
-                        exportAll = EI.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
+                        ExportIfc exporter = new ExportIfc();
+                        exported = exporter.CreateIfcFile(outputFileIfcExport, false, attributes, standardFile, out extension, ref errorInfo);
                     }
                     else if (modelFormat == ModelFormat.dwg)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
+                        ExportDwg exporter = new ExportDwg();
+                        exported = exporter.CreateDwgFile(outputFile, false);
                         extension = ".dwg";
                     }
                     else if (modelFormat == ModelFormat.dgn)
                     {
-                        ExportDgn EI = new ExportDgn();
-                        exportAll = EI.CreateDgnFile(outputFile, false);
+                        ExportDgn exporter = new ExportDgn();
+                        exported = exporter.CreateDgnFile(outputFile, false);
                         extension = ".dgn";
                     }
                     else if (modelFormat == ModelFormat.skp)
                     {
-                        ExportSkp EI = new ExportSkp();
-                        exportAll = EI.CreateSkpFile(outputFile, false, attributes);
+                        ExportSkp exporter = new ExportSkp();
+                        exported = exporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     else if (modelFormat == ModelFormat.dwgAndSkp)
                     {
-                        ExportDwg EI = new ExportDwg();
-                        exportAll = EI.CreateDwgFile(outputFile, false);
-                        ExportSkp Skp = new ExportSkp();
-                        exportAll &= Skp.CreateSkpFile(outputFile, false, attributes);
+                        ExportDwg dwgExporter = new ExportDwg();
+                        exported = dwgExporter.CreateDwgFile(outputFile, false);
+                        ExportSkp skpExporter = new ExportSkp();
+                        exported &= skpExporter.CreateSkpFile(outputFile, false, attributes);
                         extension = ".skp";
                     }
                     // The selection is cleared again so the next key starts from an empty
@@ -241,7 +241,7 @@ namespace InsertExportReferenceModels
 
                 // extension is the one the IFC export wrote, so "1.ifc" (or "1.ifcXML", "1.ifcZIP")
                 // is renamed to "<name>.ifc" (or .ifcXML, .ifcZIP).
-                if (modelFormat == ModelFormat.ifc && exportAll && File.Exists(outputFileIfcExport + extension))
+                if (modelFormat == ModelFormat.ifc && exported && File.Exists(outputFileIfcExport + extension))
                 {
                     // File.Copy does not overwrite; the target is in the new working subfolder,
                     // and dictionary keys are unique.
@@ -269,7 +269,7 @@ namespace InsertExportReferenceModels
                 {
                     rh.CreateDrvReport(true, outputFile);
                 }
-                if (!exportAll)
+                if (!exported)
                 {
                     exportErrorList.Add(nameString);
                 }
