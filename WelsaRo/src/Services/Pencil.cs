@@ -96,7 +96,7 @@ namespace WelsaRo.Services
             {
                 while (views.MoveNext())
                 {
-                    tsView = (View)views.Current;
+                    tsView = views.Current;
                 }
             }
 
@@ -111,7 +111,7 @@ namespace WelsaRo.Services
                     {
                         while (views1.MoveNext())
                         {
-                            tsView = (View)views1.Current;
+                            tsView = views1.Current;
                         }
                     }
                     else
@@ -124,7 +124,7 @@ namespace WelsaRo.Services
                 {
                     while (selectedViews.MoveNext())
                     {
-                        tsView = (View)selectedViews.Current;
+                        tsView = selectedViews.Current;
                     }
                 }
             }

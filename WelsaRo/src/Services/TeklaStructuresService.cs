@@ -686,7 +686,7 @@ namespace WelsaRo.Services
                     ids.Add(IfcGuid.ToIfcGuid(guid));
                     selectedGuids.Add(guid);
 
-                    string type = objEnum.Current!.GetType().Name.ToString();
+                    string type = objEnum.Current!.GetType().Name;
                     // Pours are detected by runtime type name rather than by type.
                     if (pours == false && type == "PourObject")
                     {

@@ -147,7 +147,7 @@ namespace WelsaRo.UI
     public void MaintainTextMarkupOptions(object parameter)
     {
       // Passes this view model so the options dialog can update Attributes on confirm.
-      this.host.UI.ShowDialog("WelsaRo.TextMarkupOptionsView", (object)this);
+      this.host.UI.ShowDialog("WelsaRo.TextMarkupOptionsView", this);
     }
 
   }

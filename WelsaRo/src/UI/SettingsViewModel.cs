@@ -58,7 +58,7 @@ namespace WelsaRo.UI
       this.settings = settings;
       // A weak handler relays settings changes to the UI without the settings object keeping this
       // view model alive.
-      WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler((INotifyPropertyChanged)this.settings, "PropertyChanged", (EventHandler<PropertyChangedEventArgs>)((sender, e) => this.RaisePropertyChanged(e.PropertyName)));
+      WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler((INotifyPropertyChanged)this.settings, "PropertyChanged", (sender, e) => this.RaisePropertyChanged(e.PropertyName));
     }
   }
 }

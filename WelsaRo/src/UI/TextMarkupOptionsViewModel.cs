@@ -171,7 +171,7 @@ namespace WelsaRo.UI
       this.settings.StoredTextMarkupOptions = storedTextMarkupOptions;
       this.settings.Save();
       this.markupsViewModel.Attributes.Clear();
-      this.markupsViewModel.Attributes.AddRange<string>((IEnumerable<string>)observableCollection);
+      this.markupsViewModel.Attributes.AddRange<string>(observableCollection);
       // A fresh Window is a fallback target so CloseWindow always gets an instance when no options
       // dialog is found.
       Window window = new Window();

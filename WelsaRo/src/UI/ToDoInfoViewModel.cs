@@ -21,7 +21,7 @@ namespace WelsaRo.UI
       this.data.Clear();
       if (newItems != null)
       {
-        data.AddRange((IEnumerable<InfoItem>)newItems);
+        data.AddRange(newItems);
       }
       this.Items.Refresh();
     }
