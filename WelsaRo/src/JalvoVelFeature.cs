@@ -239,12 +239,10 @@ namespace WelsaRo
         {
             Services.ViewServices viewServices = new Services.ViewServices(this.Settings, this.Host, this.TeklaStructuresService, this.MarkupStorage, this);
             projectStorage = new ProjectStorage();
-            JalvoVel.Desktop.Core.Interfaces.ApplicationServices applicationservices = new JalvoVel.Desktop.Core.Interfaces.ApplicationServices(projectStorage)
+            return new JalvoVel.Desktop.Core.Interfaces.ApplicationServices(projectStorage)
             {
                 ViewServices = viewServices
             };
-
-            return applicationservices;
         }
 
         /// <summary>

@@ -116,8 +116,7 @@ namespace WelsaRo.Models
                         new Vector(1, 0, 0),
                         new Vector(0, 1, 0));
 
-            var globalTransformationMatrix = MatrixFactory.ByCoordinateSystems(dotsLocal, globalCoordinateSystem);
-            return globalTransformationMatrix;
+            return MatrixFactory.ByCoordinateSystems(dotsLocal, globalCoordinateSystem);
         }
     }
 }

@@ -349,9 +349,8 @@ namespace WelsaRo.Services
             // found. Otherwise LocationBy "0" is used.
             if (basePoint != null && basePoint.Guid != Guid.Empty)
             {
-                string basePointNameNew = basePoint.Name;
                 attributes.Add("LocationBy", "1");
-                attributes.Add("BasePointName", basePointNameNew);
+                attributes.Add("BasePointName", basePoint.Name);
             }
             else
             {

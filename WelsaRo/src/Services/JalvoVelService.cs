@@ -136,10 +136,8 @@ namespace WelsaRo.Services
         {
             // GetFolderPath gives "" where the system has no cookie folder; then there is no cookie to delete.
             var cookiesFolder = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
-            var result = (cookiesFolder.Length == 0 ? new string[0] : Directory.GetFiles(cookiesFolder))
+            return (cookiesFolder.Length == 0 ? new string[0] : Directory.GetFiles(cookiesFolder))
                 .Where(IsBrimetoIdentityCookie);
-
-            return result;
         }
 
         private static bool IsBrimetoIdentityCookie(string cookieFile)
@@ -305,10 +303,8 @@ namespace WelsaRo.Services
                 throw new FileNotFoundException(path);
             }
 
-            var client = mainClient;
-
             var locClient =
-                await client.GetProjectClientAsync(new JalvoVel.Client.Models.Project() {Identifier = project.Id, Location = project.Location});
+                await mainClient.GetProjectClientAsync(new JalvoVel.Client.Models.Project() {Identifier = project.Id, Location = project.Location});
             var folderItem = await locClient.Files.UploadFromFileAsync(folder.Id, path, fileName, p =>
             {
                 // Fire progress reporting 
@@ -427,7 +423,7 @@ namespace WelsaRo.Services
 
             if (parentFolder == null)
             {
-                var result = new List<RemoteFolder>()
+                return new List<RemoteFolder>()
                 {
                     new RemoteFolder()
                     {
@@ -436,7 +432,6 @@ namespace WelsaRo.Services
                         RootFolder = true
                     }
                 };
-                return result;
             }
 
             var items =
@@ -752,13 +747,11 @@ namespace WelsaRo.Services
                 throw new Exception("Local application data not set");
             }
 
-            string localStoragePath = Path.Combine(appDataFolderPath,
+            return Path.Combine(appDataFolderPath,
                 "Tekla Structures\\WelsaRo",
                 typeof(JalvoVelService).Assembly.GetName().Version.ToString(),
                 mainClient.CurrentUser.UserId,
                 projectId);
-
-            return localStoragePath;
         }
 
         private async Task<JalvoVel.Data.IStorage> GetLocalDataStorage(IRemoteProject project,

@@ -321,9 +321,7 @@ namespace WelsaRo.Services
             // Every object whose bounding box meets it is returned, not only the nearest one.
             Point minPoint = new Point(point.X - offset, point.Y - offset, point.Z - offset);
             Point maxPoint = new Point(point.X + offset, point.Y + offset, point.Z + offset);
-            var objects = model.GetModelObjectSelector().GetObjectsByBoundingBox(minPoint, maxPoint);
-
-            return objects;
+            return model.GetModelObjectSelector().GetObjectsByBoundingBox(minPoint, maxPoint);
         }
         private string GetText(ModelObject modelObject, AttributeClass attribute, bool isImperial)
         {
@@ -486,9 +484,9 @@ namespace WelsaRo.Services
 
             return Formatted;
         }
-        private string AddBrackets(string text, string the)
+        private string AddBrackets(string text, string unit)
         {
-            return text = text + " [" + the + "]";
+            return text + " [" + unit + "]";
         }
         private string AddDate(string text, string ddmmyyyy)
         {

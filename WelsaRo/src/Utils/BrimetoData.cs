@@ -162,8 +162,7 @@ namespace WelsaRo.Utils
             // Rotates by the negative of AngleToNorth about the Z axis only, so a direction is
             // turned without being shifted. A basePoint of null throws here, unlike the other
             // transforms, which pass the input through.
-            var dir = TsPointToTcModelsVector3(MatrixFactory.Rotate(0-basePoint.AngleToNorth, new Vector(0, 0, 1)).Transform(TcModelsVector3ToTsPoint(directionVector)));
-            return dir;
+            return TsPointToTcModelsVector3(MatrixFactory.Rotate(0-basePoint.AngleToNorth, new Vector(0, 0, 1)).Transform(TcModelsVector3ToTsPoint(directionVector)));
         }
 
         public static JalvoVel.Data.Models.Plane3 TransformPlaneToBasePoint(JalvoVel.Data.Models.Plane3 plane, Tekla.Structures.Model.BasePoint basePoint)
@@ -495,7 +494,7 @@ namespace WelsaRo.Utils
         /// </summary>
         private static Measurement ConvertMeasurementMarkupToBp(Measurement measurementMarkup, Tekla.Structures.Model.BasePoint basePoint)
         {
-            var measurement = new Measurement
+            return new Measurement
             {
                 Start = TcdDataConverter.TransformMeasurementPickToBasePoint(measurementMarkup.Start, basePoint),
                 End = TcdDataConverter.TransformMeasurementPickToBasePoint(measurementMarkup.End, basePoint),
@@ -505,7 +504,6 @@ namespace WelsaRo.Utils
                 Identifier = measurementMarkup.Identifier,
                 UnitType = measurementMarkup.UnitType,
             };
-            return measurement;
         }
 
         private static TextMarkup ConvertTextMarkupToBp(TextMarkup textMarkup, Tekla.Structures.Model.BasePoint basePoint)
@@ -535,8 +533,7 @@ namespace WelsaRo.Utils
                 segments.Add(segment);
             }
 
-            var sgmMarkup = new SegmentsMarkup { Segments = segments, Color = segmentsMarkup.Color, Identifier = segmentsMarkup.Identifier, Camera = segmentsMarkup.Camera };
-            return sgmMarkup;
+            return new SegmentsMarkup { Segments = segments, Color = segmentsMarkup.Color, Identifier = segmentsMarkup.Identifier, Camera = segmentsMarkup.Camera };
         }
 
         private static SegmentMarkup ConvertSegmentMarkupToBp(SegmentMarkup segmentMarkup, Tekla.Structures.Model.BasePoint basePoint)
