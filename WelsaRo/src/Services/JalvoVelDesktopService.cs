@@ -388,8 +388,8 @@ namespace WelsaRo.Services
         {
             if (client == null)
             {
-                tcdAPI = CheckVersion(TCDAPI);
-                tcdAPICommon = CheckVersion(TCDAPICOMMON);
+                tcdAPI = LoadLibraryTypes(TCDAPI);
+                tcdAPICommon = LoadLibraryTypes(TCDAPICOMMON);
 
                 if (tcdAPI != null && tcdAPICommon != null)
                 {
@@ -471,12 +471,12 @@ namespace WelsaRo.Services
         /// Returns the types of the named library from the viewer's install folder, or null when
         /// the registry value or file is missing.
         /// </summary>
-        private Type[] CheckVersion(string dlli)
+        private Type[] LoadLibraryTypes(string assemblyName)
         {
            
                 string keyName = "SOFTWARE\\Brimeto\\JalvoVel\\Installer";
                 string value = "InstallDir";
-                string file = new AssemblyName(dlli).Name + ".dll";
+                string file = new AssemblyName(assemblyName).Name + ".dll";
                 string installDir = "";
 
                 // Reads the 64-bit registry view so the lookup works the same from a 32-bit
@@ -499,12 +499,12 @@ namespace WelsaRo.Services
                     string[] subDirectories = {""};
                     foreach( var subDirectory in subDirectories)
                     {
-                        string directory = $"{installDir}{subDirectory}\\{file}";
-                        if (File.Exists(directory))
+                        string filePath = $"{installDir}{subDirectory}\\{file}";
+                        if (File.Exists(filePath))
                         {
                             // GetTypes throws if some types cannot load; this happens during
                             // construction and is not caught here.
-                            return Assembly.LoadFrom(directory).GetTypes();
+                            return Assembly.LoadFrom(filePath).GetTypes();
                         }
                     }
                 }

@@ -224,11 +224,11 @@ namespace WelsaRo.Services
             Uri serviceUri = mainClient.Configuration.First(x => x.Location == location).ServiceApiUri;
             IProjectClient locClient = mainClient.GetProjectClient(projectId, serviceUri);
             int code = 0;
-            IRemoteProject iProject = null;
+            IRemoteProject remoteProject = null;
             try
             {
                 var r = await locClient.GetAsync();
-                iProject = new RemoteProject()
+                remoteProject = new RemoteProject()
                 {
                     RootId = r.RootFolderIdentifier,
                     Name = r.Name,
@@ -241,7 +241,7 @@ namespace WelsaRo.Services
                 code = error.StatusCode;
             }
 
-            return new Tuple<IRemoteProject, int>(iProject, code);
+            return new Tuple<IRemoteProject, int>(remoteProject, code);
         }
 
         /// <summary>
@@ -633,7 +633,7 @@ namespace WelsaRo.Services
             //Assuming that all local files that we support use inverted Z axis.
             referenceModelAlignment.AxisX.Normalize();
             referenceModelAlignment.AxisZ.Normalize();
-            Alignment a = new Alignment()
+            Alignment alignment = new Alignment()
             {
                 AxisX = referenceModelAlignment.AxisZ.X,
                 AxisY = referenceModelAlignment.AxisZ.Y,
@@ -647,7 +647,7 @@ namespace WelsaRo.Services
                 Scale = referenceModelAlignment.Scale
             };
 
-            var result = locClient.Files.SetAlignmentAsync(fileId, a, versionId).Result;
+            var result = locClient.Files.SetAlignmentAsync(fileId, alignment, versionId).Result;
         }
 
         public async Task PullTodos(IRemoteProject project)
@@ -791,9 +791,9 @@ namespace WelsaRo.Services
             }
 
 
-            var projek = new JalvoVel.Client.Models.Project()
+            var clientProject = new JalvoVel.Client.Models.Project()
                 {Identifier = project.Id, Location = project.Location};
-            var locClient = await mainClient.GetProjectClientAsync(projek);
+            var locClient = await mainClient.GetProjectClientAsync(clientProject);
 
             return await JalvoVel.Data.Sync.SyncClient.Create(locClient)
                 .CreateStorageAsync(localStoragePath);

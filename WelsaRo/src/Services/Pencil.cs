@@ -28,7 +28,7 @@ namespace WelsaRo.Services
         private Tekla.Structures.Geometry3d.Point startPoint;
         private View tsView;
        
-        private GraphicsRenderer drawaHandler;
+        private GraphicsRenderer drawHandler;
         static GraphicObjectContainer newDrawableObject;
         private List<System.Drawing.Point> mousePoints;
         System.Drawing.Point mousePoint;
@@ -52,7 +52,7 @@ namespace WelsaRo.Services
         public void AddPencilMarkup(string toDoMarkupIn)
         {
             toDoMarkup = toDoMarkupIn;
-            drawaHandler = new GraphicsRenderer();
+            drawHandler = new GraphicsRenderer();
 
             // A stroke not yet ended by a left click ends here as the click would end it, so its
             // hook feeds no more points and the new stroke starts on its own.
@@ -198,7 +198,7 @@ namespace WelsaRo.Services
                 line.Point1 = p1;
                 line.Point2 = p2;
                 newDrawableObject.Lines.Add(new GraphicLine(line, new Color1(1, 0, 0), GraphicObjectContainer.LineWidth.Normal));
-                drawaHandler.Draw(newDrawableObject);
+                drawHandler.Draw(newDrawableObject);
 
                 
                 // The first segment supplies both its ends; later segments only add their new end,

@@ -69,26 +69,26 @@ namespace WelsaRo.Services
                 Directory.CreateDirectory(macroSubFolder);
             }
             // Each Macro value maps to one fixed file name, for example "_tmp_TakeSnapshot.cs".
-            var mf = Path.Combine(macroSubFolder, MacroTemp + macro.ToString() + ".cs");         
+            var macroFilePath = Path.Combine(macroSubFolder, MacroTemp + macro.ToString() + ".cs");         
 
-            if (File.Exists(mf))
+            if (File.Exists(macroFilePath))
             {
                 // The file is reused only if its local last-write date is today and no parameter
                 // is given. A file written yesterday is regenerated even if its content is
                 // unchanged. A parameter is baked into the script text, so such a call always
                 // writes the script anew.
-                if (parameter == null && File.GetLastWriteTime(mf).Date == DateTime.Now.Date) MacroCreateAndRunMacro = true;
+                if (parameter == null && File.GetLastWriteTime(macroFilePath).Date == DateTime.Now.Date) MacroCreateAndRunMacro = true;
             }
           
             if (!MacroCreateAndRunMacro)
             {
-                MacroCreateAndRunMacro = CreateMacro(macro, mf, parameter);
+                MacroCreateAndRunMacro = CreateMacro(macro, macroFilePath, parameter);
             }
             if (MacroCreateAndRunMacro)
             {
                 // Only the file name is passed on, because TryRunMacro rebuilds the
                 // subfolder-relative path itself.
-                MacroCreateAndRunMacro = TryRunMacro(Path.GetFileName(mf));
+                MacroCreateAndRunMacro = TryRunMacro(Path.GetFileName(macroFilePath));
             }
 
             // A script built with a parameter has that value baked into its text. Deleting it
@@ -98,7 +98,7 @@ namespace WelsaRo.Services
             {
                 try
                 {
-                    File.Delete(mf);
+                    File.Delete(macroFilePath);
                 }
                 catch
                 {

@@ -183,7 +183,7 @@ namespace WelsaRo.Services
             }
 
             // Convert to a relative path:
-            string p = GetRelativePath(newPath);
+            string relativePath = GetRelativePath(newPath);
 
             ReferenceModel? referenceModel = GetReferenceModel(referenceModelGuid);
 
@@ -197,11 +197,11 @@ namespace WelsaRo.Services
             // unchanged, and Filename is not updated.
             if (newPath.StartsWith("."))
             {
-                string? excludeExtension = Path.GetFileNameWithoutExtension(p);
+                string? revisionHash = Path.GetFileNameWithoutExtension(relativePath);
 
                 foreach (ReferenceModel.Revision? revision in referenceModel.GetRevisions())
                 {
-                    if (revision.Hash == excludeExtension)
+                    if (revision.Hash == revisionHash)
                     {
                         referenceModel.SetAsCurrentRevision(revision);
                         // Saves as soon as a matching revision is selected, so later revisions
@@ -212,7 +212,7 @@ namespace WelsaRo.Services
             }
             else
             {
-                referenceModel.Filename = p;
+                referenceModel.Filename = relativePath;
             }
 
             return SaveChanges(referenceModel);
@@ -314,12 +314,12 @@ namespace WelsaRo.Services
                 throw new ArgumentNullException(nameof(path));
             }
 
-            string p = GetRelativePath(path);
+            string relativePath = GetRelativePath(path);
 
             var referenceModel = new ReferenceModel
             {
                 Position = new Point(location.X, location.Y, location.Z),
-                Filename = p,
+                Filename = relativePath,
                 Scale = scale
             };
 
@@ -741,8 +741,8 @@ namespace WelsaRo.Services
 
             if (tsView is not null)
             {
-                using var _ = new WorkPlaneSwitcher(planeHandler);
-                _.ChangeWorkplaneToBasepoint(basePoint);
+                using var switcher = new WorkPlaneSwitcher(planeHandler);
+                switcher.ChangeWorkplaneToBasepoint(basePoint);
                 SetViewProperties(tsView, ref view);
             }
             else
@@ -859,34 +859,34 @@ namespace WelsaRo.Services
         /// <exception cref="FileNotFoundException">Thrown if the path doesn't exist.</exception>
         public string GetRelativePath(string inputPath)
         {
-            string p = inputPath;
+            string path = inputPath;
 
-            if (string.IsNullOrWhiteSpace(p))
+            if (string.IsNullOrWhiteSpace(path))
             {
-                throw new ArgumentNullException(p);
+                throw new ArgumentNullException(path);
             }
 
-            if (p.StartsWith("."))
+            if (path.StartsWith("."))
             {
                 // Only leading dots are removed before the model path is prepended. For example,
                 // ".\refs\a.ifc" becomes "C:\M\refs\a.ifc".
-                p = this.CurrentModelPath + inputPath.TrimStart(new[] { '.' });
+                path = this.CurrentModelPath + inputPath.TrimStart(new[] { '.' });
             }
 
             // make sure that the file is inside the model folder:
-            else if (!p.Contains(this.CurrentModelPath))
+            else if (!path.Contains(this.CurrentModelPath))
             {
                 throw new ArgumentException("The reference model must be inside the model folder");
             }
 
             // check if the file exists:
-            if (!File.Exists(p))
+            if (!File.Exists(path))
             {
                 throw new FileNotFoundException(inputPath);
             }
 
             // make it a relative path:
-            return p.Replace(this.CurrentModelPath, ".");
+            return path.Replace(this.CurrentModelPath, ".");
         }
 
         /// <summary>
@@ -1263,18 +1263,18 @@ namespace WelsaRo.Services
 
                     while (enumerator.MoveNext())
                     {
-                        if (enumerator.Current is Tekla.Structures.Model.UI.ClipPlane TS)
+                        if (enumerator.Current is Tekla.Structures.Model.UI.ClipPlane tsClipPlane)
                         {
                             var plane = new Models.ClipPlane
                             {
                                 Direction = new Models.Vector3
                                 {
-                                    X = TS.UpVector.X,
-                                    Y = TS.UpVector.Y,
-                                    Z = TS.UpVector.Z
+                                    X = tsClipPlane.UpVector.X,
+                                    Y = tsClipPlane.UpVector.Y,
+                                    Z = tsClipPlane.UpVector.Z
                                 },
                                 Identifier = Guid.NewGuid().ToString(),
-                                Location = new Models.Vector3 { X = TS.Location.X, Y = TS.Location.Y, Z = TS.Location.Z }
+                                Location = new Models.Vector3 { X = tsClipPlane.Location.X, Y = tsClipPlane.Location.Y, Z = tsClipPlane.Location.Z }
                             };
                             collection.Add(plane);
                         }
@@ -1327,13 +1327,13 @@ namespace WelsaRo.Services
             var switcher = new WorkPlaneSwitcher(planeHandler, reDrawViews);
 
             // A null alignment selects the default plane, which is the global plane.
-            TransformationPlane t = alignment is not null ? new(
+            TransformationPlane workPlane = alignment is not null ? new(
                     new Point(alignment.Origin.X, alignment.Origin.Y, alignment.Origin.Z),
                     new Vector(alignment.AxisX.X, alignment.AxisX.Y, alignment.AxisX.Z),
                     new Vector(alignment.AxisY.X, alignment.AxisY.Y, alignment.AxisY.Z)
                 ) : new();
 
-            switcher.ChangeWorkplane(t);
+            switcher.ChangeWorkplane(workPlane);
 
             return switcher;
         }

@@ -50,8 +50,8 @@ namespace WelsaRo.Services
             this.lastViewScreenshot = null;
             bool pours = false;
             List<IRemoteFile> models = new List<IRemoteFile>();
-            List<Guid> modelItemsGuides = new List<Guid>();
-            List<string> models_selected_objects = this.teklaStructuresService.GetSelectedObjects(out modelItemsGuides, out pours);
+            List<Guid> modelItemsGuids = new List<Guid>();
+            List<string> models_selected_objects = this.teklaStructuresService.GetSelectedObjects(out modelItemsGuids, out pours);
 
             // User must select objects
             if (models_selected_objects.Count == 0)
@@ -94,7 +94,7 @@ namespace WelsaRo.Services
             {
                 // The original selection is applied again before the screenshot, so the capture
                 // and export show the same objects.
-                this.teklaStructuresService.SelectModelItems(modelItemsGuides);
+                this.teklaStructuresService.SelectModelItems(modelItemsGuids);
 
                 this.lastViewScreenshot = this.teklaStructuresService.GetScreenshotImageBytes(fileName);
                 if (lastViewScreenshot != null && lastViewScreenshot.Length > 0)
