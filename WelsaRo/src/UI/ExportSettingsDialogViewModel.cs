@@ -28,8 +28,8 @@ namespace WelsaRo.UI
         this.StandardFileList = new List<string>(dialogParameters.StandardFiles);
       }
       // ModelAndDrawings is left out, so the dialog only offers the other content options.
-      var colection = Enum.GetValues(typeof(ExportContentOptions)).Cast<ExportContentOptions>();
-      this.ContentOptionsList = new List<ExportContentOptions>(colection.Where(o => o != ExportContentOptions.ModelAndDrawings));
+      var contentOptions = Enum.GetValues(typeof(ExportContentOptions)).Cast<ExportContentOptions>();
+      this.ContentOptionsList = new List<ExportContentOptions>(contentOptions.Where(o => o != ExportContentOptions.ModelAndDrawings));
       this.chosenContentOption = this.ContentOptionsList.First();
       // Throws if there are no standard files or the parameter was not a dialog parameters object,
       // since StandardFileList is then empty or null.

@@ -12,9 +12,9 @@ namespace WelsaRo.UI
   internal sealed class FolderViewModel: BindingSource
   {
     private readonly List<ReferenceModelViewModel> referenceModels = new List<ReferenceModelViewModel>();
-    public FolderViewModel(IRemoteFolder project)
+    public FolderViewModel(IRemoteFolder folder)
     {
-      this.Folder = project;
+      this.Folder = folder;
       // The ordering is deferred, so each Refresh re-sorts the current contents by Name rather
       // than keeping a snapshot.
       this.ReferenceModels = new ItemsSource<ReferenceModelViewModel>(this.referenceModels.OrderBy((ReferenceModelViewModel r) => r.Name));

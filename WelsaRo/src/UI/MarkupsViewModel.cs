@@ -116,11 +116,11 @@ namespace WelsaRo.UI
       if (string.IsNullOrEmpty(this.TextMarkupText) && string.IsNullOrEmpty(this.selectedAttribute)) { return; }
 
       string textFromTextMarkupDialog = this.TextMarkupText;
-      ArrayList attributeOptions = new ArrayList();
+      ArrayList pickedPoints = new ArrayList();
 
       if (!string.IsNullOrEmpty(this.selectedAttribute))
       {
-        string textFromAttributeMarkup = this.textMarkFromObject.GetString(selectedAttribute, teklaStructuresService.IsImperial(), out attributeOptions);
+        string textFromAttributeMarkup = this.textMarkFromObject.GetString(selectedAttribute, teklaStructuresService.IsImperial(), out pickedPoints);
         if (string.IsNullOrEmpty(textFromAttributeMarkup))
         {
           teklaStructuresService.WriteToMessageBar(host.UI.GetLocalizedText("JalvoVel.AttributeInformationReadingFailed"));
@@ -128,13 +128,13 @@ namespace WelsaRo.UI
         }
         // Attribute text follows any typed text; e.g. "Beam " plus "B-12" gives "Beam B-12".
         textFromTextMarkupDialog += textFromAttributeMarkup;
-        // Fewer than two attribute options means no markup is added, though the text was read.
-        if (attributeOptions.Count < 2) { return; }
+        // Fewer than two picked points means no markup is added, though the text was read.
+        if (pickedPoints.Count < 2) { return; }
       }
 
-      // Text markups pass text and options together as a tuple instead of the command parameter.
-      Tuple<string, ArrayList> textAndOptions = new Tuple<string, ArrayList>(textFromTextMarkupDialog, attributeOptions);
-      teklaStructuresService.AddMarkup(MarkupTypes.Text, this.markupStorage, this.settings, textAndOptions);
+      // Text markups pass text and picked points together as a tuple instead of the command parameter.
+      Tuple<string, ArrayList> textAndPoints = new Tuple<string, ArrayList>(textFromTextMarkupDialog, pickedPoints);
+      teklaStructuresService.AddMarkup(MarkupTypes.Text, this.markupStorage, this.settings, textAndPoints);
     }
 
     [CommandHandler(MeasurePerformance = false)]

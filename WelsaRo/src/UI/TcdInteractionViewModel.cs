@@ -13,20 +13,20 @@ namespace WelsaRo.UI
     private readonly ISettings settings;
     private IHost host;
     private ITeklaStructuresService teklaStructuresService;
-    private IJalvoVelDesktopService jalvoVelDektopService;
+    private IJalvoVelDesktopService jalvoVelDesktopService;
     private IFeatureLogic featureLogic;
 
     public TcdInteractionViewModel(
       ISettings settingsIn,
       IHost hostIn,
       ITeklaStructuresService teklaStructuresServiceIn,
-      IJalvoVelDesktopService jalvoVelDektopServiceIn,
+      IJalvoVelDesktopService jalvoVelDesktopServiceIn,
       IFeatureLogic featureLogicIn)
     {
       this.settings = settingsIn;
       this.host = hostIn;
       this.teklaStructuresService = teklaStructuresServiceIn;
-      this.jalvoVelDektopService = jalvoVelDektopServiceIn;
+      this.jalvoVelDesktopService = jalvoVelDesktopServiceIn;
       this.featureLogic = featureLogicIn;
       // Read once at construction; later changes to interoperability are not reflected because the
       // property raises no change notice.
@@ -45,7 +45,7 @@ namespace WelsaRo.UI
         return;
       }
       JalvoVelDesktopStatus error = JalvoVelDesktopStatus.Default;
-      if (!this.jalvoVelDektopService.AdjustTcdView(selectedView, out error))
+      if (!this.jalvoVelDesktopService.AdjustTcdView(selectedView, out error))
       {
         this.HandleConnectionIssue(error);
       }
@@ -57,7 +57,7 @@ namespace WelsaRo.UI
       JalvoVelDesktopStatus error = JalvoVelDesktopStatus.Default;
       // Any status other than ProjectOpen is reported here, even if a view was still returned;
       // with no view the status is reported whatever it is. Each status is reported once.
-      View view = this.jalvoVelDektopService.GetTcdViewAsConnectorView(false, out error);
+      View view = this.jalvoVelDesktopService.GetTcdViewAsConnectorView(false, out error);
       if (error != JalvoVelDesktopStatus.ProjectOpen || view == null)
       {
         this.HandleConnectionIssue(error);
@@ -74,10 +74,10 @@ namespace WelsaRo.UI
     {
       JalvoVelDesktopStatus status = JalvoVelDesktopStatus.Default;
       List<Guid> guidList;
-      bool flag;
+      bool pours;
       // Only the string form of the selected GUIDs is sent; the other outputs are unused here.
-      List<string> guidStrings = this.teklaStructuresService.GetSelectedObjects(out guidList, out flag);
-      if (!this.jalvoVelDektopService.SelectObjects(guidStrings, out status))
+      List<string> guidStrings = this.teklaStructuresService.GetSelectedObjects(out guidList, out pours);
+      if (!this.jalvoVelDesktopService.SelectObjects(guidStrings, out status))
       {
         this.HandleConnectionIssue(status);
       }
@@ -88,7 +88,7 @@ namespace WelsaRo.UI
     {
       JalvoVelDesktopStatus status = JalvoVelDesktopStatus.Default;
       List<string> resultModelObjectGUIDStrings;
-      if (!this.jalvoVelDektopService.GetSelectedObjects(out resultModelObjectGUIDStrings, out status)) 
+      if (!this.jalvoVelDesktopService.GetSelectedObjects(out resultModelObjectGUIDStrings, out status)) 
       {
         this.HandleConnectionIssue(status);
       }

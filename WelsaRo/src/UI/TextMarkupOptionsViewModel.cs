@@ -25,9 +25,9 @@ namespace WelsaRo.UI
     private ITextMarkFromObject textMarkFromObject;
     private ObservableCollection<TextMarkupOptionData> objectsList;
 
-    private bool referenceAssembly;
+    private bool addAsAssembly;
     private int selectedRowIndex;
-    private string referenceObjectReportFieldText;
+    private string objectAttributeFieldText;
 
     private string attributeType;
     private string attributeOptionType;
@@ -68,10 +68,10 @@ namespace WelsaRo.UI
 
     public bool AddAsAssembly
     {
-      get => referenceAssembly;
+      get => addAsAssembly;
       set
       {
-        referenceAssembly = value;
+        addAsAssembly = value;
       }
     }
 
@@ -92,12 +92,12 @@ namespace WelsaRo.UI
 
     public string ObjectAttributeFieldText
     {
-      get => referenceObjectReportFieldText;
+      get => objectAttributeFieldText;
       set
       {
-        if (this.referenceObjectReportFieldText != value)
+        if (this.objectAttributeFieldText != value)
         {
-          this.SetValue(ref referenceObjectReportFieldText, value, nameof(this.ObjectAttributeFieldText));
+          this.SetValue(ref objectAttributeFieldText, value, nameof(this.ObjectAttributeFieldText));
         }
       }
     }
@@ -196,7 +196,7 @@ namespace WelsaRo.UI
       TextMarkupOptionData option = new TextMarkupOptionData();
       // The new row is added only when the service accepts the field text for the chosen option
       // and attribute types.
-      if (textMarkFromObject.SetObjectAttributeOption(this.referenceAssembly, fieldText, this.selectedAttributeOptionType, this.selectedAttributeType, out option))
+      if (textMarkFromObject.SetObjectAttributeOption(this.addAsAssembly, fieldText, this.selectedAttributeOptionType, this.selectedAttributeType, out option))
       {
         this.objectsList.Add(option);
         // Selects the new last row; e.g. with 4 rows the new one is index 4.

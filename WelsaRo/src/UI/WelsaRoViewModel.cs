@@ -285,13 +285,13 @@ namespace WelsaRo.UI
                 case ReferenceModelVersionStatus.ReadyForUpload:
                     try
                     {
-                        var newV = this.FeatureLogic.UploadFileVersion(
+                        var newVersion = this.FeatureLogic.UploadFileVersion(
                             versionViewModel.Path,
                             versionViewModel.FileVersion.File,
                             versionViewModel.Model.FolderViewModel.Folder);
 
                         var model = versionViewModel.Model;
-                        var newViewModel = new ReferenceModelVersionViewModel(model, newV);
+                        var newViewModel = new ReferenceModelVersionViewModel(model, newVersion);
 
                         // The uploaded version replaces the local pending entry and goes to the
                         // top, because the first version drives the model's status.
@@ -406,15 +406,15 @@ namespace WelsaRo.UI
             try
             {
                 // Uses the current folder, so a folder must be selected before publishing.
-                var newV = this.FeatureLogic.UploadFile(model.Path, model.Name, this.currentFolder.Folder, model.Id);
+                var newVersion = this.FeatureLogic.UploadFile(model.Path, model.Name, this.currentFolder.Folder, model.Id);
 
                 // Create Viewmodel
-                var newViewModel = new ReferenceModelViewModel(this.CurrentFolder, newV.File);
-                var updateModel = new ReferenceModelVersionViewModel(newViewModel, newV);
+                var newViewModel = new ReferenceModelViewModel(this.CurrentFolder, newVersion.File);
+                var newVersionViewModel = new ReferenceModelVersionViewModel(newViewModel, newVersion);
                 // The model was published from the local model, so its only version is already
                 // present there.
-                updateModel.Status = ReferenceModelVersionStatus.InTeklaStructures;
-                newViewModel.Versions.Add(updateModel);
+                newVersionViewModel.Status = ReferenceModelVersionStatus.InTeklaStructures;
+                newViewModel.Versions.Add(newVersionViewModel);
                 this.CurrentFolder.Add(newViewModel);
                 // The backing list changes without notice, so Refresh is needed for the bound
                 // collection to update.
@@ -789,16 +789,16 @@ namespace WelsaRo.UI
         {
             try
             {
-                var isListVersion = await this.FeatureLogic.GetReferenceModelInTeklaStructures(viewModel.Versions.Select(v => v.FileVersion));
+                var inTeklaStructures = await this.FeatureLogic.GetReferenceModelInTeklaStructures(viewModel.Versions.Select(v => v.FileVersion));
 
                 var i = 0;
                 foreach (var version in viewModel.Versions)
                 {
-                    // isListVersion is read by position, so the result must come back in the same
+                    // inTeklaStructures is read by position, so the result must come back in the same
                     // order as the versions passed in, one flag per version. If it returns fewer
                     // flags than there are versions, this indexing throws and the catch below
                     // reports it.
-                    if (isListVersion[i])
+                    if (inTeklaStructures[i])
                     {
                         // A version that is in the model and still marked as new is the local edit
                         // waiting to be uploaded.
