@@ -777,12 +777,12 @@ namespace WelsaRo
                 return false;
             }
 
-            var ifcModelCollabrationError = exportResult.Item2.ErrorCode;
+            var exportErrorCode = exportResult.Item2.ErrorCode;
 
-            if (ifcModelCollabrationError != IfcModelCollaboration.ErrorCode.SUCCESS)
+            if (exportErrorCode != IfcModelCollaboration.ErrorCode.SUCCESS)
             {
                 var errorString = "JalvoVel.GenericErrorMessage";
-                switch (ifcModelCollabrationError)
+                switch (exportErrorCode)
                 {
                     case IfcModelCollaboration.ErrorCode.FILTER_MISSING:
                         errorString = "JalvoVel.FilterMissing";
@@ -793,7 +793,7 @@ namespace WelsaRo
                     default:
                         // Unlisted codes use the enum name as the text key, so GetLocalizedText
                         // receives that name.
-                        errorString = ifcModelCollabrationError.ToString();
+                        errorString = exportErrorCode.ToString();
                         break;
                 }
 

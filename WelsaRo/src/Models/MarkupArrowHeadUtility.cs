@@ -96,7 +96,7 @@ namespace WelsaRo.Models
 
         private Matrix GetGlobalTransformationMatrix(Point position, Vector line, Vector up)
         {
-            var dotsLocal = new CoordinateSystem
+            var localCoordinateSystem = new CoordinateSystem
             {
                 Origin = new Point(position.X, position.Y, position.Z)
             };
@@ -104,22 +104,22 @@ namespace WelsaRo.Models
             // Equal vectors have a zero cross product, so fixed X and Y axes are used instead.
             if (line.Equals(up))
             {
-                dotsLocal.AxisX = new Vector(1, 0, 0);
-                dotsLocal.AxisY = new Vector(0, 1, 0);
+                localCoordinateSystem.AxisX = new Vector(1, 0, 0);
+                localCoordinateSystem.AxisY = new Vector(0, 1, 0);
             }
             else
             {
                 // Local Z follows the line; the triangle's negative-Z base therefore lies back
                 // along the line behind the tip.
-                dotsLocal.AxisX = Vector.Cross(line, up);
-                dotsLocal.AxisY = Vector.Cross(dotsLocal.AxisX, line);
+                localCoordinateSystem.AxisX = Vector.Cross(line, up);
+                localCoordinateSystem.AxisY = Vector.Cross(localCoordinateSystem.AxisX, line);
             }
 
             var globalCoordinateSystem = new CoordinateSystem(new Point(0, 0, 0),
                         new Vector(1, 0, 0),
                         new Vector(0, 1, 0));
 
-            return MatrixFactory.ByCoordinateSystems(dotsLocal, globalCoordinateSystem);
+            return MatrixFactory.ByCoordinateSystems(localCoordinateSystem, globalCoordinateSystem);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace WelsaRo.Models
 
         private Matrix GetGlobalTransformationMatrix(Point position, Vector normal)
         {
-            var dotsLocal = new CoordinateSystem
+            var localCoordinateSystem = new CoordinateSystem
             {
                 Origin = new Point(position.X, position.Y, position.Z)
             };
@@ -101,22 +101,22 @@ namespace WelsaRo.Models
             // with up, so the global X and Y axes are used instead.
             if (normal.GetNormal().Equals(globalUp) || normal.GetNormal().Equals(globalUp * -1))
             {
-                dotsLocal.AxisX = new Vector(1, 0, 0);
-                dotsLocal.AxisY = new Vector(0, 1, 0);
+                localCoordinateSystem.AxisX = new Vector(1, 0, 0);
+                localCoordinateSystem.AxisY = new Vector(0, 1, 0);
             }
             else
             {
                 // Local X is horizontal for any non-vertical normal, so the cloud's width stays
                 // level.
-                dotsLocal.AxisX = Vector.Cross(normal, globalUp);
-                dotsLocal.AxisY = Vector.Cross(dotsLocal.AxisX, normal);
+                localCoordinateSystem.AxisX = Vector.Cross(normal, globalUp);
+                localCoordinateSystem.AxisY = Vector.Cross(localCoordinateSystem.AxisX, normal);
             }
 
             var globalCoordinateSystem = new CoordinateSystem(new Point(0, 0, 0),
                         new Vector(1, 0, 0),
                         new Vector(0, 1, 0));
 
-            return MatrixFactory.ByCoordinateSystems(dotsLocal, globalCoordinateSystem);
+            return MatrixFactory.ByCoordinateSystems(localCoordinateSystem, globalCoordinateSystem);
         }
     }
 }
