@@ -39,7 +39,7 @@ namespace WelsaRo
             TeklaStructuresService = teklaStructuresService;
             ExportService = exportService;
             Settings = settings;
-            TextMarkupObject = textMarkFromObject;
+            TextMarkFromObject = textMarkFromObject;
 
             MarkupStorage = new Services.MarkupStorage();
         }

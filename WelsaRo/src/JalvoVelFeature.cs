@@ -65,7 +65,7 @@ namespace WelsaRo
         public Services.LocalFilesService LocalFilesService { get; private set; }
         public Interfaces.ITeklaStructuresService TeklaStructuresService { get; private set; }
 
-        public Interfaces.ITextMarkFromObject TextMarkupObject { get; private set; }
+        public Interfaces.ITextMarkFromObject TextMarkFromObject { get; private set; }
 
         public Services.ExportService ExportService { get; private set; }
 
@@ -112,7 +112,7 @@ namespace WelsaRo
         {
             // The markups view receives the shared MarkupStorage, so every markups view works on
             // the same stored markups.
-            return new UI.MarkupsViewModel(Settings, Host, TeklaStructuresService, TextMarkupObject, MarkupStorage, this);
+            return new UI.MarkupsViewModel(Settings, Host, TeklaStructuresService, TextMarkFromObject, MarkupStorage, this);
         }
 
         [PublishedView("WelsaRo.TextMarkupOptionsView")]
@@ -120,7 +120,7 @@ namespace WelsaRo
         {
             // The parameter must be the MarkupsViewModel that opens this dialog; any other type
             // makes the cast throw.
-            return new UI.TextMarkupOptionsViewModel(Settings, Host, TextMarkupObject, this, (UI.MarkupsViewModel)parameter);
+            return new UI.TextMarkupOptionsViewModel(Settings, Host, TextMarkFromObject, this, (UI.MarkupsViewModel)parameter);
         }
 
         [PublishedView("WelsaRo.ExportSettingsDialog")]

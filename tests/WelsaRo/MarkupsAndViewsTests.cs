@@ -579,7 +579,7 @@ namespace Tests.WelsaRo
         [Fact]
         public void AddedFieldIsStoredAndListedOnceAgain()
         {
-            var options = Feature.TextMarkupObject;
+            var options = Feature.TextMarkFromObject;
             Markups();
             var uda = options.GetAttributeOptionTypes()[0];
 
@@ -630,7 +630,7 @@ namespace Tests.WelsaRo
             var markups = Markups("Part;SLOPE;SLOPE;Double;Degrees;False");
             Pick(new Point(500, 0, 0), new Point(800, 400, 0));
 
-            Assert.Equal("12.50 [Degrees]", Feature.TextMarkupObject.GetString(markups.Attributes[1], true, out _));
+            Assert.Equal("12.50 [Degrees]", Feature.TextMarkFromObject.GetString(markups.Attributes[1], true, out _));
         }
 
         [Fact]
