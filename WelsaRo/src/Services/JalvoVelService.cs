@@ -136,10 +136,8 @@ namespace WelsaRo.Services
         {
             // GetFolderPath gives "" where the system has no cookie folder; then there is no cookie to delete.
             var cookiesFolder = Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
-            var result = (cookiesFolder.Length == 0 ? new string[0] : Directory.GetFiles(cookiesFolder))
+            return (cookiesFolder.Length == 0 ? new string[0] : Directory.GetFiles(cookiesFolder))
                 .Where(IsBrimetoIdentityCookie);
-
-            return result;
         }
 
         private static bool IsBrimetoIdentityCookie(string cookieFile)
@@ -226,11 +224,11 @@ namespace WelsaRo.Services
             Uri serviceUri = mainClient.Configuration.First(x => x.Location == location).ServiceApiUri;
             IProjectClient locClient = mainClient.GetProjectClient(projectId, serviceUri);
             int code = 0;
-            IRemoteProject iProject = null;
+            IRemoteProject remoteProject = null;
             try
             {
                 var r = await locClient.GetAsync();
-                iProject = new RemoteProject()
+                remoteProject = new RemoteProject()
                 {
                     RootId = r.RootFolderIdentifier,
                     Name = r.Name,
@@ -243,7 +241,7 @@ namespace WelsaRo.Services
                 code = error.StatusCode;
             }
 
-            return new Tuple<IRemoteProject, int>(iProject, code);
+            return new Tuple<IRemoteProject, int>(remoteProject, code);
         }
 
         /// <summary>
@@ -305,10 +303,8 @@ namespace WelsaRo.Services
                 throw new FileNotFoundException(path);
             }
 
-            var client = mainClient;
-
             var locClient =
-                await client.GetProjectClientAsync(new JalvoVel.Client.Models.Project() {Identifier = project.Id, Location = project.Location});
+                await mainClient.GetProjectClientAsync(new JalvoVel.Client.Models.Project() {Identifier = project.Id, Location = project.Location});
             var folderItem = await locClient.Files.UploadFromFileAsync(folder.Id, path, fileName, p =>
             {
                 // Fire progress reporting 
@@ -427,7 +423,7 @@ namespace WelsaRo.Services
 
             if (parentFolder == null)
             {
-                var result = new List<RemoteFolder>()
+                return new List<RemoteFolder>()
                 {
                     new RemoteFolder()
                     {
@@ -436,7 +432,6 @@ namespace WelsaRo.Services
                         RootFolder = true
                     }
                 };
-                return result;
             }
 
             var items =
@@ -638,7 +633,7 @@ namespace WelsaRo.Services
             //Assuming that all local files that we support use inverted Z axis.
             referenceModelAlignment.AxisX.Normalize();
             referenceModelAlignment.AxisZ.Normalize();
-            Alignment a = new Alignment()
+            Alignment alignment = new Alignment()
             {
                 AxisX = referenceModelAlignment.AxisZ.X,
                 AxisY = referenceModelAlignment.AxisZ.Y,
@@ -652,7 +647,7 @@ namespace WelsaRo.Services
                 Scale = referenceModelAlignment.Scale
             };
 
-            var result = locClient.Files.SetAlignmentAsync(fileId, a, versionId).Result;
+            var result = locClient.Files.SetAlignmentAsync(fileId, alignment, versionId).Result;
         }
 
         public async Task PullTodos(IRemoteProject project)
@@ -752,13 +747,11 @@ namespace WelsaRo.Services
                 throw new Exception("Local application data not set");
             }
 
-            string localStoragePath = Path.Combine(appDataFolderPath,
+            return Path.Combine(appDataFolderPath,
                 "Tekla Structures\\WelsaRo",
                 typeof(JalvoVelService).Assembly.GetName().Version.ToString(),
                 mainClient.CurrentUser.UserId,
                 projectId);
-
-            return localStoragePath;
         }
 
         private async Task<JalvoVel.Data.IStorage> GetLocalDataStorage(IRemoteProject project,
@@ -798,9 +791,9 @@ namespace WelsaRo.Services
             }
 
 
-            var projek = new JalvoVel.Client.Models.Project()
+            var clientProject = new JalvoVel.Client.Models.Project()
                 {Identifier = project.Id, Location = project.Location};
-            var locClient = await mainClient.GetProjectClientAsync(projek);
+            var locClient = await mainClient.GetProjectClientAsync(clientProject);
 
             return await JalvoVel.Data.Sync.SyncClient.Create(locClient)
                 .CreateStorageAsync(localStoragePath);
