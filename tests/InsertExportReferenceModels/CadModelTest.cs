@@ -17,7 +17,7 @@ namespace Tests.InsertExportReferenceModels
     [Collection("CAD model")]
     public abstract class CadModelTest : IDisposable
     {
-        private readonly string root = Path.Combine(Path.GetTempPath(), "h002-" + Guid.NewGuid().ToString("N"));
+        private readonly string root = Path.Combine(Path.GetTempPath(), "cadmodel-" + Guid.NewGuid().ToString("N"));
         protected readonly string ModelFolder;
         protected readonly string ExportFolder;
         protected readonly Api Api = new Api();

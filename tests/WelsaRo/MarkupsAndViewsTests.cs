@@ -50,7 +50,7 @@ namespace Tests.WelsaRo
     [Collection("CAD model")]
     public abstract class MarkupHostTest : IDisposable
     {
-        protected readonly string Root = Path.Combine(Path.GetTempPath(), "h9-" + Guid.NewGuid().ToString("N"));
+        protected readonly string Root = Path.Combine(Path.GetTempPath(), "markups-" + Guid.NewGuid().ToString("N"));
         protected readonly Host Host = new Host();
         protected readonly ISettings Settings = new MemorySettings();
         protected readonly TeklaStructuresService Tss;

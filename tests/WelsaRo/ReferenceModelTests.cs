@@ -232,7 +232,7 @@ namespace Tests.WelsaRo
         [Fact]
         public void ADownloadOverALongerLocalCopyHoldsJustTheDownloadedContent()
         {
-            string model = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "h21-" + Guid.NewGuid().ToString("N"))).FullName;
+            string model = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "download-" + Guid.NewGuid().ToString("N"))).FullName;
             try
             {
                 var local = new LocalFilesService();
