@@ -36,8 +36,8 @@ namespace InsertExportReferenceModels
         public const double DefaultDouble = -100000000000000000;
         public const string DotDgn = ".dgn";
         public const string DotDwg = ".dwg";
-        public const string DotIcf = ".ifc";
-        public const string DotIcfXml = ".ifcXML";
+        public const string DotIfc = ".ifc";
+        public const string DotIfcXml = ".ifcXML";
         public const string DotIcfZip = ".ifcZIP";
         public const string DotLog = ".log";
         public const string DotSkp = ".skp";

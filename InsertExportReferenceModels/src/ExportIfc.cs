@@ -19,7 +19,7 @@ namespace InsertExportReferenceModels
 		internal bool CreateIfcFile(string outputFile, bool all, Dictionary<string, string> attributes, 
 			string standardFile, out string extension, ref string errorInfo)
 		{
-			extension = Constants.DotIcf;
+			extension = Constants.DotIfc;
 			
 			var input = new ComponentInput();
 			input.AddOneInputPosition(new Point());
@@ -74,10 +74,10 @@ namespace InsertExportReferenceModels
 			switch (format)
 			{
 				case (int)Format.IFC:
-					extension = Constants.DotIcf;
+					extension = Constants.DotIfc;
 					break;
 				case (int)Format.ifcXML:
-					extension = Constants.DotIcfXml;
+					extension = Constants.DotIfcXml;
 					break;
 				case (int) Format.ifcZIP:
 					extension = Constants.DotIcfZip;
